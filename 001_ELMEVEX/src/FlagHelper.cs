@@ -1,0 +1,23 @@
+#region Using directives
+
+#endregion
+
+
+namespace ELMEVEX
+{
+    public static class FlagHelper
+    {
+        /// <summary>
+        /// Index selects a bit from 0 to 31; the shift count is taken modulo 32, so 32 acts as 0.
+        /// </summary>
+        public static bool IsOn(int flag, int index)
+        {
+            return (flag & (1 << index)) != 0;
+        }
+        public static int TurnOnOff(int flag, int index, bool on)
+        {
+            // Clears the bit when on is false and sets it otherwise, returning a new value.
+            return !on ? flag & ~(1 << index) : flag | (1 << index);
+        }
+    }
+}

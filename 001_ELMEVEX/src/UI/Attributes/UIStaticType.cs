@@ -1,0 +1,12 @@
+namespace ELMEVEX.UI.Attributes
+{
+    /// <summary>
+    /// What static text shows.
+    /// </summary>
+    public enum UIStaticType
+    {
+        Value,
+        Title,
+        Description
+    }
+}

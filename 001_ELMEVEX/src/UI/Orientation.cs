@@ -1,0 +1,11 @@
+namespace ELMEVEX.UI
+{
+    /// <summary>
+    /// Layout direction.
+    /// </summary>
+    public enum Orientation
+    {
+        Vertical,
+        Horizontal
+    }
+}

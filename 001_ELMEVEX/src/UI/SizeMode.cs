@@ -1,0 +1,13 @@
+namespace ELMEVEX.UI
+{
+    /// <summary>
+    /// Sizing rule for layout elements.
+    /// </summary>
+    public enum SizeMode
+    {
+        Default,
+        AutoSize,
+        Fill,
+        Absolute
+    }
+}

@@ -1,0 +1,12 @@
+namespace ELMEVEX.UI
+{
+    /// <summary>
+    /// Order in which wrapped items are placed.
+    /// </summary>
+    public enum WrapDirection
+    {
+        LeftToRight,
+        TopDown,
+        RightToLeft
+    }
+}

@@ -1,0 +1,4 @@
+using System.Windows;
+
+namespace ELMEVEX.UI.Design.ViewModels.Container {
+}

@@ -1,0 +1,92 @@
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using ELMEVEX.Controls;
+using ELMEVEX.UI.Forms.Controls.Grids;
+using ELMEVEX.UI.Forms.Controls.Navigation;
+
+namespace ELMEVEX.UI.Forms.Controls
+{
+    partial class BrowserControl
+    {
+        /// <summary> 
+        /// Required designer variable.
+        /// </summary>
+        private IContainer components = null;
+
+        /// <summary> 
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Windows Form Designer generated code
+
+        /// <summary> 
+        /// Required method for Designer support - do not modify 
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.CB_Navigator = new CrumbBar();
+            this.G_Grid = new GridControl();
+            this.colorPanel1 = new ColorPanel();
+            this.colorPanel1.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // CB_Navigator
+            // 
+            this.CB_Navigator.Dock = DockStyle.Fill;
+            this.CB_Navigator.Location = new Point(1, 1);
+            this.CB_Navigator.Name = "CB_Navigator";
+            this.CB_Navigator.Size = new Size(358, 24);
+            this.CB_Navigator.TabIndex = 0;
+            this.CB_Navigator.Text = "crumbBar1";
+            // 
+            // G_Grid
+            // 
+            this.G_Grid.DataSource = null;
+            this.G_Grid.Dock = DockStyle.Fill;
+            this.G_Grid.Location = new Point(0, 25);
+            this.G_Grid.Name = "G_Grid";
+            this.G_Grid.Size = new Size(360, 199);
+            this.G_Grid.TabIndex = 1;
+            // 
+            // colorPanel1
+            // 
+            this.colorPanel1.BorderEdgeStyle = BorderEdgeStyle.Bottom | BorderEdgeStyle.Right | BorderEdgeStyle.Left;
+            this.colorPanel1.Controls.Add(this.CB_Navigator);
+            this.colorPanel1.Dock = DockStyle.Top;
+            this.colorPanel1.Location = new Point(0, 0);
+            this.colorPanel1.Name = "colorPanel1";
+            this.colorPanel1.Size = new Size(360, 25);
+            this.colorPanel1.TabIndex = 2;
+            // 
+            // BrowserControl
+            // 
+            this.AutoScaleDimensions = new SizeF(6F, 13F);
+            this.AutoScaleMode = AutoScaleMode.Font;
+            this.BackColor = Color.White;
+            this.Controls.Add(this.G_Grid);
+            this.Controls.Add(this.colorPanel1);
+            this.Name = "BrowserControl";
+            this.Size = new Size(360, 224);
+            this.colorPanel1.ResumeLayout(false);
+            this.ResumeLayout(false);
+
+        }
+
+        #endregion
+
+        private CrumbBar CB_Navigator;
+        private GridControl G_Grid;
+        private ColorPanel colorPanel1;
+    }
+}

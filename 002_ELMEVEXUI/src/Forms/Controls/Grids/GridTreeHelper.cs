@@ -1,0 +1,7 @@
+namespace ELMEVEX.UI.Forms.Controls.Grids
+{
+    public class GridTreeHelper
+    {
+        
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.ComponentModel;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace ELMEVEX.UI.Forms.Helpers
+{
+    public static class ControllExtensions
+    {
+        [DllImport("user32.dll")]
+        static extern IntPtr GetFocus();
+
+        /// <summary>
+        /// Returns null when the focused window is not a managed control, or when focus belongs to
+        /// another thread.
+        /// </summary>
+        public static Control GetFocusedControl()
+        {
+            return Control.FromHandle(GetFocus());
+        }
+
+        /// <summary>
+        /// FromChildHandle walks up the window parents, so a native child such as a combo box edit
+        /// part resolves to its owning control. The argument is not used.
+        /// </summary>
+        public static Control GetFocusedControl(Control control)
+        {
+            return Control.FromChildHandle(GetFocus());
+        }
+
+        /// <summary>
+        /// Uses a public ReadOnly property found by reflection when one can be read and written;
+        /// otherwise it falls back to disabling the control.
+        /// </summary>
+        public static void SetControlReadOnly(this Control control, bool readOnly)
+        {
+            // GetProperty throws AmbiguousMatchException if the type declares more than one
+            // property named ReadOnly.
+            var property = control.GetType().GetProperty("ReadOnly");
+            if (property != null && property.CanRead && property.CanWrite)
+                property.SetValue(control, readOnly, null);
+            else
+                control.Enabled = !readOnly;
+        }
+    }
+}
