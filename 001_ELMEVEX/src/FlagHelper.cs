@@ -19,5 +19,19 @@ namespace ELMEVEX
             // Clears the bit when on is false and sets it otherwise, returning a new value.
             return !on ? flag & ~(1 << index) : flag | (1 << index);
         }
+        /// <summary>
+        /// Reads bit index (0 to 7) of a byte of flags.
+        /// </summary>
+        public static bool FlagGetBit(this byte flag, int index)
+        {
+            return IsOn(flag, index);
+        }
+        /// <summary>
+        /// Returns the byte with bit index (0 to 7) set or cleared.
+        /// </summary>
+        public static byte FlagSetBit(this byte flag, int index, bool on)
+        {
+            return (byte)TurnOnOff(flag, index, on);
+        }
     }
 }

@@ -284,7 +284,7 @@ namespace ELMEVEX
 			return parts;
 		}
 
-		public static IEnumerable<string> SplitWithSelfEscape(string value, char character)
+		public static IEnumerable<string> SplitWithSelfEscape(this string value, char character)
 		{
 			int startIndex = 0;
 			while (startIndex < value.Length)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ELMEVEX.Collections.Generic;
 using ELMEVEX.Utils;
 
 namespace ELMEVEX.ComponentModel

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using System.Drawing;
-using ELMEVEX.DMS.Nodes;
 
 namespace ELMEVEX.DMS
 {

@@ -18,6 +18,10 @@ namespace ELMEVEX.Data
         Success,
         Information,
         Warning,
+        /// <summary>
+        /// Between Warning and Error; tooltips show it with the warning icon.
+        /// </summary>
+        Weak,
         Error
     }
 

@@ -232,7 +232,7 @@ namespace ELMEVEX.Data
 
     public override string ToString()
     {
-      return JsonSerializer.ToJson(this);
+      return ModelManager.ToString(this);
     }
   }
 }

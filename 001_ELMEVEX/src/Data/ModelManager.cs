@@ -127,7 +127,7 @@ namespace ELMEVEX.Data
 		/// </summary>
 		/// <param name="model">Specifies the model to serialize.</param>
 		/// <param name="fileName">Specifies the file name to serialize model into.</param>
-		public static void ToFile(Object model, String fileName) {
+		public static void ToFile(this Object model, String fileName) {
 			using (FileStream stream = File.Create(fileName)) {
 				ToStream(model, stream);
 			}			
@@ -152,7 +152,7 @@ namespace ELMEVEX.Data
 		public static void ToStream(Object model, Stream stream) {
 			using (StreamWriter writer = new StreamWriter(stream))
 			using (JsonTextWriter jsonWriter = new JsonTextWriter(writer)) {
-				JsonSerializer serializer = GetSerializer();
+				Newtonsoft.Json.JsonSerializer serializer = GetSerializer();
 				serializer.Serialize(jsonWriter, model);
 			}
 		}
@@ -185,7 +185,7 @@ namespace ELMEVEX.Data
 			StringBuilder result = new StringBuilder(512);
 			using (StringWriter writer = new StringWriter(result, CultureInfo.InvariantCulture))
 			using (JsonTextWriter jsonWriter = new JsonTextWriter(writer)) {
-				JsonSerializer serializer = GetSerializer(indentedFormat ? Formatting.Indented : Formatting.None);
+				Newtonsoft.Json.JsonSerializer serializer = GetSerializer(indentedFormat ? Formatting.Indented : Formatting.None);
 				serializer.Serialize(jsonWriter, model);
 			}
 			return result.ToString();
@@ -232,7 +232,7 @@ namespace ELMEVEX.Data
 		public static Object FromStream(Stream stream, Type type) {
 			using (StreamReader reader = new StreamReader(stream))
 			using (JsonTextReader jsonReader = new JsonTextReader(reader)) {
-				JsonSerializer serializer = GetSerializer();
+				Newtonsoft.Json.JsonSerializer serializer = GetSerializer();
 				return serializer.Deserialize(jsonReader, type);
 			}
 		}
@@ -258,7 +258,7 @@ namespace ELMEVEX.Data
 		public static Object FromString(String content, Type type) {
 			using (StringReader reader = new StringReader(content))
 			using (JsonTextReader jsonReader = new JsonTextReader(reader)) {
-				JsonSerializer serializer = GetSerializer();
+				Newtonsoft.Json.JsonSerializer serializer = GetSerializer();
 				return serializer.Deserialize(jsonReader, type);
 			}
 		}
@@ -273,7 +273,7 @@ namespace ELMEVEX.Data
 			content = GZipHelper.DecompressString(content);
 			using (StringReader reader = new StringReader(content))
 			using (JsonTextReader jsonReader = new JsonTextReader(reader)) {
-				JsonSerializer serializer = GetSerializer();
+				Newtonsoft.Json.JsonSerializer serializer = GetSerializer();
 				return serializer.Deserialize(jsonReader, type);
 			}
 		}
@@ -332,8 +332,8 @@ namespace ELMEVEX.Data
 			}
 		}
 
-		private static JsonSerializer GetSerializer(Formatting formatting = Formatting.None) {
-			JsonSerializer retVal = new JsonSerializer {
+		private static Newtonsoft.Json.JsonSerializer GetSerializer(Formatting formatting = Formatting.None) {
+			Newtonsoft.Json.JsonSerializer retVal = new Newtonsoft.Json.JsonSerializer {
 				SerializationBinder = new CustomSerializationBinder(),
 				NullValueHandling = NullValueHandling.Ignore,
 				DefaultValueHandling = DefaultValueHandling.Ignore | DefaultValueHandling.Populate,

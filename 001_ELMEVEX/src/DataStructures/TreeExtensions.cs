@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ELMEVEX.Diagnostics.Contracts;
 using ELMEVEX.Collections;
-using ELMEVEX.System;
 using ELMEVEX.DataStructures.ObjectModel;
 using ELMEVEX.Utils;
 

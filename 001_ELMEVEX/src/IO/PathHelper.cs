@@ -47,7 +47,7 @@ namespace ELMEVEX.IO
             return add.Replace("\\", "/");
         }
 
-        public static String CorrectDirectoryName(String directoryName)
+        public static String CorrectDirectoryName(this String directoryName)
         {
             // Invalid characters are removed, not rejected, so a name made only of such characters
             // comes back empty.
@@ -59,7 +59,7 @@ namespace ELMEVEX.IO
             return directoryName;
         }
 
-        public static String CorrectFileName(String fileName)
+        public static String CorrectFileName(this String fileName)
         {
             foreach (char c in Path.GetInvalidFileNameChars())
             {

@@ -1,7 +1,6 @@
 namespace ELMEVEX.IO
 {
    using System;
-   using ELMEVEX.Extenders;
    using ELMEVEX.Threading;
    using ELMEVEX.Utils;
    using ELMEVEX.Runtime.Caching;

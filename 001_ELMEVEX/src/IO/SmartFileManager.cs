@@ -3,7 +3,6 @@ namespace ELMEVEX.IO
    using System;
    using System.Collections.Generic;
    using System.Linq;
-   using ELMEVEX.Extenders;
    using ELMEVEX.Threading;
    using ELMEVEX.Utils;
    using ELMEVEX.Cryptography;

@@ -16,7 +16,7 @@ namespace ELMEVEX.Threading
 		// Fields
 		/***********************************************************************/
 		private readonly Delegate m_method;
-		private ExecutionStatus m_status = ExecutionStatus.Idle;
+		private ExecutionStatus m_status = ExecutionStatus.None;
 		private Exception m_exception = null;
 
 		/***********************************************************************/

@@ -15,7 +15,7 @@ namespace ELMEVEX.Threading
 		/***********************************************************************/
 		// Fields
 		/***********************************************************************/
-		private BackgroundPlanExecutorStatus m_status = BackgroundPlanExecutorStatus.Idle;
+		private BackgroundPlanExecutorStatus m_status = BackgroundPlanExecutorStatus.None;
 		private Dispatcher m_dispatcher = null;
 		private CancellationTokenSource m_backgroundTaskToken = null;
 		private int m_lastMainProgress = 0;
@@ -97,7 +97,7 @@ namespace ELMEVEX.Threading
 		{
 			lock (this)
 			{
-				if (m_status == BackgroundPlanExecutorStatus.Idle)
+				if (m_status == BackgroundPlanExecutorStatus.None)
 					throw new InvalidOperationException("Plan has never been executed.");
 
 				if (m_dispatcher != null)
@@ -116,7 +116,7 @@ namespace ELMEVEX.Threading
 			// Per-step progress is only subscribed when the level asks for more than the main
 			// step; the handlers detach themselves in Step_Completed.
 			var step = e.UserState as ExecutionStep;
-			if (step != null && Options.ReportProgressLevel != BackgroundPlanExecutorReportProgressLevel.MainStep)
+			if (step != null && Options.ReportProgressLevel != BackgroundPlanExecutorReportProgressLevel.Plan)
 			{
 				step.ProgressChanged += Step_ProgressChanged;
 				step.Completed += Step_Completed;

@@ -17,7 +17,7 @@ namespace ELMEVEX.Threading
 		/***********************************************************************/
 		private readonly Func<CancellationToken, ExecutionPlan> m_childPlanProvider;
 		private ExecutionPlan m_childPlan;
-		private ExecutionStatus m_status = ExecutionStatus.Idle;
+		private ExecutionStatus m_status = ExecutionStatus.None;
 		private Exception m_exception = null;
 
 		/***********************************************************************/

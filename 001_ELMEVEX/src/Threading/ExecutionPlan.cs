@@ -166,7 +166,7 @@ namespace ELMEVEX.Threading
 
 						if (requiredTasks.Length > 0)
 						{
-							if (options.RequiredAsyncStepsMode == ExecutionWaitMode.WaitAll)
+							if (options.RequiredAsyncStepsMode == ExecutionStepWaitMode.All)
 								waitAction = () => Task.WaitAll(requiredTasks);
 							else
 								waitAction = () => Task.WaitAny(requiredTasks);

@@ -2,8 +2,6 @@ using ELMEVEX.Data;
 
 namespace ELMEVEX.UI
 {
-    public delegate void MessageHandlerContextResolveEventHandler(MessageHandlerContextResolveEventArgs e);
-
     /// <summary>
     /// Shows a message with its severity and title.
     /// </summary>

@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using ELMEVEX.Configuration;
-using ELMEVEX.IoC;
 
 namespace ELMEVEX.UI
 {

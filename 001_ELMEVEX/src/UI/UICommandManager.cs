@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using ELMEVEX.IoC;
 using ELMEVEX.Utils;
-using ELMEVEX.KeyboardHandling;
 
 namespace ELMEVEX.UI
 {

@@ -27,7 +27,9 @@ namespace ELMEVEX.Collections.Specialized
 
 		public void Add(T item, string name)
 		{
-			Add(new NamedValue<T>(item, name));
+			// base. is needed: NamedValue<T> converts to T implicitly, so a plain Add would pick
+			// Add(T) here and the two overloads would call each other forever.
+			base.Add(new NamedValue<T>(item, name));
 		}
 
 		public void Add(T item)
@@ -38,8 +40,11 @@ namespace ELMEVEX.Collections.Specialized
 
 		public T Insert(int index, T item)
 		{
-			// Casts the base Insert's result back to T; the name is again taken from ToString.
-			return (T)Insert(index, new NamedValue<T>(item, item.ToString()));
+			// Inserts through the base list (a plain Insert would call this method again) and
+			// returns the item through NamedValue's conversion; the name is again taken from ToString.
+			var namedValue = new NamedValue<T>(item, item.ToString());
+			base.Insert(index, namedValue);
+			return namedValue;
 		}
 
 		public bool Remove(T item)

@@ -11,6 +11,10 @@ namespace ELMEVEX.UI.Attributes
         WrapLeftToRight,
         WrapTopDown,
         WrapRightToLeft,
-        Carousel
+        Carousel,
+        /// <summary>
+        /// Child groups shown as tab pages.
+        /// </summary>
+        TabbedPanel
     }
 }

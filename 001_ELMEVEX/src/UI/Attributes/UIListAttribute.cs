@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using ELMEVEX.Logical;
 
 namespace ELMEVEX.UI.Attributes {
     [AttributeUsage(AttributeTargets.Property)]

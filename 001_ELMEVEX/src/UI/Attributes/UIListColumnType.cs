@@ -8,6 +8,10 @@ namespace ELMEVEX.UI.Attributes
         Default,
         Text,
         Icon,
-        TextWithIcon
+        TextWithIcon,
+        /// <summary>
+        /// An icon-only link cell of fixed width.
+        /// </summary>
+        Link
     }
 }
