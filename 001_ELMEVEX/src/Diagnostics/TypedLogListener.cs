@@ -8,7 +8,7 @@ namespace ELMEVEX.Diagnostics
     /// станенный обработчик логов.
     /// </summary>
     /// <typeparam name="T">тип сообщения лога.</typeparam>
-    public class TypedLogListener<T> : ILogger
+    public class TypedLogListener<T> : ILogger, IDisposable
     {
         #region Members
 

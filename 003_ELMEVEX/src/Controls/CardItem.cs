@@ -372,7 +372,7 @@ namespace ELMEVEX.Controls
         /// </summary>
         private void CardItem_Click(object sender, EventArgs e)
         {
-            if (this.ItemMode != ItemMode.Normal)
+            if (this.ItemMode != ItemMode.Click)
                 Selected = !Selected;
         }
 
@@ -423,7 +423,7 @@ namespace ELMEVEX.Controls
 
         /// <summary>
         /// Returns the new pressed flag. Check flips it on each press and ignores the release.
-        /// RadioButton first clears every sibling, this card included, then sets it. Normal is
+        /// RadioButton first clears every sibling, this card included, then sets it. Click is
         /// pressed only while the button is held.
         /// </summary>
         private bool ProcessClick(bool mouseDown)
@@ -477,7 +477,7 @@ namespace ELMEVEX.Controls
 
             // The pressed-and-hovered or selected state beats hover. A disabled card overrides
             // both with Gainsboro.
-            if ((_itemClicked && _mouseOn) || (Selected && ItemMode != ItemMode.Normal))
+            if ((_itemClicked && _mouseOn) || (Selected && ItemMode != ItemMode.Click))
                 backGroundColor = MouseDownColor;
             else if (_mouseOn)
                 backGroundColor = MouseOnColor;

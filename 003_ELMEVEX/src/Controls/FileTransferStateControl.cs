@@ -66,7 +66,7 @@ namespace ELMEVEX.Controls
                 _state = value;
                 m_timer.Enabled = true;
                 B_ProcessAbort.Visible = value.AllowCancel;
-                L_FileName.Text = (value.Mode == FileTransferMode.Send ? "Wysyłanie pliku: " : "Pobieranie pliku: ") + value.FileName;
+                L_FileName.Text = (value.Mode == FileTransferMode.Upload ? "Wysyłanie pliku: " : "Pobieranie pliku: ") + value.FileName;
                 L_SizeInfo.Text = value.TransferInfo;
                 // A Size of -1 means the length is unknown. The bar goes to marquee and the timer
                 // skips progress updates.

@@ -137,22 +137,6 @@ namespace ELMEVEX.Controls
     }
 
     /// <summary>
-    /// 菜单交互模式
-    /// </summary>
-    public enum MenuMode
-    {
-        /// <summary>
-        /// 点击模式
-        /// </summary>
-        Click,
-
-        /// <summary>
-        /// 选择(悬浮)模式
-        /// </summary>
-        Select
-    }
-
-    /// <summary>
     /// 菜单界面接口
     /// </summary>
     internal interface IMenu

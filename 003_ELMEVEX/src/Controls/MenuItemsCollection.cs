@@ -218,7 +218,7 @@ namespace ELMEVEX.Controls
         ///</summary>
         public MenuItem Add(string id, string text, string subString)
         {
-            MenuItem item = new MenuItem(id, text, subString);
+            MenuItem item = new MenuItem(id, text, subString, null);
             Add(item);
             return item;
         }

@@ -996,7 +996,7 @@ namespace ELMEVEX.Forms
         public virtual void SetToolTip(Control ctrl, string caption, DataStateType type)
         {
             ToolTip tt = null;
-            // Priority order is Error > Warning > Information > Default. A lower level is set only
+            // Priority order is Error > Warning > Information > None. A lower level is set only
             // when no higher-level tooltip exists, and a higher level clears all the lower ones.
             switch (type)
             {
@@ -1021,7 +1021,7 @@ namespace ELMEVEX.Forms
                         TT_None.SetToolTip(ctrl, null);
                     }
                     break;
-                case DataStateType.Default:
+                case DataStateType.None:
                     if (String.IsNullOrEmpty(TT_Error.GetToolTip(ctrl)) && String.IsNullOrEmpty(TT_Warning.GetToolTip(ctrl)) && String.IsNullOrEmpty(TT_Information.GetToolTip(ctrl)))
                         tt = TT_None;
                     break;
@@ -1045,7 +1045,7 @@ namespace ELMEVEX.Forms
                 case DataStateType.Information:
                     TT_Information.SetToolTip(ctrl, null);
                     break;
-                case DataStateType.Default:
+                case DataStateType.None:
                     TT_None.SetToolTip(ctrl, null);
                     break;
                 default:
@@ -1214,10 +1214,10 @@ namespace ELMEVEX.Forms
         {
             foreach (var ctrl in m_dateStateControls)
             {
-                // Clearing with Default removes only the TT_None tooltip; error, warning and
+                // Clearing with None removes only the TT_None tooltip; error, warning and
                 // information tips stay. The default style is still restored.
-                RemoveToolTip(ctrl, DataStateType.Default);
-                ctrl.SetStyleForDataState(DataStateType.Default);
+                RemoveToolTip(ctrl, DataStateType.None);
+                ctrl.SetStyleForDataState(DataStateType.None);
             }
             m_dateStateControls.Clear();
         }
