@@ -280,6 +280,14 @@ namespace ELMEVEX
         }
 
         /// <summary>
+        /// Adds the item to the list (or to the list of an IListSource).
+        /// </summary>
+        public static void Add(this object list, object item)
+        {
+            ((IList)GetList(list)).Add(item);
+        }
+
+        /// <summary>
         /// An IListSource stands for the list it returns.
         /// </summary>
         private static object GetList(object dataSource)

@@ -14,6 +14,7 @@ namespace ELMEVEX.UI
     using ELMEVEX.UI.Design;
     using ELMEVEX.UI.Design.Views;
     using ELMEVEX.UI.Forms;
+    using ELMEVEX.UI.Forms.Helpers;
     using ELMEVEX.User;
     using ELMEVEX.Utils;
     using System.Windows.Forms;
@@ -140,27 +141,27 @@ namespace ELMEVEX.UI
 
         public void ExecuteCommand(DynamicViewSection section, UICommandContext command)
         {
-            UIActionBehavior behavior = command.Command.Behavior & ~(UIActionBehavior.AfterCommand | UIActionBehavior.ValidateBefore);
-            bool before = (command.Command.Behavior & UIActionBehavior.AfterCommand) != UIActionBehavior.AfterCommand;
+            UIActionBehavior behavior = command.Command.Behavior & ~(UIActionBehavior.ExecuteAfter | UIActionBehavior.Validate);
+            bool before = (command.Command.Behavior & UIActionBehavior.ExecuteAfter) != UIActionBehavior.ExecuteAfter;
             // Validation is implied only when the command runs before an OK or Apply. An
             // after-command OK or Apply is validated by ExecuteApply only if ValidateBefore is set
             // explicitly.
-            bool validateBefore = (before && ((behavior == UIActionBehavior.DynamicOk) || (behavior == UIActionBehavior.DynamicApply)));
-            bool explicitValidate = (command.Command.Behavior & UIActionBehavior.ValidateBefore) == UIActionBehavior.ValidateBefore;
+            bool validateBefore = (before && ((behavior == UIActionBehavior.Ok) || (behavior == UIActionBehavior.Apply)));
+            bool explicitValidate = (command.Command.Behavior & UIActionBehavior.Validate) == UIActionBehavior.Validate;
             // Both flags are stripped from the behavior above, so the switch below matches only
             // the base kind (apply, OK, cancel) whatever flags the command carries.
             Func<bool> action = (validateBefore || explicitValidate) ? new Func<bool>(() => (section.Validate().State == DataStateType.Error) ? false : command.Execute()) : new Func<bool>(command.Execute);
             switch (behavior)
             {
-                case UIActionBehavior.DynamicApply:
+                case UIActionBehavior.Apply:
                     this.ExecuteActionWithBehavior(action, () => this.ExecuteApply(explicitValidate), before);
                     return;
 
-                case UIActionBehavior.DynamicOk:
+                case UIActionBehavior.Ok:
                     this.ExecuteActionWithBehavior(action, () => this.ExecuteOk(explicitValidate), before);
                     return;
 
-                case UIActionBehavior.DynamicCancel:
+                case UIActionBehavior.Cancel:
                     this.ExecuteActionWithBehavior(action, new Func<bool>(this.ExecuteCancel), before);
                     return;
             }
@@ -334,7 +335,7 @@ namespace ELMEVEX.UI
                 Action<Control, Icon> action;
                 // The view is searched at any depth for a control named "Status". If none exists,
                 // the message falls back to a popup.
-                Control control = view.Content.Controls.AllWithChilds().FirstOrDefault<Control>(x => x.Name == "Status");
+                Control control = ((Control)view.Content).Controls.AllWithChilds().FirstOrDefault<Control>(x => x.Name == "Status");
                 if (control != null)
                 {
                     action = delegate (Control c, Icon x)
@@ -349,7 +350,7 @@ namespace ELMEVEX.UI
                     };
                     control.BackColor = ModelStateStyles.GetModeStateFillColor(type, false);
                     control.ForeColor = ModelStateStyles.GetModeStateTextColor(type);
-                    if (type == DataStateType.Ok)
+                    if (type == DataStateType.Success)
                     {
                         // The OK icon is created once and reused for later messages.
                         if (this.m_okIcon == null)

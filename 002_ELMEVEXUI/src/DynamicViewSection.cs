@@ -11,11 +11,9 @@ using ELMEVEX.UI.Commands;
 using ELMEVEX.UI.Design;
 using ELMEVEX.UI.Design.Models;
 using ELMEVEX.UI.Design.Views;
-using ELMEVEX.UI.Design.Workspaces;
 using ELMEVEX.UI.Desktop.Controls;
 using ELMEVEX.UI.Desktop.Controls.Common;
 using ELMEVEX.UI.Desktop.Controls.Layouts;
-using ELMEVEX.UI.Desktop.Controls.Workspaces;
 using ELMEVEX.UI.Forms;
 using ELMEVEX.UI.Forms.Design;
 using ELMEVEX.UI.Forms.Helpers;
@@ -526,7 +524,7 @@ namespace ELMEVEX.UI
                 if (m_currentPushingBinding == null)
                     a.Invoke();
                 else
-                    m_controlManager.BeginInvoke(View.Content, a);
+                    m_controlManager.BeginInvoke(View.Content, a, null);
 
                 return;
             }
@@ -640,8 +638,8 @@ namespace ELMEVEX.UI
                 var b = new ControlDataBinding { Owner = this, Binding = databinding };
                 m_dataBindings.Add(b);
 
-                if (b.Binding.Control is ICommandExecutor)
-                    ((ICommandExecutor)b.Binding.Control).CommandExecutionContext = this;
+                if (b.Binding.Control is Commands.ICommandExecutor)
+                    ((Commands.ICommandExecutor)b.Binding.Control).CommandExecutionContext = this;
             }
 
             // Each sub-section is bound as if it were a control: its value is the section's model,
@@ -1195,9 +1193,9 @@ namespace ELMEVEX.UI
             if (ctrl is ContainerControl)
                 return false;
 
-            switch (modelState?.State ?? DataStateType.Empty)
+            switch (modelState?.State ?? DataStateType.None)
             {
-                case DataStateType.Empty:
+                case DataStateType.None:
                     // An empty state restores white, or light gray for disabled controls.
                     ctrl.BackColor = ctrl.Enabled ? System.Drawing.Color.White : System.Drawing.Color.FromArgb(240, 240, 240);
                     break;
@@ -1207,7 +1205,7 @@ namespace ELMEVEX.UI
                 case DataStateType.Warning:
                     ctrl.BackColor = System.Drawing.Color.FromArgb(252, 255, 230);
                     break;
-                case DataStateType.Info:
+                case DataStateType.Information:
                     ctrl.BackColor = System.Drawing.Color.FromArgb(230, 245, 255);
                     break;
                 default:

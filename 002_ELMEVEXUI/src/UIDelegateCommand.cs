@@ -29,11 +29,11 @@ namespace ELMEVEX.UI
 		/// A bool predicate is adapted to a status function; with no predicate the command is
 		/// always available.
 		/// </summary>
-		public UIDelegateCommand(string name, string displayName, Action<T> execute, Func<T, bool> canExecute = null, IList<Attribute> attributes = null, UIActionBehavior behavior = UIActionBehavior.NoBehavior) : this(name, displayName, execute, canExecute != null ? (Func<T, IUICommandStatus>)(x => UICommandStatus.CreateStatus(canExecute(x))): null, attributes, behavior)
+		public UIDelegateCommand(string name, string displayName, Action<T> execute, Func<T, bool> canExecute = null, IList<Attribute> attributes = null, UIActionBehavior behavior = UIActionBehavior.None) : this(name, displayName, execute, canExecute != null ? (Func<T, IUICommandStatus>)(x => UICommandStatus.CreateStatus(canExecute(x))): null, attributes, behavior)
 		{
 		}
 
-		public UIDelegateCommand(string name, string displayName, Action<T> execute, Func<T, IUICommandStatus> getExecuteStatus, IList<Attribute> attributes = null, UIActionBehavior behavior = UIActionBehavior.NoBehavior) : base(name, attributes, behavior)
+		public UIDelegateCommand(string name, string displayName, Action<T> execute, Func<T, IUICommandStatus> getExecuteStatus, IList<Attribute> attributes = null, UIActionBehavior behavior = UIActionBehavior.None) : base(name, attributes, behavior)
 		{
 			// Name is also checked by the base constructor; the display name must be non-empty
 			// here.

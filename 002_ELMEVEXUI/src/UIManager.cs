@@ -161,7 +161,7 @@ namespace ELMEVEX.UI
             }
 
             plan.Execute();
-            return plan.Status == ExecutionStatus.Completed;
+            return plan.Status == ExecutionStatus.Success;
         }
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace ELMEVEX.UI
             progressScreen.AllowCancel = allowCancel;
             progressScreen.ShowDialog();
             // Any status other than Completed, such as a cancelled or failed plan, gives false.
-            return plan.Status == ExecutionStatus.Completed;
+            return plan.Status == ExecutionStatus.Success;
         }
 
         /// <summary>
@@ -367,7 +367,7 @@ namespace ELMEVEX.UI
             /// </summary>
             [UILayout(0, RowSizeMode = SizeMode.AutoSize)]
             [UILabel(Show = false)]
-            [UIString(UIStringType.AlternateText, MinimumLineCount = 20)]
+            [UIString(UIStringType.Multiline, MinimumLineCount = 20)]
             public string Text { get; }
 
             public StringPreviewViewModel(string text)

@@ -46,17 +46,18 @@ namespace ELMEVEX.DataStructures
             for (int i = 1; i < list.Count; i++)
             {
                 var value = list[i];
-                // The loop does not break on a match, and node changes while Childs is being
-                // iterated. The following Add always runs, whether or not a child matched.
+                // A child with the same value is followed; a new child is added only when none
+                // matches.
+                TreeNode<T> match = null;
                 foreach (var subnode in node.Childs)
                 {
                     if (Object.Equals(subnode.Value, value))
                     {
-                        node = subnode;
+                        match = subnode;
                     }
                 }
 
-                node = node.Childs.Add(value);
+                node = match ?? node.Childs.Add(value);
             }
         }
 
@@ -72,7 +73,7 @@ namespace ELMEVEX.DataStructures
         /// <returns>The sequence of created trees.</returns>
         /// <exception cref="ArgumentNullException"><i>list</i>,<i>id</i> or <i>parentId</i> is null.</exception>
         /// <exception cref="Exception">Cannot exists a root element.</exception>
-        public static IList<Tree<T>> FromList<T, TK>(ICollection<T> list, Func<T, TK> id, Func<T, TK> parentId)
+        public static IList<Tree<T>> FromList<T, TK>(this ICollection<T> list, Func<T, TK> id, Func<T, TK> parentId)
         {
             // Only list is checked. A null id or parentId fails later, when it is first called.
             Guard.ArgumentNotNull(list, "list");

@@ -144,8 +144,8 @@ namespace ELMEVEX.IO
       public static SmartFileStore GetStoreFromUri(String uri)
       {
          string uriPrefix = GetUriPrefix(uri);
-         // A plain path such as "C:\\a.txt" has no prefix, so null is returned here.
-         if (uriPrefix == null) return null;
+         // A plain path such as "C:\\a.txt" has no prefix and goes to the local store under the empty key.
+         if (uriPrefix == null) uriPrefix = String.Empty;
 
          SmartFileStore store = null;
          // A prefix that is not registered falls back to the store under the empty key.

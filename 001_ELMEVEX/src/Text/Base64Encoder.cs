@@ -88,7 +88,7 @@ namespace ELMEVEX.Text
                         {
                             // Base64 output is ASCII, so file bytes and characters line up one to
                             // one.
-                            long size = file.Position + blockLength < file.Length ? blockLength : file.Length - file.Position;
+                            long size = pos + blockLength < file.Length ? blockLength : file.Length - pos;
                             if (data == null || data.Length != size)
                                 data = new char[size];
 

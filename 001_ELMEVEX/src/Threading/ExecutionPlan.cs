@@ -221,7 +221,7 @@ namespace ELMEVEX.Threading
 							// dispatcher call.
 							using (ExecutionContext.SuppressFlow())
 							{
-								target.Invoke(new Action(() => { step.Execute(token, target); }));
+								target.Invoke(DispatcherPriority.Send, new Action(() => { step.Execute(token, target); }));
 							}
 						}
 

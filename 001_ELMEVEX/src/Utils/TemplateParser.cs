@@ -174,7 +174,7 @@ namespace ELMEVEX.Utils
                 else
                 {
                     //Without else
-                    content = val ? content.Remove(conditionStartIndex, conditionStart.Length).Remove(conditionEndIndex - conditionStart.Length, conditionEnd.Length) : content.Remove(conditionStartIndex, conditionEndIndex + conditionEnd.Length - conditionStartIndex + 1);
+                    content = val ? content.Remove(conditionStartIndex, conditionStart.Length).Remove(conditionEndIndex - conditionStart.Length, conditionEnd.Length) : content.Remove(conditionStartIndex, conditionEndIndex + conditionEnd.Length - conditionStartIndex);
                 }
             }
 

@@ -67,8 +67,8 @@ namespace ELMEVEX.UI.Design
 			// Navigation menu membership wins over Browsable; non-browsable commands outside it
 			// stay hidden. Duplicate command names throw in ToDictionary.
 			m_destinations = navigationMenu != null
-				? commandManager.Commands.ToDictionary(x => x.Name, x => navigationMenu.Actions.Contains(x.Name) ? UICommandDestination.NavigationMenu : x.Browsable ? UICommandDestination.ContextMenu : UICommandDestination.Hidden)
-				: commandManager.Commands.ToDictionary(x => x.Name, x => x.Browsable ? UICommandDestination.ContextMenu : UICommandDestination.Hidden);
+				? commandManager.Commands.ToDictionary(x => x.Name, x => navigationMenu.Actions.Contains(x.Name) ? UICommandDestination.Navigation : x.Browsable ? UICommandDestination.ContextMenu : UICommandDestination.None)
+				: commandManager.Commands.ToDictionary(x => x.Name, x => x.Browsable ? UICommandDestination.ContextMenu : UICommandDestination.None);
 		}
 
 		public void Refresh()

@@ -260,7 +260,7 @@ namespace ELMEVEX.UI.Design
             var kd = descriptor.GetAttribute<UILayoutAttribute>();
             // A layout object is created when only a layout type is given, so that LayoutType has
             // a layout to belong to.
-            if (kd != null && kd.LayoutType != UILayoutEngineType.Undefined)
+            if (kd != null && kd.LayoutType != UILayoutEngineType.Default)
             {
                 if (group.Layout == null)
                 {
@@ -701,7 +701,7 @@ namespace ELMEVEX.UI.Design
                     else if (descriptor.Name.EndsWith("Html") == true)
                     {
                         sd.CodeSyntax = "html";
-                        sd.StringType = UIStringType.Html;
+                        sd.StringType = UIStringType.Code;
                     }
                 }
             }

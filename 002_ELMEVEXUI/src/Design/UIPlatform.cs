@@ -2,7 +2,6 @@ using ELMEVEX.UI.Design.Models;
 using ELMEVEX.UI.Design.ViewModels;
 using ELMEVEX.UI.Desktop.Controls;
 using ELMEVEX.UI.Forms.Design;
-using ELMEVEX.UI.ViewModels;
 using ELMEVEX.Utils;
 
 namespace ELMEVEX.UI.Design

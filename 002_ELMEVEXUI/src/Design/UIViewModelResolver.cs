@@ -65,7 +65,7 @@ namespace ELMEVEX.UI.Design
             Func<UIProperty, bool> complectPropertyQuery = x => x.Control.Kind != UIControlKind.List
                 && x.Control.Kind != UIControlKind.View
                 && (x.Control.Kind != UIControlKind.String ||
-                    ((UIStringControlSettings)x.Control).StringType < UIStringType.MultiLine);
+                    !((UIStringControlSettings)x.Control).IsMultiline);
             var result = new UIContentPageModel()
             {
                 IsPartial = true,
@@ -97,16 +97,17 @@ namespace ELMEVEX.UI.Design
             }
             switch (layoutType)
             {
-                case UILayoutEngineType.Grid:
+                case UILayoutEngineType.Default:
+                case UILayoutEngineType.Table:
                     return CreateGridLayoutModel(elements);
                 case UILayoutEngineType.Stack:
                     return CreateStackLayoutModel(elements);
-                case UILayoutEngineType.WrapPanel:
-                    return CreateWrapLayoutModel(elements, WrapDirection.Horizontal);
-                case UILayoutEngineType.VerticalWrapPanel:
-                    return CreateWrapLayoutModel(elements, WrapDirection.Vertical);
-                case UILayoutEngineType.InverseHorizontalWrapPanel:
-                    return CreateWrapLayoutModel(elements, WrapDirection.InverseHorizontal);
+                case UILayoutEngineType.WrapLeftToRight:
+                    return CreateWrapLayoutModel(elements, WrapDirection.LeftToRight);
+                case UILayoutEngineType.WrapTopDown:
+                    return CreateWrapLayoutModel(elements, WrapDirection.TopDown);
+                case UILayoutEngineType.WrapRightToLeft:
+                    return CreateWrapLayoutModel(elements, WrapDirection.RightToLeft);
                 // Any layout type not handled here throws.
                 default:
                     throw new ArgumentOutOfRangeException("layoutType", layoutType, null);
@@ -225,11 +226,11 @@ namespace ELMEVEX.UI.Design
                         // later items in the same row cannot override it.
                         if (!lastRowCreated)
                         {
-                            if (e.Layout != null && e.Layout.RowSizeMode != SizeMode.Auto)
+                            if (e.Layout != null && e.Layout.RowSizeMode != SizeMode.Default)
                             {
-                                var len = e.Layout.RowSizeMode == SizeMode.Automatic
+                                var len = e.Layout.RowSizeMode == SizeMode.AutoSize
                                     ? new GridLength()
-                                    : new GridLength(e.Layout.RowSizeMode == SizeMode.Pixel ? GridUnitType.Pixel : GridUnitType.Star, (int)e.Layout.RowSize);
+                                    : new GridLength(e.Layout.RowSizeMode == SizeMode.Absolute ? GridUnitType.Absolute : GridUnitType.Fill, (int)e.Layout.RowSize);
                                 result.RowDefinitions.Add(new UIGridLayoutModel.RowDefinition
                                 {
                                     Height = len
@@ -238,7 +239,7 @@ namespace ELMEVEX.UI.Design
                             }
                             else if (!m.Content.AutoSize && m.RowSpan == 1)
                             {
-                                result.RowDefinitions.Add(new UIGridLayoutModel.RowDefinition(GridUnitType.Star));
+                                result.RowDefinitions.Add(new UIGridLayoutModel.RowDefinition(GridUnitType.Fill));
                                 lastRowCreated = true;
                             }
                         }
@@ -278,7 +279,7 @@ namespace ELMEVEX.UI.Design
                             {
                                 result.ColumnDefinitions.Add(new UIGridLayoutModel.ColumnDefinition()
                                 {
-                                    Width = new GridLength(GridUnitType.Star, 1)
+                                    Width = new GridLength(GridUnitType.Fill, 1)
                                 });
                             }
                             int diff = m.Column - column - (i == 0 ? 0 : 1);
@@ -303,13 +304,13 @@ namespace ELMEVEX.UI.Design
                         }
                         if (!lastColumnCreated && e.Layout != null)
                         {
-                            // An Auto size mode with a size other than 1 still defines the column,
+                            // A Default size mode with a size other than 1 still defines the column,
                             // using the stated size.
-                            if (e.Layout.ColumnSizeMode != SizeMode.Auto || e.Layout.ColumnSize != 1)
+                            if (e.Layout.ColumnSizeMode != SizeMode.Default || e.Layout.ColumnSize != 1)
                             {
-                                var len = e.Layout.ColumnSizeMode == SizeMode.Automatic
+                                var len = e.Layout.ColumnSizeMode == SizeMode.AutoSize
                                     ? new GridLength()
-                                    : new GridLength(e.Layout.ColumnSizeMode == SizeMode.Pixel ? GridUnitType.Pixel : GridUnitType.Star, e.Layout.ColumnSize);
+                                    : new GridLength(e.Layout.ColumnSizeMode == SizeMode.Absolute ? GridUnitType.Absolute : GridUnitType.Fill, e.Layout.ColumnSize);
 
                                 result.ColumnDefinitions.Add(new UIGridLayoutModel.ColumnDefinition()
                                 {
@@ -324,7 +325,7 @@ namespace ELMEVEX.UI.Design
                     {
                         result.ColumnDefinitions.Add(new UIGridLayoutModel.ColumnDefinition()
                         {
-                            Width = new GridLength(GridUnitType.Star, 1)
+                            Width = new GridLength(GridUnitType.Fill, 1)
                         });
                     }
                     foreach (var item in temp)
@@ -346,10 +347,10 @@ namespace ELMEVEX.UI.Design
                         item.Item2.ColumnSpan = column + 1;
                         tempList.Add(item);
                         //rows
-                        result.RowDefinitions.Add(new UIGridLayoutModel.RowDefinition(item.Item2.Content.AutoSize ? GridUnitType.Auto : GridUnitType.Star));
+                        result.RowDefinitions.Add(new UIGridLayoutModel.RowDefinition(item.Item2.Content.AutoSize ? GridUnitType.Auto : GridUnitType.Fill));
                     }
                     {
-                        // If any labelled property is not a Read control, each column holding one
+                        // If any labelled property is not a Boolean control, each column holding one
                         // gets an extra label column inserted to its left. grouping maps an
                         // original column index to its shifted index, and groupingMap marks which
                         // columns gained a label column.
@@ -363,7 +364,7 @@ namespace ELMEVEX.UI.Design
                             for (int i = (result.ColumnDefinitions.Count - 1); i >= 0; i--)
                             {
                                 int ci = i;
-                                if (tempList.Any(x => x.Item2.Column == ci && x.Item1 is UIProperty && x.Item1.Label?.Display != null && ((UIProperty)x.Item1).Control.Kind != UIControlKind.Read))
+                                if (tempList.Any(x => x.Item2.Column == ci && x.Item1 is UIProperty && x.Item1.Label?.Display != null && ((UIProperty)x.Item1).Control.Kind != UIControlKind.Boolean))
                                 {
                                     for (int j = i; j < grouping.Length; j++)
                                     {
@@ -377,7 +378,7 @@ namespace ELMEVEX.UI.Design
                             {
                                 var m = pair.Item2;
                                 UILabelModel label = null;
-                                if (pair.Item1 is UIProperty && pair.Item1.Label?.Display != null && ((UIProperty)pair.Item1).Control.Kind != UIControlKind.Read)
+                                if (pair.Item1 is UIProperty && pair.Item1.Label?.Display != null && ((UIProperty)pair.Item1).Control.Kind != UIControlKind.Boolean)
                                 {
                                     label = new UILabelModel
                                     {
@@ -476,32 +477,32 @@ namespace ELMEVEX.UI.Design
                 ControlSettings = element.Control,
                 Description = element.Description
             };
-            if (element.Layout != null && element.Layout.RowSizeMode == SizeMode.Star)
+            if (element.Layout != null && element.Layout.RowSizeMode == SizeMode.Fill)
             {
                 model.AutoSize = false;
             }
             else
             {
-                // A control sizes to its content when it has an explicit Pixel or Automatic row
+                // A control sizes to its content when it has an explicit Absolute or AutoSize row
                 // size. Otherwise it does so unless it is a list or a multi-line string needing
                 // more than 15 lines.
                 model.AutoSize = (element.Layout != null &&
-                                  element.Layout.RowSizeMode != SizeMode.Star &&
-                                  element.Layout.RowSizeMode != SizeMode.Auto) ||
+                                  element.Layout.RowSizeMode != SizeMode.Fill &&
+                                  element.Layout.RowSizeMode != SizeMode.Default) ||
                                  (!(element.Control is UIListControlSettings) &&
                                   (!(element.Control is UIStringControlSettings) ||
                                    !((UIStringControlSettings)element.Control).IsMultiline ||
                                    ((UIStringControlSettings)element.Control).MinimumLineCount <= 15));
             }
-            if (element.Layout != null && element.Layout.RowSizeMode == SizeMode.Pixel)
+            if (element.Layout != null && element.Layout.RowSizeMode == SizeMode.Absolute)
             {
                 // A pixel height of 1 or less is stored as 0.
                 model.Height = element.Layout.RowSize > 1 ? element.Layout.RowSize : 0;
             }
             FillCommonProperties(model, element);
-            // A Read control keeps its label in metadata, because the grid creates no separate
+            // A Boolean control keeps its label in metadata, because the grid creates no separate
             // label for it.
-            if (element.Control.Kind == UIControlKind.Read)
+            if (element.Control.Kind == UIControlKind.Boolean)
             {
                 model.SetMetadata("Label", element.Label);
             }
@@ -511,7 +512,7 @@ namespace ELMEVEX.UI.Design
             {
                 var result = new UIGridLayoutModel();
                 result.RowDefinitions.Add(new UIGridLayoutModel.RowDefinition(GridUnitType.Auto));
-                result.ColumnDefinitions.Add(new UIGridLayoutModel.ColumnDefinition(GridUnitType.Star));
+                result.ColumnDefinitions.Add(new UIGridLayoutModel.ColumnDefinition(GridUnitType.Fill));
                 result.Children.Add(new UIGridLayoutModel.Child(model, 0, 0));
                 foreach (var item in element.Control.CustomCommands)
                 {

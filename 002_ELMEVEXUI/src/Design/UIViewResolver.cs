@@ -365,7 +365,7 @@ namespace ELMEVEX.UI.Design
 
         public virtual object VisitGridLayoutModel(IUIViewBuilder context, UIGridLayoutModel model)
         {
-            // A single row with an Auto first column followed only by Star columns becomes a
+            // A single row with an Auto first column followed only by Fill columns becomes a
             // panel: the first child fills, and the rest are placed right-to-left at the right
             // edge. This assumes Children[0] is the first column's child and that there is at
             // least one child.
@@ -374,7 +374,7 @@ namespace ELMEVEX.UI.Design
                 var firstColumnDefinition = model.ColumnDefinitions[0];
 
                 if (firstColumnDefinition.Width.UnitType == GridUnitType.Auto &&
-                    model.ColumnDefinitions.Skip(1).All(x => x.Width.UnitType == GridUnitType.Star))
+                    model.ColumnDefinitions.Skip(1).All(x => x.Width.UnitType == GridUnitType.Fill))
                 {
                     Panel panel = new Panel();
                     context.RegisterControl(panel);
@@ -974,6 +974,7 @@ namespace ELMEVEX.UI.Design
                 : ControlDataTemplate.CreateNumericControl();
 
             context.RegisterControl(control);
+            control.AllowNull = settings.AllowNull;
 
             // Bound property wins, then a fixed value; the defaults are a range of 0 to 100. A
             // value that cannot become a decimal takes the helper's default.
@@ -1051,12 +1052,12 @@ namespace ELMEVEX.UI.Design
                 // limits.
                 control.Maximum = TimeSpan.FromDays(1) - TimeSpan.FromTicks(1);
             }
-            else if (settings.TimeSpanType == UITimeSpanType.Duration)
+            else if (settings.TimeSpanType == UITimeSpanType.Positive)
             {
                 control.Minimum = TimeSpan.Zero;
                 control.Maximum = TimeSpan.FromDays(50 * 365);
             }
-            else if (settings.TimeSpanType == UITimeSpanType.TimeSpan)
+            else if (settings.TimeSpanType == UITimeSpanType.PositiveOrNegative)
             {
                 control.Minimum = TimeSpan.FromDays(-50 * 365);
                 control.Maximum = TimeSpan.FromDays(50 * 365);
@@ -1131,7 +1132,7 @@ namespace ELMEVEX.UI.Design
 
             switch (settings.StringType)
             {
-                case UIStringType.Text:
+                case UIStringType.None:
                 case UIStringType.Password:
                 {
                     control = ControlDataTemplate.CreateTextEditControl();
@@ -1145,17 +1146,17 @@ namespace ELMEVEX.UI.Design
 
                     break;
                 }
-                case UIStringType.MultiLineText:
-                case UIStringType.MultiLineCode:
+                case UIStringType.Multiline:
+                case UIStringType.Code:
                 {
-                    ITextAreaEditControl textAreaEditControl = settings.StringType == UIStringType.MultiLineText
+                    ITextAreaEditControl textAreaEditControl = settings.StringType == UIStringType.Multiline
                         ? ControlDataTemplate.CreateTextAreaEditControl()
                         : (ITextAreaEditControl)ControlDataTemplate.CreateCodeAreaEditControl();
                     context.RegisterControl(textAreaEditControl);
 
                     control = textAreaEditControl;
 
-                    if (settings.StringType == UIStringType.MultiLineCode)
+                    if (settings.StringType == UIStringType.Code)
                     {
                         ((ICodeAreaEditControl)textAreaEditControl).CodeSyntax = settings.CodeSyntax;
                     }
@@ -1183,27 +1184,27 @@ namespace ELMEVEX.UI.Design
             var control = ControlDataTemplate.CreateStaticControl();
             context.RegisterControl(control);
 
-            if (settings.StaticType == UIStaticType.Single)
+            if (settings.StaticType == UIStaticType.Value)
             {
                 control.AutoSize = false;
                 control.ShowBorder = true;
             }
-            else if (settings.StaticType == UIStaticType.Multiline)
+            else if (settings.StaticType == UIStaticType.Description)
             {
                 control.AutoSize = false;
                 control.ShowBorder = true;
-                control.VerticalAlignment = VerticalAlignment.Centered;
-                control.HorizontalAlignment = HorizontalAlignment.MakeJustified;
+                control.VerticalAlignment = VerticalAlignment.Middle;
+                control.HorizontalAlignment = HorizontalAlignment.Near;
             }
-            else if (settings.StaticType == UIStaticType.Flowing)
+            else if (settings.StaticType == UIStaticType.Title)
             {
                 control.ShowBorder = false;
                 control.AutoSize = true;
-                control.VerticalAlignment = VerticalAlignment.Centered;
+                control.VerticalAlignment = VerticalAlignment.Middle;
             }
 
             // An explicit horizontal alignment overrides the one chosen for the static type.
-            if (settings.HorizontalAlignment != HorizontalAlignment.Auto)
+            if (settings.HorizontalAlignment != HorizontalAlignment.Default)
             {
                 control.HorizontalAlignment = settings.HorizontalAlignment;
             }
@@ -1316,7 +1317,7 @@ namespace ELMEVEX.UI.Design
 
             if (gridControl != null)
             {
-                gridControl.MainView.SelectMode = settings.SelectMode;
+                gridControl.MainView.SelectMode = (GridControlSelectMode)settings.SelectMode;
             }
 
             if (treeControl != null)
@@ -1482,7 +1483,7 @@ namespace ELMEVEX.UI.Design
 
             Control viewControl = null;
 
-            if (settings.ViewType == UIListViewType.DynamicView)
+            if (settings.ViewType == UIListViewType.ListWithDetails)
             {
                 var dv = new DynamicView();
                 context.RegisterControl(dv);

@@ -2,14 +2,12 @@ using System;
 using System.Windows.Forms;
 using System.Linq;
 using ELMEVEX.UI.Design.Views;
-using ELMEVEX.UI.Operations;
 using ELMEVEX.UI.Forms.Helpers;
 using ELMEVEX.UI.Forms.Controls;
 using ELMEVEX.UI.Design;
 using ELMEVEX.Data;
 using ELMEVEX.ComponentModel;
 using ELMEVEX.UI.Design.Models;
-using ELMEVEX.UI.Drawing;
 using ELMEVEX.UI.Desktop.Controls.Views;
 using ELMEVEX.UI.Desktop.Controls;
 

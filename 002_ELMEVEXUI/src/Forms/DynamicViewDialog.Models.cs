@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using ELMEVEX.UI.Attributes;
 using System.Collections.Generic;
 using System.Linq;
-using ELMEVEX.UI.Operations;
 
 namespace ELMEVEX.UI.Forms
 {

@@ -2,9 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using ELMEVEX.UI.Forms.Controls;
-using ELMEVEX.UI.Styles;
-using ELMEVEX.UI.Views;
-using ELMEVEX.UI.Drawing;
 using ELMEVEX.Drawing;
 using System.Drawing;
 

@@ -162,9 +162,9 @@ namespace ELMEVEX.UI.Forms
             }
         }
 
-        public WindowState WindowState
+        public Desktop.WindowState WindowState
         {
-            get { return (WindowState)this.Form.WindowState; }
+            get { return (Desktop.WindowState)this.Form.WindowState; }
             set { this.Form.WindowState = (FormWindowState)value; }
         }
 

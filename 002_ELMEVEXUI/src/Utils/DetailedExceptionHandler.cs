@@ -170,7 +170,7 @@ namespace ELMEVEX.UI.Utils {
             }
 
             [UIGroup("GeneralGroup")]
-            [UILayout(0, 0, ColumnSizeMode = SizeMode.Auto)]
+            [UILayout(0, 0, ColumnSizeMode = SizeMode.Default)]
             [UIEditorSetting("RequiredSize", 54)]
             [UIEditorSetting("ShowBorder", false)]
             [UILabel(Show = false)]
@@ -188,7 +188,7 @@ namespace ELMEVEX.UI.Utils {
             [UIGroup("GeneralErrorGroup")]
             [UILayout(2, ColumnSpan = 2, RowSizeMode = SizeMode.Fill)]
             [UILabel(Show = false)]
-            [UIString(UIStringType.MultiLine, MinimumLineCount = 20)]
+            [UIString(UIStringType.Multiline, MinimumLineCount = 20)]
             public string Message {
                 get { return _message ?? (_message = GetMessageString()); }
             }
@@ -196,7 +196,7 @@ namespace ELMEVEX.UI.Utils {
             [UIGroup("StackTraceGroup")]
             [UILayout(0, RowSizeMode = SizeMode.Fill)]
             [UILabel(Show = false)]
-            [UIString(UIStringType.MultiLine, MinimumLineCount = 20)]
+            [UIString(UIStringType.Multiline, MinimumLineCount = 20)]
             public string StackTrace {
                 get { return _stackTrace ?? (_stackTrace = GetStackTraceString()); }
             }
@@ -204,7 +204,7 @@ namespace ELMEVEX.UI.Utils {
             [UIGroup("SystemInformationGroup")]
             [UILayout(0, RowSizeMode = SizeMode.Fill)]
             [UILabel(Show = false)]
-            [UIString(UIStringType.MultiLine, MinimumLineCount = 20)]
+            [UIString(UIStringType.Multiline, MinimumLineCount = 20)]
             public string SystemInformation {
                 // Built once on first read, because it involves network lookups. Copy and save do
                 // not use this cache.

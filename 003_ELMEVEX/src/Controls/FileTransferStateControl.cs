@@ -67,7 +67,7 @@ namespace ELMEVEX.Controls
                 m_timer.Enabled = true;
                 B_ProcessAbort.Visible = value.AllowCancel;
                 L_FileName.Text = (value.Mode == FileTransferMode.Upload ? "Wysyłanie pliku: " : "Pobieranie pliku: ") + value.FileName;
-                L_SizeInfo.Text = value.TransferInfo;
+                L_SizeInfo.Text = value.SizeInfo;
                 // A Size of -1 means the length is unknown. The bar goes to marquee and the timer
                 // skips progress updates.
                 PB_Progress.Style = value.Size != -1 ? ProgressBarStyle.Continuous : ProgressBarStyle.Marquee;

@@ -140,6 +140,7 @@ namespace ELMEVEX.Forms
                     try
                     {
                         doWork(bwe, args);
+                        bwe.Cancel = args.Cancel;
                     }
                     finally
                     {

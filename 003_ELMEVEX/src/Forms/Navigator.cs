@@ -1268,8 +1268,8 @@ namespace ELMEVEX.Forms
         #region ProcessCapture
         private ProgressState CurrentProcess
         {
-            get { lock (m_locker) return _currentProcess; }
-            set { lock (m_locker) _currentProcess = value; }
+            get { lock (m_locker) return _currentProgress; }
+            set { lock (m_locker) _currentProgress = value; }
         }
 
         private bool IsProcessActive { get { return CurrentProcess != null; } }
@@ -1382,7 +1382,7 @@ namespace ELMEVEX.Forms
             if (IsHandleCreated)
                 Invoke(new Action(() =>
                 {
-                    var logMsg = log as LoggerUserMessage;
+                    var logMsg = (log is LogPoint ? ((LogPoint)log).Log : log) as LoggerUserMessage;
 
                     if (logMsg == null)
                         return;

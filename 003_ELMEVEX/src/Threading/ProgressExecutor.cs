@@ -293,6 +293,7 @@ namespace ELMEVEX.Threading
 				using (m_ps)
 				{
 					ExecuteInner(m_ps);
+					dwe.Cancel = m_ps.CancellationPending;
 				}
 			},true, delegate(object s, SmartRunWorkerCompletedEventArgs<object> bwe)
 			{

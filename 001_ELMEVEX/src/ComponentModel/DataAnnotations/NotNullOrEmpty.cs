@@ -18,7 +18,7 @@ namespace ELMEVEX.ComponentModel.DataAnnotations
 
         public override bool IsValid(object value)
         {
-            if (value == null || string.IsNullOrEmpty(value as string))
+            if (value == null || string.Empty.Equals(value))
             {
                 ErrorMessageResourceType = typeof(ExceptionNames);
                 ErrorMessageResourceName = Property.Name(() => ExceptionNames.ValueRequiredException);
@@ -40,7 +40,7 @@ namespace ELMEVEX.ComponentModel.DataAnnotations
         {
             if (FormatArguments != null)
             {
-                return string.Format(name, FormatArguments);
+                return string.Format(ErrorMessageString, FormatArguments);
             }
 
             return base.FormatErrorMessage(name);

@@ -1,4 +1,4 @@
-using ELMEVEX.UI.Inputs;
+using System.Windows.Forms;
 
 namespace ELMEVEX.UI.Design.Models
 {
@@ -23,6 +23,6 @@ namespace ELMEVEX.UI.Design.Models
         /// <summary>
         /// Command keyboard shortcut.
         /// </summary>
-        public KeyShortcut Shortcut { get; set; }
+        public Keys Shortcut { get; set; }
     }
 }

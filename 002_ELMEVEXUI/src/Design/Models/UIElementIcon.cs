@@ -1,4 +1,3 @@
-using ELMEVEX.Security.Cryptography;
 using ELMEVEX.Utils;
 
 namespace ELMEVEX.UI.Design.Models

@@ -71,7 +71,7 @@ namespace ELMEVEX.UI.Design.Models {
             get { return _rowSpan; }
             set {
 
-                Utils.Guard.ArgumentPositive(value, nameof(value));
+                ELMEVEX.Utils.Guard.ArgumentPositive(value, nameof(value));
 
                 _rowSpan = value;
             }
@@ -85,7 +85,7 @@ namespace ELMEVEX.UI.Design.Models {
             get { return _rowSize; }
             set {
 
-                Utils.Guard.ArgumentPositive(value, nameof(value));
+                ELMEVEX.Utils.Guard.ArgumentPositive(value, nameof(value));
 
                 _rowSize = value;
             }
@@ -109,7 +109,7 @@ namespace ELMEVEX.UI.Design.Models {
             get { return _columnSpan; }
             set {
 
-                Utils.Guard.ArgumentPositive(value, nameof(value));
+                ELMEVEX.Utils.Guard.ArgumentPositive(value, nameof(value));
 
                 _columnSpan = value;
             }
@@ -119,7 +119,7 @@ namespace ELMEVEX.UI.Design.Models {
             get { return _columnSize; }
             set {
 
-                Utils.Guard.ArgumentPositive(value, nameof(value));
+                ELMEVEX.Utils.Guard.ArgumentPositive(value, nameof(value));
 
                 _columnSize = value;
             }

@@ -4,7 +4,6 @@ using ELMEVEX.UI.Commands;
 using ELMEVEX.UI.Design.Models.Controls;
 using ELMEVEX.UI.Desktop.Controls.Editors;
 using ELMEVEX.UI.Desktop.Controls.Grids;
-using ELMEVEX.UI.Layout;
 
 namespace ELMEVEX.UI.Design.Models {
     /// <summary>

@@ -7,12 +7,10 @@ using System.Linq;
 using System.Reflection;
 
 using ELMEVEX.ComponentModel;
-using ELMEVEX.Extensions;
 using ELMEVEX.Reflection;
 using ELMEVEX.UI.Attributes;
 using ELMEVEX.UI.Attributes.Features;
 using ELMEVEX.Utils;
-using ELMEVEX.Collections.Extensions;
 
 namespace ELMEVEX.UI.Design.Models
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Windows;
 using ELMEVEX.ComponentModel;
 using ELMEVEX.UI.Attributes;
-using ELMEVEX.UI.Attributes.Layout;
 using ELMEVEX.UI.Attributes.Features;
 using ELMEVEX.Utils;
 

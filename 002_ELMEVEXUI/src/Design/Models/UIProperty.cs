@@ -4,9 +4,7 @@ using System.Diagnostics;
 using ELMEVEX.ComponentModel;
 using ELMEVEX.Globalization;
 using ELMEVEX.UI.Attributes;
-using ELMEVEX.UI.Attributes.Layout;
 using ELMEVEX.UI.Design.Models.Controls;
-using ELMEVEX.UI.Processors;
 using ELMEVEX.Utils;
 
 namespace ELMEVEX.UI.Design.Models

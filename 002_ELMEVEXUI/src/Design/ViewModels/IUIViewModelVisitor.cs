@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ELMEVEX.UI.Design.ViewModels.Layout;
 using ELMEVEX.UI.Design.Views;
-using ELMEVEX.UI.Layout;
 
 namespace ELMEVEX.UI.Design.ViewModels {
     /// <summary>

@@ -1,6 +1,5 @@
 using ELMEVEX.UI.Design.Models;
 using ELMEVEX.UI.Design.Views;
-using ELMEVEX.UI.Reporting;
 using ELMEVEX.Utils;
 
 namespace ELMEVEX.UI.Design.ViewModels

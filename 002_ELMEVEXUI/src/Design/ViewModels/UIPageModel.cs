@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ELMEVEX.UI.Design.Models;
 using ELMEVEX.UI.Design.Views;
-using ELMEVEX.UI.Reporting;
 using ELMEVEX.Utils;
 
 namespace ELMEVEX.UI.Design.ViewModels

@@ -28,6 +28,6 @@ namespace ELMEVEX.UI.Design.ViewModels
         /// <summary>
         /// Gets or sets focused member.
         /// </summary>
-        public IDataMemberDescriptor FocusedMember { get; set; }
+        public DataBindingMember FocusedMember { get; set; }
     }
 }

@@ -2,7 +2,6 @@ using ELMEVEX.UI.Design.Models;
 using ELMEVEX.UI.Desktop.Controls;
 using System.Collections.Generic;
 using ELMEVEX.UI.Design.ViewModels.Layout;
-using ELMEVEX.UI.Desktop.Validations;
 using ELMEVEX.UI.Desktop.Controls.Common;
 
 namespace ELMEVEX.UI.Design.Views {

@@ -186,8 +186,8 @@ namespace ELMEVEX.UI.Design.Views
 				var binding = new UIViewDataBinding(
 					rootControl: rootControl,
 					control: control,
-					viewModelMember: string.IsNullOrEmpty(dataMember) ? DataBindingMember.CreateToString() : View.ModelDescriptor.GetProperty(dataMember).BindingDescriptor,
-					controlMember: DataBindingMember.Create(control, controlPropertyName),
+					sourceMember: string.IsNullOrEmpty(dataMember) ? DataBindingMember.CreateToString() : View.ModelDescriptor.GetProperty(dataMember).BindingDescriptor,
+					targetMember: DataBindingMember.Create(control, controlPropertyName),
 					relatedProperty: relatedProperty,
 					hasAffectOnControl: hasAffectOnControl,
 					oneWayBinding: oneWayBinding

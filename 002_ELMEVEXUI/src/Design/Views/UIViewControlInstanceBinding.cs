@@ -9,9 +9,9 @@ namespace ELMEVEX.UI.Design.Views
     public class UIViewControlInstanceBinding
     {
         public object ControlInstance { get; }
-        public IDataMemberDescriptor ModelProperty { get; }
+        public DataBindingMember ModelProperty { get; }
 
-        public UIViewControlInstanceBinding(object controlInstance, IDataMemberDescriptor modelProperty)
+        public UIViewControlInstanceBinding(object controlInstance, DataBindingMember modelProperty)
         {
             ControlInstance = controlInstance;
             ModelProperty = modelProperty;

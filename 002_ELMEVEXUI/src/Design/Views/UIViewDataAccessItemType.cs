@@ -1,4 +1,3 @@
-using ELMEVEX.Prints;
 using ELMEVEX.UI.Commands;
 using ELMEVEX.UI.Design.Models;
 using ELMEVEX.UI.Desktop.Controls.Common;

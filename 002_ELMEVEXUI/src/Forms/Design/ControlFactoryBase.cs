@@ -7,7 +7,7 @@ using ELMEVEX.Threading;
 using ELMEVEX.UI.ComponentModel;
 using ELMEVEX.UI.Design;
 using ELMEVEX.UI.Design.Models;
-using ELMEVEX.UI.Design.Providers;
+using ELMEVEX.Reflection;
 using ELMEVEX.UI.Desktop;
 using ELMEVEX.UI.Desktop.Controls;
 using ELMEVEX.UI.Desktop.Controls.Charts;
@@ -23,7 +23,6 @@ using ELMEVEX.UI.Desktop.Controls.Views;
 using ELMEVEX.UI.Desktop.Controls.Widgets;
 using ELMEVEX.UI.Desktop.Screens;
 using ELMEVEX.UI.Forms.Design;
-using ELMEVEX.UI.ViewModels;
 using ELMEVEX.Utils;
 using IRecentViewControl = ELMEVEX.UI.Desktop.Controls.Ribbon.IRecentViewControl;
 
@@ -435,7 +434,7 @@ namespace ELMEVEX.UI.Forms.Design
             var type = dataSource.GetType();
             // The property is looked up on the runtime type of the data source, so members of
             // derived types are found.
-            var property = TypeUtils.GetProperty(type, propertyName, true, false);
+            var property = Property.Get(type, propertyName, false, false);
 
             return CreateControl(property.PropertyType, dataSource, propertyName);
         }

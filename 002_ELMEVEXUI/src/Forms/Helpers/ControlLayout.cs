@@ -47,17 +47,17 @@ namespace ELMEVEX.UI.Forms.Helpers {
         };
       }
       set {
-        // Expanding on one axis docks to the edge named by the other axis' alignment: Begin gives
-        // Top or Left, End gives Bottom or Right. Any other alignment falls back to Fill.
+        // Expanding on one axis docks to the edge named by the other axis' alignment: Near gives
+        // Top or Left, Far gives Bottom or Right. Any other alignment falls back to Fill.
         if (value.HorizontalExpands && value.VerticalExpands) {
           this.Control.Dock = DockStyle.Fill;
           return;
         }
         if (value.HorizontalExpands) {
-          if (value.VerticalAlignment == LayoutAlignment.Begin) {
+          if (value.VerticalAlignment == LayoutAlignment.Near) {
             this.Control.Dock = DockStyle.Top;
             return;
-          } else if (value.VerticalAlignment == LayoutAlignment.End) {
+          } else if (value.VerticalAlignment == LayoutAlignment.Far) {
             this.Control.Dock = DockStyle.Bottom;
             return;
           }
@@ -65,10 +65,10 @@ namespace ELMEVEX.UI.Forms.Helpers {
           return;
         }
         if (value.VerticalExpands) {
-          if (value.HorizontalAlignment == LayoutAlignment.Begin) {
+          if (value.HorizontalAlignment == LayoutAlignment.Near) {
             this.Control.Dock = DockStyle.Left;
             return;
-          } else if (value.HorizontalAlignment == LayoutAlignment.End) {
+          } else if (value.HorizontalAlignment == LayoutAlignment.Far) {
             this.Control.Dock = DockStyle.Right;
             return;
           }

@@ -30,6 +30,18 @@ namespace ELMEVEX.UI.Forms.Helpers
         }
 
         /// <summary>
+        /// Follows the active controls down from the container; returns the innermost one, or null
+        /// when nothing inside has focus.
+        /// </summary>
+        public static Control FindFocusedControl(this ContainerControl container)
+        {
+            Control control = container.ActiveControl;
+            while (control is ContainerControl && ((ContainerControl)control).ActiveControl != null)
+                control = ((ContainerControl)control).ActiveControl;
+            return control;
+        }
+
+        /// <summary>
         /// Uses a public ReadOnly property found by reflection when one can be read and written;
         /// otherwise it falls back to disabling the control.
         /// </summary>

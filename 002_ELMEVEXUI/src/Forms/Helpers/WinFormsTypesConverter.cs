@@ -10,7 +10,7 @@ namespace ELMEVEX.UI.Forms.Helpers
     /// </summary>
     public static class WinFormsTypesConverter
     {
-        public static Thickness ConvertPaddingToThickness(System.Windows.Forms.Padding padding)
+        public static Thickness ConvertPaddingToThickness(this System.Windows.Forms.Padding padding)
         {
             return new Thickness(padding.Left, padding.Top, padding.Right, padding.Bottom);
         }
@@ -19,7 +19,7 @@ namespace ELMEVEX.UI.Forms.Helpers
         /// Padding cannot hold negative values, so each side is clamped to zero and the fraction
         /// dropped by the cast; a Thickness of -2.7 on the left becomes 0, and 3.9 becomes 3.
         /// </summary>
-        public static System.Windows.Forms.Padding ConvertThicknessToPadding(Thickness thickness)
+        public static System.Windows.Forms.Padding ConvertThicknessToPadding(this Thickness thickness)
         {
             return new System.Windows.Forms.Padding(
                 (int)Math.Max(0.0, thickness.Left),
@@ -29,11 +29,11 @@ namespace ELMEVEX.UI.Forms.Helpers
         }
 
         /// <summary>
-        /// Anchors encode Start as the near edge, End as the far edge and Stretch as both; Center
+        /// Anchors encode Near as the near edge, Far as the far edge and Stretch as both; Center
         /// and any other value add no edge on that axis, so Center with Center yields
         /// AnchorStyles.None.
         /// </summary>
-        public static System.Windows.Forms.AnchorStyles ToAnchorStyles(LayoutAlignment horizontal, LayoutAlignment vertical)
+        public static System.Windows.Forms.AnchorStyles ToAnchorStyles(this LayoutAlignment horizontal, LayoutAlignment vertical)
         {
             System.Windows.Forms.AnchorStyles anchor = System.Windows.Forms.AnchorStyles.None;
 
@@ -41,10 +41,10 @@ namespace ELMEVEX.UI.Forms.Helpers
             // edges never overwrite the vertical ones.
             switch (vertical)
             {
-                case LayoutAlignment.Start:
+                case LayoutAlignment.Near:
                     anchor = System.Windows.Forms.AnchorStyles.Top;
                     break;
-                case LayoutAlignment.End:
+                case LayoutAlignment.Far:
                     anchor = System.Windows.Forms.AnchorStyles.Bottom;
                     break;
                 case LayoutAlignment.Stretch:
@@ -54,10 +54,10 @@ namespace ELMEVEX.UI.Forms.Helpers
 
             switch (horizontal)
             {
-                case LayoutAlignment.Start:
+                case LayoutAlignment.Near:
                     anchor |= System.Windows.Forms.AnchorStyles.Left;
                     break;
-                case LayoutAlignment.End:
+                case LayoutAlignment.Far:
                     anchor |= System.Windows.Forms.AnchorStyles.Right;
                     break;
                 case LayoutAlignment.Stretch:
@@ -69,46 +69,46 @@ namespace ELMEVEX.UI.Forms.Helpers
         }
 
         /// <summary>
-        /// Inverse of ToAnchorStyles for the horizontal axis: Left only gives Start, Left and Right
-        /// gives Stretch, Right only gives End, and neither gives Center.
+        /// Inverse of ToAnchorStyles for the horizontal axis: Left only gives Near, Left and Right
+        /// gives Stretch, Right only gives Far, and neither gives Center.
         /// </summary>
-        public static LayoutAlignment ToHorizontaLayoutAlignment(System.Windows.Forms.AnchorStyles anchor)
+        public static LayoutAlignment ToHorizontaLayoutAlignment(this System.Windows.Forms.AnchorStyles anchor)
         {
             if ((anchor & System.Windows.Forms.AnchorStyles.Left) == System.Windows.Forms.AnchorStyles.Left)
             {
                 return ((anchor & System.Windows.Forms.AnchorStyles.Right) != System.Windows.Forms.AnchorStyles.Right) ?
-                    LayoutAlignment.Start :
+                    LayoutAlignment.Near :
                     LayoutAlignment.Stretch;
             }
             else
             {
                 return ((anchor & System.Windows.Forms.AnchorStyles.Right) != System.Windows.Forms.AnchorStyles.Right) ?
                     LayoutAlignment.Center :
-                    LayoutAlignment.End;
+                    LayoutAlignment.Far;
             }
         }
 
         /// <summary>
         /// Same mapping as the horizontal case, using Top and Bottom.
         /// </summary>
-        public static LayoutAlignment ToVerticalLayoutAlignment(System.Windows.Forms.AnchorStyles anchor)
+        public static LayoutAlignment ToVerticalLayoutAlignment(this System.Windows.Forms.AnchorStyles anchor)
         {
             if ((anchor & System.Windows.Forms.AnchorStyles.Top) == System.Windows.Forms.AnchorStyles.Top)
             {
                 return ((anchor & System.Windows.Forms.AnchorStyles.Bottom) != System.Windows.Forms.AnchorStyles.Bottom) ?
-                    LayoutAlignment.Start :
+                    LayoutAlignment.Near :
                     LayoutAlignment.Stretch;
             }
             else
             {
                 return ((anchor & System.Windows.Forms.AnchorStyles.Bottom) != System.Windows.Forms.AnchorStyles.Bottom) ?
                     LayoutAlignment.Center :
-                    LayoutAlignment.End;
+                    LayoutAlignment.Far;
             }
         }
 
         /// <summary>
-        /// Stretch has no ContentAlignment counterpart and is mapped to the left column; an unknown
+        /// Default has no ContentAlignment counterpart and is mapped to the left column; an unknown
         /// vertical value falls back to the top row, while an unknown horizontal value throws.
         /// </summary>
         public static ContentAlignment ToContentAlignment(HorizontalAlignment horizontal, VerticalAlignment vertical)
@@ -119,25 +119,25 @@ namespace ELMEVEX.UI.Forms.Helpers
                 default:
                     switch (horizontal)
                     {
-                        case HorizontalAlignment.Left:
-                        case HorizontalAlignment.Stretch:
+                        case HorizontalAlignment.Near:
+                        case HorizontalAlignment.Default:
                             return ContentAlignment.TopLeft;
                         case HorizontalAlignment.Center:
                             return ContentAlignment.TopCenter;
-                        case HorizontalAlignment.Right:
+                        case HorizontalAlignment.Far:
                             return ContentAlignment.TopRight;
                         default:
                             throw new ArgumentOutOfRangeException(nameof(horizontal), horizontal, null);
                     }
-                case VerticalAlignment.Center:
+                case VerticalAlignment.Middle:
                     switch (horizontal)
                     {
-                        case HorizontalAlignment.Left:
-                        case HorizontalAlignment.Stretch:
+                        case HorizontalAlignment.Near:
+                        case HorizontalAlignment.Default:
                             return ContentAlignment.MiddleLeft;
                         case HorizontalAlignment.Center:
                             return ContentAlignment.MiddleCenter;
-                        case HorizontalAlignment.Right:
+                        case HorizontalAlignment.Far:
                             return ContentAlignment.MiddleRight;
                         default:
                             throw new ArgumentOutOfRangeException(nameof(horizontal), horizontal, null);
@@ -145,12 +145,12 @@ namespace ELMEVEX.UI.Forms.Helpers
                 case VerticalAlignment.Bottom:
                     switch (horizontal)
                     {
-                        case HorizontalAlignment.Left:
-                        case HorizontalAlignment.Stretch:
+                        case HorizontalAlignment.Near:
+                        case HorizontalAlignment.Default:
                             return ContentAlignment.BottomLeft;
                         case HorizontalAlignment.Center:
                             return ContentAlignment.BottomCenter;
-                        case HorizontalAlignment.Right:
+                        case HorizontalAlignment.Far:
                             return ContentAlignment.BottomRight;
                         default:
                             throw new ArgumentOutOfRangeException(nameof(horizontal), horizontal, null);
@@ -166,9 +166,9 @@ namespace ELMEVEX.UI.Forms.Helpers
         public static HorizontalAlignment ToHorizontalAlignment(ContentAlignment alignment)
         {
             if ((alignment & (ContentAlignment.BottomLeft | ContentAlignment.MiddleLeft | ContentAlignment.TopLeft)) != 0)
-                return HorizontalAlignment.Left;
+                return HorizontalAlignment.Near;
             if ((alignment & (ContentAlignment.BottomRight | ContentAlignment.MiddleRight | ContentAlignment.TopRight)) != 0)
-                return HorizontalAlignment.Right;
+                return HorizontalAlignment.Far;
             return HorizontalAlignment.Center;
         }
 
@@ -180,7 +180,7 @@ namespace ELMEVEX.UI.Forms.Helpers
             if ((alignment & (ContentAlignment.TopCenter | ContentAlignment.TopLeft | ContentAlignment.TopRight)) != 0)
                 return VerticalAlignment.Top;
             if ((alignment & (ContentAlignment.MiddleCenter | ContentAlignment.MiddleLeft | ContentAlignment.MiddleRight)) != 0)
-                return VerticalAlignment.Center;
+                return VerticalAlignment.Middle;
             return VerticalAlignment.Bottom;
         }
 
@@ -188,7 +188,7 @@ namespace ELMEVEX.UI.Forms.Helpers
         /// Treats the collection as holding a single content control; returns the first child, or
         /// null when it is empty.
         /// </summary>
-        public static object GetContentFormControlCollection(System.Windows.Forms.Control.ControlCollection collection)
+        public static object GetContentFormControlCollection(this System.Windows.Forms.Control.ControlCollection collection)
         {
             return collection.Count > 0 ?
                  collection[0] :
@@ -200,7 +200,7 @@ namespace ELMEVEX.UI.Forms.Helpers
         /// exactly this content. Content that is not a Control clears the collection and adds
         /// nothing.
         /// </summary>
-        public static void SetContentFormControlCollection(System.Windows.Forms.Control.ControlCollection collection, object content)
+        public static void SetContentFormControlCollection(this System.Windows.Forms.Control.ControlCollection collection, object content)
         {
             if (content == null ||
                  collection.Count > 1 ||

@@ -5,10 +5,6 @@ using ELMEVEX.UI.Desktop;
 using System.Threading;
 using ELMEVEX.UI.Forms.Design;
 using ELMEVEX.Threading;
-using ELMEVEX.UI.UserMessages;
-using ELMEVEX.UI.Messaging;
-using ELMEVEX.UI.Forms.Messaging;
-using ELMEVEX.UI.Desktop.Ribbon;
 using ELMEVEX.UI.Desktop.Controls;
 using ELMEVEX.UI.Desktop.Controls.Widgets;
 using ELMEVEX.UI.Desktop.Screens;
@@ -157,7 +153,7 @@ namespace ELMEVEX.UI.Forms.Screens
 		{
 			base.ShowDialog();
 			// True with no plan or a completed plan; a cancelled or failed plan gives false.
-			return this.Plan == null || this.Plan.Status == ExecutionStatus.Completed;
+			return this.Plan == null || this.Plan.Status == ExecutionStatus.Success;
 		}
 
 		/// <summary>

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using ELMEVEX.UI.Desktop.Windows;
 using ELMEVEX.UI.Forms.Helpers;
 
 namespace ELMEVEX.UI.Forms.Windows

@@ -9,7 +9,6 @@ using ELMEVEX.UI.Design.Views;
 using ELMEVEX.UI.Desktop;
 using ELMEVEX.UI.Forms.Design;
 using System.Drawing;
-using ELMEVEX.UI.UserMessages;
 
 namespace ELMEVEX.UI.Forms.Windows
 {
@@ -69,7 +68,7 @@ namespace ELMEVEX.UI.Forms.Windows
 						{
 							// Layout minimums are raised to at least 200x100; e.g. MinWidth 150,
 							// MinHeight 300 gives 200x300.
-							var minSize = new Size(Math.Max(200, uiAtt.MinWidth), Math.Max(100, uiAtt.MinHeight));
+							var minSize = new Size(Math.Max(200, (int)uiAtt.MinWidth), Math.Max(100, (int)uiAtt.MinHeight));
 							this.Form.MinimumSize = minSize;
 							// The window shrinks to the new minimum only when it is larger in both
 							// dimensions.
@@ -183,14 +182,14 @@ namespace ELMEVEX.UI.Forms.Windows
 			if((this.Model is IObjectVersion) ? (((IObjectVersion)this.Model).Version != m_acceptedVersion) : !Object.Equals(this.Model, m_acceptedModel))
 			{
 				var dlgRes = MessageBox.Show(ELMEVEX.Core.Resources.Questions.NeedSaveOnDataChange, ELMEVEX.Core.Resources.Names.Warning, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
-				if(dlgRes == DialogResult.Cancel)
+				if(dlgRes == System.Windows.Forms.DialogResult.Cancel)
 				{
 					// Tells View_Closing that the close was refused.
 					m_dialogCloseCancel = true;
 					e.Cancel = true;
 					return;
 				}
-				else if(dlgRes == DialogResult.Yes)
+				else if(dlgRes == System.Windows.Forms.DialogResult.Yes)
 				{
 					// Yes applies first and keeps the window open if applying fails; No closes
 					// without saving.

@@ -115,8 +115,9 @@ public static class TransformHelper
     public static IOrientationTransform GetTransform(Orientation orientation)
     {
         // Each call returns a new instance, not the shared Standard or SwitchXY fields. Any
-        // orientation other than ToLeft gets the identity transform.
-        if (orientation is Orientation.ToLeft)
+        // orientation other than Horizontal gets the identity transform: the scroll bar geometry is
+        // worked out for a vertical strip, so a horizontal strip swaps its axes.
+        if (orientation is Orientation.Horizontal)
             return new OrientationToLeft();
         return new OrientationNormal();
     }

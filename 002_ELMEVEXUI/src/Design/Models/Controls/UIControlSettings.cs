@@ -5,7 +5,6 @@ using ELMEVEX.UI.Commands;
 using ELMEVEX.UI.Design.Models;
 using ELMEVEX.UI.Desktop.Controls.Editors;
 using ELMEVEX.UI.Desktop.Controls.Grids;
-using ELMEVEX.UI.Layout;
 using ELMEVEX.Utils;
 
 namespace ELMEVEX.UI.Design.Models.Controls {
@@ -25,7 +24,9 @@ namespace ELMEVEX.UI.Design.Models.Controls {
         List,
         View,
         Custom,
-        Button
+        Button,
+        Map,
+        Web
     }
 
     public class UIButtonControlSettings : UIControlSettings {
@@ -212,7 +213,7 @@ namespace ELMEVEX.UI.Design.Models.Controls {
 
         public bool ShowDetails { get; set; } = true;
 
-        public UIListViewType ViewType { get; set; } = UIListViewType.MainViewOnly;
+        public UIListViewType ViewType { get; set; } = UIListViewType.List;
 
         public UIListSelectMode SelectMode { get; set; } = UIListSelectMode.ManyRecords;
 
@@ -339,7 +340,7 @@ namespace ELMEVEX.UI.Design.Models.Controls {
             get { return _maximumLength; }
             set {
 
-                Utils.Guard.ArgumentPositive(value, nameof(value));
+                ELMEVEX.Utils.Guard.ArgumentPositive(value, nameof(value));
 
                 _maximumLength = value;
             }
@@ -353,7 +354,7 @@ namespace ELMEVEX.UI.Design.Models.Controls {
             get { return _minimumLineCount; }
             set {
 
-                Utils.Guard.ArgumentPositive(value, nameof(value));
+                ELMEVEX.Utils.Guard.ArgumentPositive(value, nameof(value));
 
                 _minimumLineCount = value;
                 if (_minimumLineCount > _maximumLineCount) {
@@ -370,7 +371,7 @@ namespace ELMEVEX.UI.Design.Models.Controls {
             get { return _maximumLineCount; }
             set {
 
-                Utils.Guard.ArgumentPositive(value, nameof(value));
+                ELMEVEX.Utils.Guard.ArgumentPositive(value, nameof(value));
 
                 _maximumLineCount = value;
                 if (_minimumLineCount > _maximumLineCount) {
@@ -385,7 +386,7 @@ namespace ELMEVEX.UI.Design.Models.Controls {
         /// Code editing is treated as multiline text too.
         /// </summary>
         public bool IsMultiline {
-            get { return StringType == UIStringType.MultiLineText || StringType == UIStringType.Code; }
+            get { return StringType == UIStringType.Multiline || StringType == UIStringType.Code; }
         }
     }
     public class UITimeSpanControlSettings : UIControlSettings {
@@ -399,7 +400,7 @@ namespace ELMEVEX.UI.Design.Models.Controls {
         /// <summary>
         /// Minute precision is the default, not the first enum value.
         /// </summary>
-        public UITimeSpanPrecision Precision { get; set; } = UITimeSpanPrecision.Minute;
+        public UITimeSpanPrecision Precision { get; set; } = UITimeSpanPrecision.Minutes;
 
         public bool AllowNull { get; set; }
     }

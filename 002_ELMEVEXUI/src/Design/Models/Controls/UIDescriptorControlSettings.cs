@@ -1,7 +1,6 @@
 using ELMEVEX.UI.Attributes;
 using ELMEVEX.UI.Desktop.Controls.Editors;
 using ELMEVEX.UI.Desktop.Controls.Grids;
-using ELMEVEX.UI.Layout;
 using ELMEVEX.UI.Design.Models.Controls;
 using ELMEVEX.UI.Design.Models;
 using ELMEVEX.UI.Commands;

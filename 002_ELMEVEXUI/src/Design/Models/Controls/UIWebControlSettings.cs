@@ -12,8 +12,8 @@ namespace ELMEVEX.UI.Design.Models.Controls
         public override UIControlKind Kind => UIControlKind.Web;
         public UIWebSourceType SourceType { get; set; }
         public string BaseUrl { get; set; }
-        public IDataMemberDescriptor BaseUrlMember { get; set; }
-        public IDataMemberDescriptor ScriptObjectMember { get; set; }
+        public DataBindingMember BaseUrlMember { get; set; }
+        public DataBindingMember ScriptObjectMember { get; set; }
         public bool AllowNavigation { get; set; }
     }
 }

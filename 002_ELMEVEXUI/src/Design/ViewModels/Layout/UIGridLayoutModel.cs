@@ -19,9 +19,9 @@ namespace ELMEVEX.UI.Design.ViewModels.Layout
 		{
 			get
 			{
-				// Auto sized when no row is Star, children and the AutoSize setter ignored; no
+				// Auto sized when no row is Fill, children and the AutoSize setter ignored; no
 				// rows counts as auto sized.
-				return RowDefinitions.All(x => x.Height.UnitType != GridUnitType.Star);
+				return RowDefinitions.All(x => x.Height.UnitType != GridUnitType.Fill);
 			}
 		}
 
@@ -78,8 +78,8 @@ namespace ELMEVEX.UI.Design.ViewModels.Layout
 
 			public RowDefinition(GridUnitType unitType)
 			{
-				// Star gets weight 1 and other types 0, so star rows split space evenly.
-				Height = new GridLength(unitType, unitType == GridUnitType.Star ? 1 : 0);
+				// Fill gets weight 1 and other types 0, so fill rows split space evenly.
+				Height = new GridLength(unitType, unitType == GridUnitType.Fill ? 1 : 0);
 			}
 
 			public RowDefinition(GridUnitType unitType, double value)
@@ -101,7 +101,7 @@ namespace ELMEVEX.UI.Design.ViewModels.Layout
 			public ColumnDefinition(GridUnitType unitType)
 			{
 				// Same default weights as RowDefinition.
-				Width = new GridLength(unitType, unitType == GridUnitType.Star ? 1 : 0);
+				Width = new GridLength(unitType, unitType == GridUnitType.Fill ? 1 : 0);
 			}
 
 			public ColumnDefinition(GridUnitType unitType, double value)

@@ -16,8 +16,8 @@ namespace ELMEVEX.UI.Design.ViewModels.Layout
 		}
 
 		/// <summary>
-		/// Example: three children, only the second auto sized, give rows Star, Auto, Star in one
-		/// Star column, child i placed at row i.
+		/// Example: three children, only the second auto sized, give rows Fill, Auto, Fill in one
+		/// Fill column, child i placed at row i.
 		/// </summary>
 		public UIGridLayoutModel ConvertToGridLayoutModel()
 		{
@@ -32,11 +32,11 @@ namespace ELMEVEX.UI.Design.ViewModels.Layout
 				var child = Children[i];
 
 				gridLayout.Children.Add(new UIGridLayoutModel.Child(child, i, 0));
-				gridLayout.RowDefinitions.Add(new UIGridLayoutModel.RowDefinition(child.AutoSize ? GridUnitType.Auto : GridUnitType.Star));
+				gridLayout.RowDefinitions.Add(new UIGridLayoutModel.RowDefinition(child.AutoSize ? GridUnitType.Auto : GridUnitType.Fill));
 			}
 
 
-			gridLayout.ColumnDefinitions.Add(new UIGridLayoutModel.ColumnDefinition(GridUnitType.Star));
+			gridLayout.ColumnDefinitions.Add(new UIGridLayoutModel.ColumnDefinition(GridUnitType.Fill));
 
 			return gridLayout;
 		}

@@ -168,7 +168,7 @@ namespace ELMEVEX.UI.Desktop.Controls.Grids
             int visibleColumnsCount = 0;
             // If any relative column has a size under 10, all relative widths are scaled by 10
             // together so their ratios stay the same, e.g. sizes 1 and 3 become 10 and 30.
-            bool hasSmallRelativeColumns = columnInfos.Any(x => x.Layout.SizeMode == UIListColumnSizeMode.Relative && x.Layout.Size < 10);
+            bool hasSmallRelativeColumns = columnInfos.Any(x => x.Layout.SizeMode == UIListColumnSizeMode.Fill && x.Layout.Size < 10);
             foreach (var info in columnInfos)
             {
                 // Nullable types are unwrapped only for the alignment check, so int? aligns right
@@ -212,16 +212,16 @@ namespace ELMEVEX.UI.Desktop.Controls.Grids
                 if (info.Layout.ColumnType == UIListColumnType.Link)
                 {
                     c.IsIconOnly = true;
-                    c.WidthMode = GridColumnSizeMode.Fixed;
+                    c.WidthMode = GridColumnSizeMode.Absolute;
                     c.MinimumWidth = 22;
                     c.Width = 22;
                 }
                 else
                 {
                     c.IsIconOnly = typeof(Image).IsAssignableFrom(info.Property.PropertyType);
-                    c.WidthMode = info.Layout.SizeMode;
+                    c.WidthMode = (GridColumnSizeMode)info.Layout.SizeMode;
                     c.MinimumWidth = 1;
-                    c.Width = c.WidthMode == GridColumnSizeMode.Relative & hasSmallRelativeColumns ? info.Layout.Size * 10 : info.Layout.Size;
+                    c.Width = c.WidthMode == GridColumnSizeMode.Fill & hasSmallRelativeColumns ? info.Layout.Size * 10 : info.Layout.Size;
                 }
 
                 if (info.Layout.HorizontalAlignment != HorizontalAlignment.Default)
@@ -230,7 +230,7 @@ namespace ELMEVEX.UI.Desktop.Controls.Grids
                 }
                 else if (!propertyType.IsEnum && propertyTypeCode >= TypeCode.SByte && propertyTypeCode <= TypeCode.Decimal)
                 {
-                    c.HorizontalAlignment = HorizontalAlignment.Right;
+                    c.HorizontalAlignment = HorizontalAlignment.Far;
                 }
 
                 c.DisplayFormat = info.Layout.Format;

@@ -12,7 +12,7 @@ namespace ELMEVEX.UI.Forms.Controls.Common
 	/// <summary>
 	/// Represents a simple button control. Supports command binding.
 	/// </summary>
-	public class ButtonControl : Button, Desktop.Controls.Common.IButtonControl, ICommandExecutor
+	public class ButtonControl : Button, Desktop.Controls.Common.IButtonControl, Commands.ICommandExecutor
 	{
 		private bool _imageOnly;
 		private IUICommand _command;
@@ -74,7 +74,7 @@ namespace ELMEVEX.UI.Forms.Controls.Common
 				if (_image != value)
 				{
 					_image = value;
-					base.Image = ELMEVEX.Drawing.ImageHelper.GetIconImage(value, ELMEVEX.Drawing.IconSize.Size16, ELMEVEX.Drawing.IconSizeSerachMode.Nearest);
+					base.Image = ELMEVEX.Drawing.ImageHelper.GetIconImage(value, ELMEVEX.Drawing.IconSize.Small, ELMEVEX.Drawing.IconSizeSerachMode.ExactSizeOrClosest);
 				}
 			}
 		}
@@ -127,7 +127,7 @@ namespace ELMEVEX.UI.Forms.Controls.Common
 					var ds = CommandExecutionContext as DynamicViewSection;
 					if (ds == null)
 						return;
-					var context = ds.Manager.GetCommand(ds, value);
+					var context = ds.Manager.GetCommand(ds, value, false);
 					Command = context?.Command;
 				}
 			}

@@ -129,7 +129,7 @@ namespace ELMEVEX.UI.Forms.Controls.Common
 		/// <summary>
 		/// Horizontal alignment
 		/// </summary>
-		public HorizontalAlignment HorizontalAlignment
+		public UI.HorizontalAlignment HorizontalAlignment
 		{
 			get
 			{
@@ -283,7 +283,7 @@ namespace ELMEVEX.UI.Forms.Controls.Common
 			}
 			// Linked text drops the bottom padding that plain text keeps (4 pixels), and with a
 			// border, non-left alignment drops the top padding too.
-			Padding = ShowBorder ? new Padding(1, HorizontalAlignment == HorizontalAlignment.Left ? 3 : 0, 1, 0) : new Padding(0, 3, 0, 0);
+			Padding = ShowBorder ? new Padding(1, HorizontalAlignment == UI.HorizontalAlignment.Near ? 3 : 0, 1, 0) : new Padding(0, 3, 0, 0);
 		}
 
 		/// <exclude/>

@@ -1,9 +1,7 @@
 using ELMEVEX.UI.Desktop.Controls;
 using ELMEVEX.UI.Desktop.Controls.Common;
-using ELMEVEX.UI.Desktop.Controls.Messaging;
 using System.Windows.Forms;
 using System;
-using ELMEVEX.Messaging;
 
 namespace ELMEVEX.UI.Forms.Controls.Common
 {

@@ -82,15 +82,15 @@ namespace ELMEVEX.UI.Forms.Controls.Editors
             get
             {
                 // Precision is read back from the current format: every non-custom format counts
-                // as DayNight.
+                // as Date.
                 if (this.Format != DateTimePickerFormat.Custom)
-                    return UIDateTimeType.DayNight;
+                    return UIDateTimeType.Date;
 
-                // "yyyy-MM" is exactly 7 characters and gives Months; "yyyy-MM-dd  HH:mm" (17)
-                // gives YearsMonthsDays.
+                // "yyyy-MM" is exactly 7 characters and gives Month; "yyyy-MM-dd  HH:mm" (17)
+                // gives DateTime.
                 return this.CustomFormat?.Length > 7
-                    ? UIDateTimeType.YearsMonthsDays
-                    : UIDateTimeType.Months;
+                    ? UIDateTimeType.DateTime
+                    : UIDateTimeType.Month;
             }
             set
             {
@@ -108,7 +108,7 @@ namespace ELMEVEX.UI.Forms.Controls.Editors
 
         public DateTimeEditControl()
         {
-            RefreshPrecision(UIDateTimeType.YearsMonthsDays);
+            RefreshPrecision(UIDateTimeType.DateTime);
         }
 
         #endregion
@@ -116,19 +116,19 @@ namespace ELMEVEX.UI.Forms.Controls.Editors
         #region Methods
 
         /// <summary>
-        /// Any precision other than YearsMonthsDays or DayNight falls into the month-only format,
-        /// which the Precision getter reports as Months.
+        /// Any precision other than DateTime or Date falls into the month-only format,
+        /// which the Precision getter reports as Month.
         /// </summary>
         private void RefreshPrecision(UIDateTimeType precision)
         {
             switch (precision)
             {
-                case UIDateTimeType.YearsMonthsDays:
+                case UIDateTimeType.DateTime:
                     this.Format = DateTimePickerFormat.Custom;
                     this.CustomFormat = "yyyy-MM-dd  HH:mm";
                     this.ShowUpDown = true;
                     break;
-                case UIDateTimeType.DayNight:
+                case UIDateTimeType.Date:
                     this.Format = DateTimePickerFormat.Short;
                     this.CustomFormat = null;
                     this.ShowUpDown = true;

@@ -20,7 +20,7 @@ namespace ELMEVEX.UI.Forms.Controls.Editors
     /// A date time range edit control.
     /// </summary>
     [DefaultProperty("Value")]
-    public partial class DateTimeRangeEditControl : UserControl, IDateTimeRangeEditControl
+    public partial class DateTimeRangeEditControl : UserControl, IDateTimeRangeEditControl, IFramedContentControl
     {
         #region Contants
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using ELMEVEX.UI.Desktop.Controls;
-using ELMEVEX.LocalizationW;
 using ELMEVEX.UI.Attributes;
 using ELMEVEX.Controls;
 using ELMEVEX.Drawing;
@@ -106,8 +105,8 @@ namespace ELMEVEX.UI.Forms.Controls.Editors
         [Category("Data")]
         public UITimeSpanPrecision Precision
         {
-            get { return ShowSeconds ? UITimeSpanPrecision.EveryMinute_andSeconds : UITimeSpanPrecision.EveryMinute; }
-            set { ShowSeconds = (value == UITimeSpanPrecision.EveryMinute_andSeconds); }
+            get { return ShowSeconds ? UITimeSpanPrecision.Seconds : UITimeSpanPrecision.Minutes; }
+            set { ShowSeconds = (value == UITimeSpanPrecision.Seconds); }
         }
 
         [Category("Data")]

@@ -5,12 +5,11 @@ using System.Windows.Forms;
 using ELMEVEX.Collections.ObjectModel;
 using ELMEVEX.Data;
 using ELMEVEX.Drawing;
-using ELMEVEX.Localization;
 
 namespace ELMEVEX.UI.Forms.Controls.Grids
 {
 	using Desktop.Controls.Grids;
-	using Utils;
+	using ELMEVEX.Utils;
 
 	/// <summary>
 	/// Puts a DataGridView behind the shared grid interface. Row handles are DataGridView row
@@ -79,15 +78,15 @@ namespace ELMEVEX.UI.Forms.Controls.Grids
 			public int GroupIndex { get; set; }
 
 			/// <summary>
-			/// The getter always reports Constant. Any other mode set here becomes Fill and cannot
+			/// The getter always reports Absolute. Any other mode set here becomes Fill and cannot
 			/// be read back.
 			/// </summary>
 			public GridColumnSizeMode WidthMode
 			{
-				get { return GridColumnSizeMode.Constant; }
+				get { return GridColumnSizeMode.Absolute; }
 				set
 				{
-					if (value == GridColumnSizeMode.Constant)
+					if (value == GridColumnSizeMode.Absolute)
 					{
 						SourceColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
 					}
@@ -199,7 +198,7 @@ namespace ELMEVEX.UI.Forms.Controls.Grids
 					case HorizontalAlignment.Center:
 						switch (vertical)
 						{
-							case VerticalAlignment.Center:
+							case VerticalAlignment.Middle:
 							return DataGridViewContentAlignment.MiddleCenter;
 							case VerticalAlignment.Bottom:
 							return DataGridViewContentAlignment.BottomCenter;
@@ -207,10 +206,10 @@ namespace ELMEVEX.UI.Forms.Controls.Grids
 							return DataGridViewContentAlignment.TopCenter;
 						}
 
-					case HorizontalAlignment.Right:
+					case HorizontalAlignment.Far:
 						switch (vertical)
 						{
-							case VerticalAlignment.Center:
+							case VerticalAlignment.Middle:
 							return DataGridViewContentAlignment.MiddleRight;
 							case VerticalAlignment.Bottom:
 							return DataGridViewContentAlignment.BottomRight;
@@ -218,8 +217,8 @@ namespace ELMEVEX.UI.Forms.Controls.Grids
 							return DataGridViewContentAlignment.TopRight;
 						}
 
-					// Left and unknown horizontal values map to Left. For these, an unmatched
-					// vertical value falls back to Middle, while Center and Right fall back to
+					// Near and unknown horizontal values map to Left. For these, an unmatched
+					// vertical value falls back to Middle, while Center and Far fall back to
 					// Top.
 					default:
 						switch (vertical)
@@ -246,10 +245,10 @@ namespace ELMEVEX.UI.Forms.Controls.Grids
 					case DataGridViewContentAlignment.TopRight:
 					case DataGridViewContentAlignment.MiddleRight:
 					case DataGridViewContentAlignment.BottomRight:
-					return HorizontalAlignment.Right;
+					return HorizontalAlignment.Far;
 
 					default:
-					return HorizontalAlignment.Left;
+					return HorizontalAlignment.Near;
 				}
 			}
 
@@ -260,7 +259,7 @@ namespace ELMEVEX.UI.Forms.Controls.Grids
 					case DataGridViewContentAlignment.MiddleLeft:
 					case DataGridViewContentAlignment.MiddleCenter:
 					case DataGridViewContentAlignment.MiddleRight:
-					return VerticalAlignment.Center;
+					return VerticalAlignment.Middle;
 
 					case DataGridViewContentAlignment.BottomLeft:
 					case DataGridViewContentAlignment.BottomCenter:
@@ -409,19 +408,21 @@ namespace ELMEVEX.UI.Forms.Controls.Grids
 			}
 			set
 			{
-				// Focusing replaces the whole selection with the row, selects its first cell and
-				// scrolls it to the top. An invalid handle just clears the selection.
+				// Focusing replaces the whole selection with the row, makes its first visible cell
+				// the current cell and scrolls it to the top. An invalid handle just clears the
+				// selection.
 				if(FocusedRowHandle != value)
 				{
 					View.ClearSelection();
 					if (IsValidRowHandle(value))
 					{
 						var row = View.Rows[value];
-						row.Selected = true;
-						if(row.Cells.Count > 0)
+						var column = View.Columns.Cast<DataGridViewColumn>().Where(x => x.Visible).OrderBy(x => x.DisplayIndex).FirstOrDefault();
+						if(column != null)
 						{
-							row.Cells[0].Selected = true;
+							View.CurrentCell = row.Cells[column.Index];
 						}
+						row.Selected = true;
 						View.FirstDisplayedScrollingRowIndex = value;
 					}
 				}
@@ -841,8 +842,13 @@ namespace ELMEVEX.UI.Forms.Controls.Grids
 
 			foreach (DataGridViewRow row in View.Rows)
 			{
-				// The keys are the DataGridViewRow objects themselves, not their bound items.
-				result.Add(row, row.Index);
+				// The keys are the bound items, as GetRowHandle(object) takes them. With duplicate
+				// items the first row is kept; a row without an item (the new row) is left out.
+				var item = row.DataBoundItem;
+				if (item != null && !result.ContainsKey(item))
+				{
+					result.Add(item, row.Index);
+				}
 			}
 
 			return result;

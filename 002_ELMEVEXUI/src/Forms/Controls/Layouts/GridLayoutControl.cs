@@ -154,7 +154,7 @@ namespace ELMEVEX.UI.Forms.Controls.Layouts
 			var hasPercent = false;
 			for (var i = 0; i < columnSpan; i++)
 			{
-				if (ColumnDefinitions[column + i].Width.UnitType != GridUnitType.Percentage)
+				if (ColumnDefinitions[column + i].Width.UnitType != GridUnitType.Fill)
 					continue;
 
 				hasPercent = true;
@@ -283,11 +283,11 @@ namespace ELMEVEX.UI.Forms.Controls.Layouts
 			{
 				get
 				{
-					return new GridLength(SizeType, Height);
+					return new GridLength((GridUnitType)SizeType, Height);
 				}
 				set
 				{
-					SizeType = value.UnitType;
+					SizeType = (SizeType)value.UnitType;
 					// GridLength values are double but RowStyle stores float, so precision can be
 					// lost when the value is written back.
 					Height = (float) value.Value;
@@ -296,7 +296,7 @@ namespace ELMEVEX.UI.Forms.Controls.Layouts
 			public RowDefinition() { }
 			public RowDefinition(GridLength height)
 			{
-				SizeType = height.UnitType;
+				SizeType = (SizeType)height.UnitType;
 				Height = (float) height.Value;
 			}
 		}
@@ -307,18 +307,18 @@ namespace ELMEVEX.UI.Forms.Controls.Layouts
 			{
 				get
 				{
-					return new GridLength(SizeType, Width);
+					return new GridLength((GridUnitType)SizeType, Width);
 				}
 				set
 				{
-					SizeType = value.UnitType;
+					SizeType = (SizeType)value.UnitType;
 					Width = (float) value.Value;
 				}
 			}
 			public ColumnDefinition() { }
 			public ColumnDefinition(GridLength width)
 			{
-				SizeType = width.UnitType;
+				SizeType = (SizeType)width.UnitType;
 				Width = (float) width.Value;
 			}
 		}

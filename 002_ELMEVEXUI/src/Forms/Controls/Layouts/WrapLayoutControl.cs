@@ -14,7 +14,7 @@ namespace ELMEVEX.UI.Forms.Controls.Layouts
 		private IControlLayout _layout;
 		IControlLayout IControl.Layout => _layout ?? (_layout = new ControlLayout(this));
 
-		public WrapDirection Direction { get { return FlowDirection; } set { FlowDirection = value; } }
+		public WrapDirection Direction { get { return (WrapDirection)FlowDirection; } set { FlowDirection = (FlowDirection)value; } }
 		public IList<object> Children { get; }
 
 		public WrapLayoutControl()

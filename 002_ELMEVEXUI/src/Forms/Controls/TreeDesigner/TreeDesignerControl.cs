@@ -839,7 +839,9 @@ namespace ELMEVEX.UI.Forms.Controls.TreeDesigner
 
 			public TreeDesignerNodeLineItemText Add( String text )
 			{
-				return ( TreeDesignerNodeLineItemText )Base.Add( new TreeDesignerNodeLineItemText( text ) );
+				var item = new TreeDesignerNodeLineItemText( text );
+				base.Add( item );
+				return item;
 			}
 		}
 

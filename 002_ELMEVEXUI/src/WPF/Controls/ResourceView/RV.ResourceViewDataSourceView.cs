@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Collections.Generic;
 using ELMEVEX.Collections.ObjectModel;
-using ELMEVEX.Graphics;
 using ELMEVEX.UI.WPF.Tools;
 
 namespace ELMEVEX.UI.WPF.Controls.ResourceView {

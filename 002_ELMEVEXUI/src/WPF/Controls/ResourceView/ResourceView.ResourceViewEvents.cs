@@ -61,7 +61,7 @@ namespace ELMEVEX.UI.WPF.Controls.ResourceView {
         /// Creates a new instance of <see cref="ResourceTaskEventArgs"/> class describing the task corrsponding to the defined element.
         /// </summary>
         public ResourceTaskEventArgs(object task) {
-            Utils.Guard.ArgumentNotNull(task, "task");
+            ELMEVEX.Utils.Guard.ArgumentNotNull(task, "task");
             this.Task = task;
         }
     }
@@ -86,7 +86,7 @@ namespace ELMEVEX.UI.WPF.Controls.ResourceView {
         /// </summary>
         public ResourceTaskMovingEventArgs(object task, object bucket)
             : base(task) {
-            Utils.Guard.ArgumentNotNull(bucket, "bucket");
+            ELMEVEX.Utils.Guard.ArgumentNotNull(bucket, "bucket");
             this.Bucket = bucket;
         }
     }

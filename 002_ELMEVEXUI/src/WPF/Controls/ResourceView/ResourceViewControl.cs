@@ -296,8 +296,8 @@ namespace ELMEVEX.UI.WPF.Controls.ResourceView
                     }
                     else
                     {
-                        if (hr) ColumnHeaderSections.Add(new ResourceViewColumnHeaderSection { Size = 40 });
-                        if (hc) RowHeaderSections.Add(new ResourceViewRowHeaderSection { Size = 120 });
+                        if (hr) ColumnHeaderSections.Add(new ResourceViewRowHeaderSection { Size = 40 });
+                        if (hc) RowHeaderSections.Add(new ResourceViewColumnHeaderSection { Size = 120 });
 
                         if (vr) ColumnSummarySections.Add(new ResourceViewRowSummaryHeaderSection { Size = 40, Visible = vr2 });
                         if (vc) RowSummarySections.Add(new ResourceViewColumnSummaryHeaderSection { Size = 80, Visible = vc2 });
@@ -346,9 +346,7 @@ namespace ELMEVEX.UI.WPF.Controls.ResourceView
             get { return _bucketHeaderSize; }
             set
             {
-                // This checks the current size, not the incoming value, so a negative value is
-                // stored without an exception.
-                if (_bucketHeaderSize < 0)
+                if (value < 0)
                     throw new ArgumentOutOfRangeException();
 
                 if (_bucketHeaderSize == value)
@@ -724,7 +722,7 @@ namespace ELMEVEX.UI.WPF.Controls.ResourceView
         }
         private GridViewHeader GetRowOrColumnHeaderAtPointInner(Point point, bool isRow)
         {
-            var headerSections = isRow ? RowHeaderSections : ColumnHeaderSections;
+            var headerSections = isRow == VerticalRow ? RowHeaderSections : ColumnHeaderSections;
             if (headerSections == null)
                 return null;
 
@@ -987,7 +985,7 @@ namespace ELMEVEX.UI.WPF.Controls.ResourceView
 
                 // Header checks run even after a content hit, so any selection in a header not
                 // under the pointer is cleared.
-                if (!ColumnHeaderSections.Any(x => x.Bounds.Contains(point)))
+                if (!(VerticalRow ? ColumnHeaderSections : RowHeaderSections).Any(x => x.Bounds.Contains(point)))
                 {
                     SelectedColumnElements.Clear();
                 }
@@ -1012,7 +1010,7 @@ namespace ELMEVEX.UI.WPF.Controls.ResourceView
                     RefreshView();
                 }
 
-                if (!RowHeaderSections.Any(x => x.Bounds.Contains(point)))
+                if (!(VerticalRow ? RowHeaderSections : ColumnHeaderSections).Any(x => x.Bounds.Contains(point)))
                 {
                     SelectedRowElements.Clear();
                 }
@@ -1173,7 +1171,7 @@ namespace ELMEVEX.UI.WPF.Controls.ResourceView
                     return;
                 }
 
-                if (ColumnHeaderSections.Any(x => x.Bounds.Contains(point)))
+                if ((VerticalRow ? ColumnHeaderSections : RowHeaderSections).Any(x => x.Bounds.Contains(point)))
                 {
                     var item = GetRowOrColumnElementAtPoint(point, false);
                     if (item != null)
@@ -1185,7 +1183,7 @@ namespace ELMEVEX.UI.WPF.Controls.ResourceView
                     return;
                 }
 
-                if (RowHeaderSections.Any(x => x.Bounds.Contains(point)))
+                if ((VerticalRow ? RowHeaderSections : ColumnHeaderSections).Any(x => x.Bounds.Contains(point)))
                 {
                     var item = GetRowOrColumnElementAtPoint(point, true);
                     if (item != null)

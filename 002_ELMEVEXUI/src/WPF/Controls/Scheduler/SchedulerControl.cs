@@ -423,8 +423,8 @@ namespace ELMEVEX.UI.WPF.Controls.Scheduler
 		    GridViewScrollSection viewSection = VerticalTimeLine ? HorizontalScrollbar : VerticalScrollbar;
 			if (VisibleDateTimeInterval.IsEmpty)
 			{
-                viewSection.MinimumOffset = 0;
-                viewSection.MaximumOffset = 1;
+                timeSection.MinimumOffset = 0;
+                timeSection.MaximumOffset = 1;
 			}
 			else
 			{

@@ -116,7 +116,7 @@ namespace ELMEVEX.UI.WPF.Controls.Scheduler {
             WFControls.ContextMenuStrip s = new WFControls.ContextMenuStrip();
 
             s.Items.Add(ELMEVEX.Core.Resources.Names.Today).Click += (sender2, e2) => {
-                Owner.TimeScroller.ScrollTo(DateTime.Now, ELMEVEX.UI.WPF.Controls.Scroller.Alignment.Center);
+                Owner.TimeScroller.ScrollTo(DateTime.Now, ELMEVEX.UI.Alignment.Center);
             };
 
             s.Items.Add(new WFControls.ToolStripSeparator());

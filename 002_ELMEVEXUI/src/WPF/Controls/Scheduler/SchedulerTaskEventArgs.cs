@@ -19,7 +19,7 @@ public class SchedulerTaskEventArgs : EventArgs
     {
         // Every task event carries a task, so null is rejected for all derived argument types as
         // well.
-        Utils.Guard.ArgumentNotNull(task, nameof(task));
+        ELMEVEX.Utils.Guard.ArgumentNotNull(task, nameof(task));
 
         Task = task;
     }

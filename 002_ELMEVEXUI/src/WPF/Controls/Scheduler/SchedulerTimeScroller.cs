@@ -289,7 +289,7 @@ public sealed class SchedulerTimeScroller : GridViewConstSizeOffsetScroller
         if (ViewportInterval.Contains(dateTime) == true)
             return;
 
-        ScrollTo(dateTime, Alignment.Middle);
+        ScrollTo(dateTime, Alignment.Center);
     }
 
     /// <summary>
@@ -300,11 +300,11 @@ public sealed class SchedulerTimeScroller : GridViewConstSizeOffsetScroller
         var location = DateTimeToPossition(dateTime);
         switch (alignment)
         {
-            case Alignment.Middle:
+            case Alignment.Center:
                 // Puts the date in the centre; all cases clamp the offset to the scrollable range.
                 Offset = DataHelper.ValueToRange(location - ViewportSize / 2, 0, ScrollableSize);
                 break;
-            case Alignment.End:
+            case Alignment.Far:
                 Offset = DataHelper.ValueToRange(location - ViewportSize, 0, ScrollableSize);
                 break;
             default:
@@ -330,7 +330,7 @@ public sealed class SchedulerTimeScroller : GridViewConstSizeOffsetScroller
             // Rounded up to whole 10 minute steps, so the interval fits in the viewport or leaves
             // some room over.
             Scale = new TimeSpan(DataHelper.ModuloCeiling((long) visiblePortion, TimeSpan.TicksPerMinute * 10));
-            ScrollTo(extendedInterval.Start, Alignment.Start);
+            ScrollTo(extendedInterval.Start, Alignment.Near);
         }
     }
 
@@ -394,7 +394,7 @@ public sealed class SchedulerTimeScroller : GridViewConstSizeOffsetScroller
             // the zoom.
             var datetime = ViewportInterval.Middle;
             Scale = scale;
-            ScrollTo(datetime, Alignment.Middle);
+            ScrollTo(datetime, Alignment.Center);
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using ELMEVEX.Extensions;
 using ELMEVEX.Reflection;
 
 namespace ELMEVEX.UI.Forms.Controls.Editors.Special

@@ -129,7 +129,7 @@ namespace ELMEVEX.UI.WPF.Controls.GridView.CommonSections
 
 			// The glyph is a filled triangle inset from the button rect, with its apex on the
 			// start point and its base on the opposite edge.
-			if (Orientation == Orientation.Vertical)
+			if (Orientation == Orientation.Horizontal)
 			{
 				// make the glyph smaller
 				buttonRect.Y += 4;
@@ -259,11 +259,10 @@ namespace ELMEVEX.UI.WPF.Controls.GridView.CommonSections
 				Point newPoint = e.GetPosition(GridView);
 				Rect bounds = GetButton(ButtonType.BarButton, Bounds);
 				double newNormalizedOffset = 0;
-				if (Orientation == Orientation.Vertical)
+				if (Orientation == Orientation.Horizontal)
 				{
-					// Vertical here compares X, because the transform lays a vertical-oriented
-					// section out horizontally. The new position is the bar's start edge plus the
-					// mouse delta, divided by the travel.
+					// A horizontal section (the bottom strip) scrolls along X. The new position is
+					// the bar's start edge plus the mouse delta, divided by the travel.
 					double freeSpace = Bounds.Width - 2 * Size - bounds.Width;
 					newNormalizedOffset = (m_mouseBar.X - Bounds.X - Size - (m_mouseStart.X - newPoint.X)) / freeSpace;
 				}

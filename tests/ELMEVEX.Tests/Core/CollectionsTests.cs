@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Linq;
+using ELMEVEX.Collections.ObjectModel;
+using ELMEVEX.DataStructures;
+using Xunit;
+
+namespace ELMEVEX.Tests.Core
+{
+    public class CollectionsTests
+    {
+        private class Item : INotifyPropertyChanged
+        {
+            private string _name;
+
+            public event PropertyChangedEventHandler PropertyChanged;
+
+            public string Name
+            {
+                get { return _name; }
+                set
+                {
+                    _name = value;
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Name"));
+                }
+            }
+        }
+
+        [Fact]
+        public void BindingListCollectionReportsAddsItemChangesAndRemovals()
+        {
+            var list = new BindingListCollection<Item>();
+            var events = new List<string>();
+            list.ListChanged += (s, e) => events.Add(e.ListChangedType + ":" + e.NewIndex);
+            Item first = new Item(), second = new Item();
+
+            list.Add(first);
+            list.Add(second);
+            second.Name = "changed";
+            list.RemoveAt(0);
+            first.Name = "not in the list";
+
+            Assert.Equal(new[] { "ItemAdded:0", "ItemAdded:1", "ItemChanged:1", "ItemDeleted:0" }, events);
+        }
+
+        [Fact]
+        public void BindingListCollectionSuspensionFoldsChangesIntoOneReset()
+        {
+            var list = new BindingListCollection<Item>();
+            var events = new List<ListChangedType>();
+            list.ListChanged += (s, e) => events.Add(e.ListChangedType);
+
+            list.SuspendListChanged();
+            list.Add(new Item());
+            list.SuspendListChanged();
+            list.AddRange(new[] { new Item(), new Item() });
+            list.ResumeListChanged();
+            Assert.Empty(events);
+            list.ResumeListChanged();
+
+            Assert.Equal(ListChangedType.Reset, Assert.Single(events));
+            Assert.Equal(3, list.Count);
+        }
+
+        private class Owner
+        {
+        }
+
+        private class Part
+        {
+            public Owner Owner;
+        }
+
+        [Fact]
+        public void OwnerListCollectionStampsOwnerAndRefusesOwnedItems()
+        {
+            Owner one = new Owner(), two = new Owner();
+            var first = new OwnerListCollection<Owner, Part>(one, x => x.Owner, (x, o) => x.Owner = o);
+            var second = new OwnerListCollection<Owner, Part>(two, x => x.Owner, (x, o) => x.Owner = o);
+            Part part = new Part(), other = new Part();
+
+            first.Add(part);
+            Assert.Same(one, part.Owner);
+            Assert.Throws<InvalidOperationException>(() => second.Add(part));
+
+            first[0] = other;
+            Assert.Null(part.Owner);
+            Assert.Same(one, other.Owner);
+
+            first.Clear();
+            Assert.Null(other.Owner);
+            second.Add(other);
+            Assert.Same(two, other.Owner);
+        }
+
+        [Fact]
+        public void ReadOnlyProxyListShowsChangesButRefusesEdits()
+        {
+            var inner = new List<int> { 1 };
+            IList<int> view = new ReadOnlyProxyList<int>(inner);
+
+            inner.Add(2);
+            Assert.Equal(new[] { 1, 2 }, view);
+            Assert.Throws<ReadOnlyException>(() => view.Add(3));
+            Assert.Throws<ReadOnlyException>(() => view[0] = 5);
+            Assert.Throws<ReadOnlyException>(() => view.RemoveAt(0));
+        }
+
+        [Fact]
+        public void TreeNodesKeepParentLinksAndPaths()
+        {
+            var tree = new Tree<string>("root");
+            TreeNode<string> a = tree.Root.Childs.Add("a");
+            TreeNode<string> b = a.Childs.Add("b");
+            tree.Root.Childs.Add("c");
+
+            Assert.Same(a, b.Parent);
+            Assert.Equal(new[] { "root", "a", "b" }, b.GetPath().Select(x => x.Value));
+            Assert.Equal(new[] { "root", "a", "b" }, new TreePath<string>(b).Select(x => x.Value));
+            Assert.Equal(new[] { "root", "c", "a", "b" }, tree.GetPreOrder().Select(x => x.Value));
+
+            ITree<string> copy = tree.CopyReadOnly();
+            Assert.True(copy.IsReadOnly);
+            Assert.NotSame(tree.Root, copy.Root);
+            Assert.Equal(tree.GetPreOrder().Select(x => x.Value), copy.GetPreOrder().Select(x => x.Value));
+        }
+
+        [Fact]
+        public void TreeNodeCannotHaveTwoParentsUntilRemoved()
+        {
+            var tree = new Tree<string>("root");
+            TreeNode<string> a = tree.Root.Childs.Add("a");
+            var b = new TreeNode<string>("b");
+            a.Childs.Add(b);
+
+            Assert.Throws<ArgumentException>(() => tree.Root.Childs.Add(b));
+            a.Childs.Remove(b);
+            Assert.Null(b.Parent);
+            tree.Root.Childs.Add(b);
+            Assert.Same(tree.Root, b.Parent);
+            tree.Root.Childs.Clear();
+            Assert.Null(a.Parent);
+        }
+
+        [Fact]
+        public void TreeInsertMergesPathsWithACommonStart()
+        {
+            var tree = new Tree<string>();
+            tree.Insert(new[] { "r", "a", "b" });
+            tree.Insert(new[] { "r", "a", "c" });
+
+            TreeNode<string> a = tree.Root.Childs.Single();
+            Assert.Equal("a", a.Value);
+            Assert.Equal(new[] { "b", "c" }, a.Childs.Values);
+            Assert.Throws<ArgumentException>(() => tree.Insert(new[] { "x" }));
+        }
+    }
+}

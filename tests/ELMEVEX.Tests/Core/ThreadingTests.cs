@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Threading;
+using System.Windows.Threading;
+using ELMEVEX.Threading;
+using Xunit;
+
+namespace ELMEVEX.Tests.Core
+{
+    /// <summary>
+    /// ExecutionPlan's run loop calls Dispatcher.Invoke(Action). Mono's WindowsBase lacks that
+    /// overload, so no plan can run there and these tests are skipped on such a runtime.
+    /// </summary>
+    public sealed class PlanFactAttribute : FactAttribute
+    {
+        public string SkipX; public PlanFactAttribute()
+        {
+            if (typeof(Dispatcher).GetMethod("Invoke", new[] { typeof(Action) }) == null)
+                SkipX = "The runtime's Dispatcher has no Invoke(Action), which ExecutionPlan calls.";
+        }
+    }
+
+    public class ThreadingTests
+    {
+        [PlanFact]
+        public void ExecutionPlanRunsStepsInOrderReportingProgress()
+        {
+            var plan = new ExecutionPlan("plan");
+            var log = new List<string>();
+            ExecutionStep first = plan.Steps.Add("first", () => log.Add("first"));
+            ExecutionStep second = plan.Steps.Add("second", (CancellationToken token) => log.Add("second"));
+            var progress = new List<Tuple<int, object>>();
+            plan.ProgressChanged += (s, e) => progress.Add(Tuple.Create(e.ProgressPercentage, e.UserState));
+            int completed = 0;
+            plan.Completed += (s, e) => completed++;
+
+            plan.Execute();
+
+            Assert.Equal(new[] { "first", "second" }, log);
+            Assert.Equal(ExecutionStatus.Success, plan.Status);
+            Assert.Equal(ExecutionStatus.Success, second.Status);
+            Assert.Equal(new[] { Tuple.Create(0, (object)first), Tuple.Create(50, (object)second) }, progress);
+            Assert.Equal(1, completed);
+        }
+
+        [PlanFact]
+        public void FailingStepFailsThePlanAndAbortsTheRest()
+        {
+            var plan = new ExecutionPlan();
+            var error = new InvalidOperationException("boom");
+            ExecutionStep failing = plan.Steps.Add("failing", () => { throw error; });
+            ExecutionStep skipped = plan.Steps.Add("skipped", () => { });
+
+            plan.Execute();
+
+            Assert.Equal(ExecutionStatus.Fail, plan.Status);
+            Assert.Same(error, plan.Exception);
+            Assert.Same(error, failing.Exception);
+            Assert.Equal(ExecutionStatus.Aborted, skipped.Status);
+        }
+
+        [PlanFact]
+        public void ContinueOnFailAndBackgroundStepsStillRun()
+        {
+            var plan = new ExecutionPlan();
+            int done = 0;
+            plan.Steps.Add("failing", () => { throw new Exception(); }, new ExecutionStepOptions { ContinueOnFail = true });
+            ExecutionStep background = plan.Steps.Add("background", () => Interlocked.Increment(ref done), new ExecutionStepOptions { AsyncEnabled = true });
+            plan.Steps.Add("after", () => Interlocked.Increment(ref done), new ExecutionStepOptions { RequiredAsyncSteps = new[] { background } });
+
+            plan.Execute();
+
+            Assert.Equal(ExecutionStatus.Success, plan.Status);
+            Assert.Equal(2, done);
+        }
+
+        [PlanFact]
+        public void StepsCannotBeChangedWhileThePlanRunsAndCancelAborts()
+        {
+            var plan = new ExecutionPlan();
+            plan.Steps.Add("adds a step", () => plan.Steps.Add("late", () => { }));
+
+            plan.Execute();
+
+            Assert.Equal(ExecutionStatus.Fail, plan.Status);
+            Assert.IsType<ReadOnlyException>(plan.Exception);
+            Assert.Single(plan.Steps);
+
+            using (var cancel = new CancellationTokenSource())
+            {
+                cancel.Cancel();
+                plan.Execute(cancel.Token);
+            }
+            Assert.Equal(ExecutionStatus.Aborted, plan.Status);
+        }
+    }
+}
