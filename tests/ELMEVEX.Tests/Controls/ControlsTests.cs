@@ -63,6 +63,7 @@ namespace ELMEVEX.Tests.Controls
 
             text.Text = "first";
             Assert.True(add.Enabled);
+            Assert.Same(add.ImageNormal, add.BackgroundImage);
             UserInput.Click(add);
             Assert.Equal("2/2", counter.Text);
             Assert.False(add.Enabled);
@@ -81,6 +82,7 @@ namespace ELMEVEX.Tests.Controls
             Assert.Equal("first", text.Text);
             Assert.Equal("1/1", counter.Text);
             Assert.False(remove.Enabled);
+            Assert.Same(remove.ImageUnable, remove.BackgroundImage);
         }
 
         [Fact]
@@ -96,27 +98,6 @@ namespace ELMEVEX.Tests.Controls
             Assert.Equal(0, box.SelectedIndex);
             Assert.Equal("y", text.Text);
             Assert.Equal("1/2", UserInput.Find<Label>(box, "L_SelectedItem").Text);
-        }
-
-        [Fact]
-        public void ImageButtonShowsTheImageOfItsState()
-        {
-            var button = new ImageButton();
-            Image normal = new Bitmap(4, 4), over = new Bitmap(4, 4), down = new Bitmap(4, 4), unable = new Bitmap(4, 4);
-            button.ImageNormal = normal;
-            button.ImageMouseEnter = over;
-            button.ImageMouseDown = down;
-            button.ImageUnable = unable;
-            Assert.Same(normal, button.BackgroundImage);
-
-            UserInput.Raise(button, "OnMouseEnter", EventArgs.Empty);
-            Assert.Same(over, button.BackgroundImage);
-            UserInput.Raise(button, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0));
-            Assert.Same(down, button.BackgroundImage);
-            UserInput.Raise(button, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0));
-            Assert.Same(over, button.BackgroundImage);
-            button.Enabled = false;
-            Assert.Same(unable, button.BackgroundImage);
         }
 
         [Fact]

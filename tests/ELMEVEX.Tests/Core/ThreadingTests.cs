@@ -3,28 +3,14 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Threading;
-using System.Windows.Threading;
 using ELMEVEX.Threading;
 using Xunit;
 
 namespace ELMEVEX.Tests.Core
 {
-    /// <summary>
-    /// ExecutionPlan's run loop calls Dispatcher.Invoke(Action). Mono's WindowsBase lacks that
-    /// overload, so no plan can run there and these tests are skipped on such a runtime.
-    /// </summary>
-    public sealed class PlanFactAttribute : FactAttribute
-    {
-        public string SkipX; public PlanFactAttribute()
-        {
-            if (typeof(Dispatcher).GetMethod("Invoke", new[] { typeof(Action) }) == null)
-                SkipX = "The runtime's Dispatcher has no Invoke(Action), which ExecutionPlan calls.";
-        }
-    }
-
     public class ThreadingTests
     {
-        [PlanFact]
+        [Fact]
         public void ExecutionPlanRunsStepsInOrderReportingProgress()
         {
             var plan = new ExecutionPlan("plan");
@@ -45,7 +31,7 @@ namespace ELMEVEX.Tests.Core
             Assert.Equal(1, completed);
         }
 
-        [PlanFact]
+        [Fact]
         public void FailingStepFailsThePlanAndAbortsTheRest()
         {
             var plan = new ExecutionPlan();
@@ -61,7 +47,7 @@ namespace ELMEVEX.Tests.Core
             Assert.Equal(ExecutionStatus.Aborted, skipped.Status);
         }
 
-        [PlanFact]
+        [Fact]
         public void ContinueOnFailAndBackgroundStepsStillRun()
         {
             var plan = new ExecutionPlan();
@@ -76,7 +62,7 @@ namespace ELMEVEX.Tests.Core
             Assert.Equal(2, done);
         }
 
-        [PlanFact]
+        [Fact]
         public void StepsCannotBeChangedWhileThePlanRunsAndCancelAborts()
         {
             var plan = new ExecutionPlan();
