@@ -240,7 +240,7 @@ namespace ELMEVEX.Drawing
 						// both become instances of the icon "open". The size itself comes from the
 						// bitmap width, not from the suffix.
 						if (isIconInstanceSection) //name = rectangleToolStripButtonIcon, rectangleToolStripButtonIcon_32x32 or rectangleToolStripButtonIcon_s32x32
-							name = name.Substring(0, indexOfTracker);
+							name = name.Substring(0, support ? indexOfTracker - 1 : indexOfTracker);
 						else
 							support = false;
 					}

@@ -285,6 +285,7 @@ namespace ELMEVEX.Drawing
 				// negative offset.
 				ret.X += (clientRectangle.Width - imageSize.Width) / 2;
 				ret.Y += (clientRectangle.Height - imageSize.Height) / 2;
+				ret.Size = imageSize;
 				break;
 
 			case ImageSizeMode.Zoom:
