@@ -8,6 +8,7 @@ namespace ELMEVEX.Reflection
     using System.Linq;
     using System.Reflection;
     using System.Runtime.CompilerServices;
+    using ELMEVEX.UI.Attributes;
 
     /// <summary>
     /// A node of the object inspector: one object, field, property or collection element, whose
@@ -35,16 +36,19 @@ namespace ELMEVEX.Reflection
         /// Gets the node name: the member name, "[index]" for elements, or the type name for the
         /// root object.
         /// </summary>
+        [UIListColumn(0)]
         public string Name { get; }
 
         /// <summary>
         /// Gets the inspected value; for a member whose getter threw, the exception.
         /// </summary>
+        [UIListColumn(1)]
         public object Value { get; }
 
         /// <summary>
         /// Gets the name of the value's type, or of the member type when the value is null.
         /// </summary>
+        [UIListColumn(2)]
         public string TypeName
         {
             get { return m_type != null ? m_type.Name : null; }

@@ -143,8 +143,11 @@ namespace ELMEVEX.UI.Forms.Helpers {
     public bool IsVisibleForUser => this.Control.Visible;
 
     /// <summary>
-    /// Resolved once by reflection. The delegate takes the control and the state flag.
+    /// Resolved once by reflection. The delegate takes the control and the state flag. Mono's
+    /// Control has no GetState and keeps the same own flags in is_visible and is_enabled.
     /// </summary>
-    internal static readonly Func<object, object, bool> StateGetter = (Func<object, object, bool>)typeof(Control).GetMethod("GetState", BindingFlags.Instance | BindingFlags.NonPublic).BuildDelegate();
+    internal static readonly Func<object, object, bool> StateGetter = typeof(Control).GetMethod("GetState", BindingFlags.Instance | BindingFlags.NonPublic) is MethodInfo getState
+      ? (Func<object, object, bool>)getState.BuildDelegate()
+      : (control, flag) => (bool)typeof(Control).GetField((int)flag == 0x00000002 ? "is_visible" : "is_enabled", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(control);
   }
 }

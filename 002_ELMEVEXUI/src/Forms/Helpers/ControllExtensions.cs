@@ -12,21 +12,31 @@ namespace ELMEVEX.UI.Forms.Helpers
         static extern IntPtr GetFocus();
 
         /// <summary>
+        /// Resolves the native focus window; where user32 is missing (Mono on Linux) it falls back
+        /// to the innermost active control of the given form.
+        /// </summary>
+        static Control FromFocus(Func<IntPtr, Control> fromHandle, Form form)
+        {
+            try { return fromHandle(GetFocus()); }
+            catch (TypeLoadException) { return form?.FindFocusedControl(); }
+        }
+
+        /// <summary>
         /// Returns null when the focused window is not a managed control, or when focus belongs to
         /// another thread.
         /// </summary>
         public static Control GetFocusedControl()
         {
-            return Control.FromHandle(GetFocus());
+            return FromFocus(Control.FromHandle, Form.ActiveForm);
         }
 
         /// <summary>
         /// FromChildHandle walks up the window parents, so a native child such as a combo box edit
-        /// part resolves to its owning control. The argument is not used.
+        /// part resolves to its owning control. The argument only gives the form for the fallback.
         /// </summary>
         public static Control GetFocusedControl(Control control)
         {
-            return Control.FromChildHandle(GetFocus());
+            return FromFocus(Control.FromChildHandle, control.FindForm());
         }
 
         /// <summary>

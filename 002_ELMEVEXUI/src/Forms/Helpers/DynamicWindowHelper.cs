@@ -55,7 +55,7 @@ namespace ELMEVEX.UI.Forms.Helpers {
     /// later section in the list wins. Falls back to the root, so it never returns null.
     /// </summary>
     private static DynamicViewSection FindSection(DynamicViewManager manager, Control control) {
-      var parents = control.GetRecursive(x => x.Parent).TakeWhile(x => x != control).ToList();
+      var parents = control.GetRecursive(x => x.Parent).ToList();
       var sections = manager.Root.GetRecursive(x => x.Sections).Where(x => x.View != null).ToList();
       DynamicViewSection section = null;
       for (int i = 0; i < parents.Count && section == null; i++) {

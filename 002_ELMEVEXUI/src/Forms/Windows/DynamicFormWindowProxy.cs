@@ -117,7 +117,7 @@ namespace ELMEVEX.UI.Forms.Windows
 				this.Form.ForeColor = Navigator.DefaultForeColor;
 			}
 
-			this.Form.Icon = Navigator.DefaultIcon;
+			this.Icon = Navigator.DefaultIcon;
 			this.Form.Size=new Size(600, 440);
 			this.Form.MinimumSize = new Size(600, 440);
 			this.Form.Load += this.Form_Load;

@@ -227,10 +227,11 @@ namespace ELMEVEX.UI.Forms.Controls.Editors
 			this.InitializeComponent();
 			// Kept out of the tab order, so Tab moves only between the two pickers.
 			this.B_Range.TabStop = false;
-			this.DTP_Start.MinDate = DateTime.MinValue;
-			this.DTP_Start.MaxDate = DateTime.MaxValue;
-			this.DTP_End.MinDate = DateTime.MinValue;
-			this.DTP_End.MaxDate = DateTime.MaxValue;
+			// The widest range a picker takes (Mono rejects DateTime.MinValue/MaxValue here).
+			this.DTP_Start.MinDate = DateTimePicker.MinimumDateTime;
+			this.DTP_Start.MaxDate = DateTimePicker.MaximumDateTime;
+			this.DTP_End.MinDate = DateTimePicker.MinimumDateTime;
+			this.DTP_End.MaxDate = DateTimePicker.MaximumDateTime;
 			this.Value = default(DateTimeRange);
             // _value already equals default(DateTimeRange), so the setter above skips its refresh;
             // this call fills the pickers.

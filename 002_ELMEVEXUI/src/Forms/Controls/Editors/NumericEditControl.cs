@@ -127,6 +127,15 @@ namespace ELMEVEX.UI.Forms.Controls.Editors
         #region Methods
 
         /// <summary>
+        /// An auto-sized editor is one text line high, as on .NET; Mono's NumericUpDown reports a
+        /// height of a few pixels.
+        /// </summary>
+        public override System.Drawing.Size GetPreferredSize(System.Drawing.Size proposedSize)
+        {
+            return new System.Drawing.Size(base.GetPreferredSize(proposedSize).Width, this.PreferredHeight);
+        }
+
+        /// <summary>
         /// Increments the value by <see cref="NumericUpDown.Increment" />; an empty editor starts at
         /// Minimum. Does nothing while the editor is read-only.
         /// </summary>

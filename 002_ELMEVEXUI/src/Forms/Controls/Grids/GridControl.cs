@@ -501,7 +501,9 @@ namespace ELMEVEX.UI.Forms.Controls.Grids
                 return;
             }
 
-            int rowCount = _dgv.RowCount - (_dgv.NewRowIndex >= 0 ? 1 : 0);
+            // The new-item row is the last row without a data item (Mono reports a NewRowIndex
+            // while binding, before that row exists).
+            int rowCount = _dgv.RowCount - (_dgv.RowCount > 0 && _dgv.Rows[_dgv.RowCount - 1].DataBoundItem == null ? 1 : 0);
             if (always || rowCount != list.Count)
             {
                 BindRows(true);
@@ -519,9 +521,18 @@ namespace ELMEVEX.UI.Forms.Controls.Grids
                 _dgv.EndEdit();
             }
 
+            // The new-item row is dropped while the rows are empty: Mono's grid would make it
+            // current and move the empty list to position 0, which throws.
+            bool allowAdd = _dgv.AllowUserToAddRows;
+            _dgv.AllowUserToAddRows = false;
             _dgv.CurrentCell = null;
+            // The grid lets go of the binding source while its list changes and takes it back
+            // after: Mono's DataGridView binds its columns only when its own DataSource is set.
+            _dgv.DataSource = null;
             _bindingSource.DataSource = null;
+            _dgv.AllowUserToAddRows = allowAdd;
             _bindingSource.DataSource = list;
+            _dgv.DataSource = _bindingSource;
         }
 
         /// <summary>

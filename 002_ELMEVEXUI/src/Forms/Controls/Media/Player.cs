@@ -143,8 +143,11 @@ namespace ELMEVEX.UI.Forms.Controls.Media
 			if (!Active) return;
 
 			// Close runs first so the "MediaFile" alias is free; opening the alias again while it
-			// is still in use would not load the new file.
+			// is still in use would not load the new file. Close also forgets the file, so it is
+			// kept across the call.
+			var audioFile = _audioFile;
 			Close();
+			_audioFile = audioFile;
 			SendMessageToWimm(@"open """ + _audioFile.FileLocation + @""" type mpegvideo alias MediaFile");
 			SendMessageToWimm(@"set MediaFile time format milliseconds");
 			// Exact seeking makes seek positions land on the requested millisecond, which the

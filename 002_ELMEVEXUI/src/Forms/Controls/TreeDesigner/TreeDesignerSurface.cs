@@ -49,7 +49,10 @@ namespace ELMEVEX.UI.Forms.Controls.TreeDesigner
                 if (m_editItem != null && m_editItem != value)
                     CloseEditor();
 
-                SetValue("SelectedItem", ref m_selectedItem, value);
+                // The item belongs to its line; SetValue would try to adopt it as a child of the
+                // surface, so the field is set directly.
+                m_selectedItem = value;
+                CallPropertyChanged("SelectedItem");
 
                 if (Owner != null)
                     Owner.Invalidate();

@@ -108,9 +108,9 @@ namespace ELMEVEX.UI.Forms.Controls.Editors.Special
 					}
 				}
 
-				// When nothing is checked, the shown text is "Any".
+				// When nothing is checked, the shown text is EmptyText ("Any" by default).
 				if (sb.Length == 0)
-					sb.Append("Any");
+					sb.Append(EmptyText);
 
 				// Text is overridden as a plain auto-property, so this summary is the string
 				// OnDrawItem paints.
