@@ -19,7 +19,8 @@ namespace ELMEVEX.UI.Design
                 .ToList();
             UIPageModel result = null;
             // A single top-level group whose children are all groups and which is laid out as tabs
-            // or a carousel becomes a multi-page model, one page per child group. Anything else
+            // (also by default, as a custom group such as "Tab" has no layout attribute) or a
+            // carousel becomes a multi-page model, one page per child group. Anything else
             // falls through to a plain content page.
             if (list.Count == 1)
             {
@@ -28,7 +29,7 @@ namespace ELMEVEX.UI.Design
                 {
                     if (item.ChildrenWithControls.All(x => x is UIGroup))
                     {
-                        if (item.LayoutType == UILayoutEngineType.TabbedPanel || item.LayoutType == UILayoutEngineType.Carousel)
+                        if (item.LayoutType == UILayoutEngineType.TabbedPanel || item.LayoutType == UILayoutEngineType.Default || item.LayoutType == UILayoutEngineType.Carousel)
                         {
                             UIMultiPageModel page = item.LayoutType == UILayoutEngineType.Carousel
                                 ? (UIMultiPageModel)new UICarouselPageModel()
@@ -441,7 +442,7 @@ namespace ELMEVEX.UI.Design
         {
             if (element.ChildrenWithControls.All(x => x is UIGroup))
             {
-                if (element.LayoutType == UILayoutEngineType.TabbedPanel || element.LayoutType == UILayoutEngineType.Carousel)
+                if (element.LayoutType == UILayoutEngineType.TabbedPanel || element.LayoutType == UILayoutEngineType.Default || element.LayoutType == UILayoutEngineType.Carousel)
                 {
                     // A nested tab or carousel group always becomes a tabbed page; the carousel
                     // kind is not kept here.

@@ -365,16 +365,16 @@ namespace ELMEVEX.UI.Design
 
         public virtual object VisitGridLayoutModel(IUIViewBuilder context, UIGridLayoutModel model)
         {
-            // A single row with an Auto first column followed only by Fill columns becomes a
-            // panel: the first child fills, and the rest are placed right-to-left at the right
-            // edge. This assumes Children[0] is the first column's child and that there is at
-            // least one child.
+            // A single row with a Fill first column followed only by Auto columns (an editor with
+            // its command buttons) becomes a panel: the first child fills, and the rest are placed
+            // right-to-left at the right edge. This assumes Children[0] is the first column's
+            // child and that there is at least one child.
             if (model.RowDefinitions.Count == 1 && model.ColumnDefinitions.Count >= 2)
             {
                 var firstColumnDefinition = model.ColumnDefinitions[0];
 
-                if (firstColumnDefinition.Width.UnitType == GridUnitType.Auto &&
-                    model.ColumnDefinitions.Skip(1).All(x => x.Width.UnitType == GridUnitType.Fill))
+                if (firstColumnDefinition.Width.UnitType == GridUnitType.Fill &&
+                    model.ColumnDefinitions.Skip(1).All(x => x.Width.UnitType == GridUnitType.Auto))
                 {
                     Panel panel = new Panel();
                     context.RegisterControl(panel);
@@ -464,6 +464,7 @@ namespace ELMEVEX.UI.Design
         {
             var wrapControl = ControlDataTemplate.CreateWrapLayoutControl();
             context.RegisterControl(wrapControl);
+            wrapControl.Direction = model.Direction;
             ((FlowLayoutPanel)wrapControl).WrapContents = false;
 
             foreach (var child in model.Children)

@@ -276,6 +276,8 @@ namespace ELMEVEX.Tests.UI
                 button("GridControlRemoveCommand").PerformClick();
                 Pump();
                 Assert.Equal("b,", model());
+                // The rows follow the plain list as soon as the command has run.
+                Assert.Equal("b,", shown());
             }
         }
     }

@@ -107,6 +107,58 @@ namespace ELMEVEX.Tests.UI
             }
         }
 
+        public class FinderController
+        {
+            public void Find(Finder finder) { }
+        }
+
+        [UIController(typeof(FinderController))]
+        public class Finder
+        {
+            [UIGroup("Query")] [UILayout(0)]
+            public string Text { get; set; } = "invoice";
+            [UIRelatedCommands("Find")]
+            public string Pattern { get; set; } = "*.pdf";
+        }
+
+        [Fact]
+        public void OneRowGridKeepsALabelBesideItsEditorAndPutsAnEditorsCommandButtonsInAWrapAtItsRight()
+        {
+            var model = new Finder();
+            var generator = new UIViewGenerator();
+            var context = new UIViewDataContext(model);
+            context.Initialize(generator.ModelDescriptorProvider);
+            UIView view = generator.CreateView(context.Descriptor, new UIViewBuilderSettings { PartialView = true, ApplyStyles = true });
+            foreach (Control control in view.SuspendControls.Reverse())
+                control.ResumeLayout(false);
+
+            using (var form = new Form { Size = new Size(500, 300) })
+            {
+                var root = (Control)view.Content;
+                root.Dock = DockStyle.Fill;
+                form.Controls.Add(root);
+                form.Show();
+                foreach (UIViewDataBinding binding in view.DataBindings)
+                    binding.PushData(model, binding.Control);
+                Application.DoEvents();
+
+                // A group of one labelled editor: a label column and a wide editor beside it.
+                var query = Find<BoxPanel>(root, "Query");
+                Control text = Find<Control>(query, "invoice");
+                Control label = Find<Control>(query, "Text:");
+                Assert.True(text.Left > label.Right);
+                Assert.True(text.Width > 300);
+
+                // An editor with a related command: the editor fills, the button sits at its right.
+                Control pattern = Find<Control>(root, "*.pdf");
+                var buttons = (WrapLayoutControl)pattern.Parent.Controls.Cast<Control>().Single(x => x != pattern);
+                Assert.Equal(WrapDirection.RightToLeft, buttons.Direction);
+                Control button = buttons.Controls.Cast<Control>().Single();
+                Assert.True(pattern.Width > 300);
+                Assert.True(pattern.Parent.PointToClient(button.PointToScreen(Point.Empty)).X >= pattern.Right);
+            }
+        }
+
         [Fact]
         public void GridCollapsesARowWhoseControlsAreAllHiddenAndGivesItsHeightBack()
         {

@@ -326,10 +326,11 @@ namespace ELMEVEX.Tests.UI
                     var details = Open(x => x is IDynamicViewContainer);
                     if (details != null && captions == null)
                     {
-                        captions = All(details).Where(x => x.Visible && x.GetType().Name == "BoxPanel").Select(x => x.Text).ToArray();
+                        var pages = All(details).OfType<TabControl>().SelectMany(x => x.TabPages.Cast<TabPage>()).ToList();
+                        captions = pages.Select(x => x.Text).ToArray();
                         texts = All(details).OfType<TextAreaEditControl>().Select(x => x.Text).ToArray();
                         buttons = All(details).OfType<ButtonControl>().Where(x => x.Visible).Select(x => x.Text).ToArray();
-                        browsersShown = All(details).OfType<ObjectBrowserControl>().Any(x => x.Visible);
+                        browsersShown = pages.Any(x => All(x).OfType<ObjectBrowserControl>().Any());
                         details.Close();
                     }
                     var box = Open(x => x.GetType().Name == "ExceptionBox");
@@ -386,7 +387,7 @@ namespace ELMEVEX.Tests.UI
                 var details = Open(x => x is IDynamicViewContainer);
                 if (details != null && browsed == null)
                 {
-                    browsed = All(details).OfType<ObjectBrowserControl>().Where(x => x.Visible).Select(x => x.Value).ToArray();
+                    browsed = All(details).OfType<ObjectBrowserControl>().Select(x => x.Value).ToArray();
                     details.Close();
                 }
                 var box = Open(x => x.GetType().Name == "ExceptionBox");

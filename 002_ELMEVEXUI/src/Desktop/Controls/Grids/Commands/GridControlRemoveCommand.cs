@@ -40,6 +40,9 @@ namespace ELMEVEX.UI.Desktop.Controls.Grids.Commands
             }
 
             items.Remove(item);
+            // The row that took the removed item's place is focused, as add and move focus their
+            // item, so a control over a plain list (which raises no change events) sees the change.
+            SelectItem(parameter, parameter.FocusedRow);
         }
     }
 }
