@@ -135,14 +135,6 @@ namespace ELMEVEX
         }
 
         /// <summary>
-        /// Converts through <see cref="double"/>.
-        /// </summary>
-        public static explicit operator Fraction(float value)
-        {
-            return (Fraction)(double)value;
-        }
-
-        /// <summary>
         /// Returns the value as a double.
         /// </summary>
         public static explicit operator double(Fraction value)

@@ -26,14 +26,6 @@ namespace ELMEVEX.ComponentModel
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// Gets a number that grows with every property change made through SetValue.
-        /// </summary>
-        public int Version
-        {
-            get { return m_version; }
-        }
-
-        /// <summary>
         /// Stores the value in the field when it differs from the current one and
         /// OnPropertyChanging allows it, then runs OnPropertyChanged. Returns whether the field was
         /// changed.

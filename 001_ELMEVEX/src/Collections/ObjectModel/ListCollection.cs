@@ -230,17 +230,6 @@ namespace ELMEVEX.Collections.ObjectModel
         }
 
         /// <summary>
-        /// Replaces the whole content of the list with the given items.
-        /// </summary>
-        public void ClearAndAddRange(IEnumerable<T> range)
-        {
-            Guard.ArgumentNotNull(range, "range");
-            ThrowIfReadOnly();
-
-            ClearAndAddRangeInner(range);
-        }
-
-        /// <summary>
         /// Creates an item with the parameterless constructor of the item type, adds it at the end
         /// of the list and returns it.
         /// </summary>
