@@ -52,6 +52,33 @@ namespace ELMEVEX.UI.Forms.Helpers
         }
 
         /// <summary>
+        /// Makes the value the host's single content in place of the current one and returns it;
+        /// null leaves the host empty. Any other value than a Control throws
+        /// <see cref="ArgumentException"/>.
+        /// </summary>
+        public static Control ReplaceContent(this Control host, Control current, object value)
+        {
+            if (value != null && !(value is Control))
+                throw new ArgumentException("The content must be a Control.", nameof(value));
+            if (ReferenceEquals(current, value))
+                return current;
+
+            host.SuspendLayout();
+            try
+            {
+                if (current != null)
+                    host.Controls.Remove(current);
+                if (value != null)
+                    host.Controls.Add((Control)value);
+            }
+            finally
+            {
+                host.ResumeLayout(true);
+            }
+            return (Control)value;
+        }
+
+        /// <summary>
         /// Uses a public ReadOnly property found by reflection when one can be read and written;
         /// otherwise it falls back to disabling the control.
         /// </summary>

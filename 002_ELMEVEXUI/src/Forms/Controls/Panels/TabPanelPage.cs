@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using ELMEVEX.UI.Desktop.Controls;
 using ELMEVEX.UI.Desktop.Controls.Panels;
+using ELMEVEX.UI.Forms.Helpers;
 
 namespace ELMEVEX.UI.Forms.Controls.Panels
 {
@@ -88,38 +89,7 @@ namespace ELMEVEX.UI.Forms.Controls.Panels
         public object Content
         {
             get { return _content; }
-            set
-            {
-                if (value != null && !(value is Control))
-                {
-                    throw new ArgumentException("The content of a tab page must be a Control.", nameof(value));
-                }
-
-                if (ReferenceEquals(_content, value))
-                {
-                    return;
-                }
-
-                SuspendLayout();
-                try
-                {
-                    if (_content != null)
-                    {
-                        Controls.Remove(_content);
-                    }
-
-                    _content = (Control)value;
-
-                    if (_content != null)
-                    {
-                        Controls.Add(_content);
-                    }
-                }
-                finally
-                {
-                    ResumeLayout(true);
-                }
-            }
+            set { _content = this.ReplaceContent(_content, value); }
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ELMEVEX.UI.Desktop.Controls;
 using ELMEVEX.UI.Desktop.Controls.Views;
+using ELMEVEX.UI.Forms.Helpers;
 
 namespace ELMEVEX.UI.Forms.Controls.Views
 {
@@ -65,38 +66,7 @@ namespace ELMEVEX.UI.Forms.Controls.Views
         public object Content
         {
             get { return _content; }
-            set
-            {
-                if (value != null && !(value is Control))
-                {
-                    throw new ArgumentException("The content of a scroll view must be a Control.", nameof(value));
-                }
-
-                if (ReferenceEquals(_content, value))
-                {
-                    return;
-                }
-
-                SuspendLayout();
-                try
-                {
-                    if (_content != null)
-                    {
-                        Controls.Remove(_content);
-                    }
-
-                    _content = (Control)value;
-
-                    if (_content != null)
-                    {
-                        Controls.Add(_content);
-                    }
-                }
-                finally
-                {
-                    ResumeLayout(true);
-                }
-            }
+            set { _content = this.ReplaceContent(_content, value); }
         }
 
         #endregion
