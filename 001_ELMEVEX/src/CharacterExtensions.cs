@@ -13,7 +13,7 @@ namespace ELMEVEX
 		/// <summary>
 		/// Returns the character itself when no plain letter is known for it.
 		/// </summary>
-		public static Char ToEnglishLetter(this Char c)
+		public static Char ToEnglishLetter(Char c)
 		{
 			return ToEnglishLetter(c, c);
 		}

@@ -1,6 +1,4 @@
 using System;
-using System.Globalization;
-using ELMEVEX.Drawing;
 using ELMEVEX.Utils;
 
 namespace ELMEVEX.UI
@@ -100,66 +98,6 @@ namespace ELMEVEX.UI
         public static StyleColor FromRgb(int r, int g, int b)
         {
             return FromRgb(((r & 0xFF) << 16) | ((g & 0xFF) << 8) | (b & 0xFF));
-        }
-
-        /// <summary>
-        /// Converts a style value, as given in attributes, to a color. Null or blank text gives
-        /// <see cref="Default"/>; a <see cref="StyleColor"/> is returned as is; a
-        /// <see cref="System.Drawing.Color"/> or an integer gives a constant color; text in the
-        /// forms "#RRGGBB", "#AARRGGBB", "r;g;b" or a decimal 0xRRGGBB number gives a constant
-        /// color; any other text is a color name resolved later through the theme.
-        /// </summary>
-        /// <param name="value">Value to convert.</param>
-        /// <returns>Color.</returns>
-        public static StyleColor FromString(object value)
-        {
-            if (value == null)
-                return Default;
-
-            if (value is StyleColor)
-                return (StyleColor)value;
-
-            if (value is System.Drawing.Color)
-            {
-                var color = (System.Drawing.Color)value;
-                return color.IsEmpty ? Default : new StyleColor(color.ToArgb());
-            }
-
-            if (value is int)
-                return FromRgb((int)value);
-
-            string text = Convert.ToString(value, CultureInfo.InvariantCulture);
-            if (string.IsNullOrWhiteSpace(text))
-                return Default;
-
-            text = text.Trim();
-
-            if (text[0] == '#')
-            {
-                int argb;
-                string hex = text.Substring(1);
-                if ((hex.Length == 6 || hex.Length == 8)
-                    && int.TryParse(hex, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out argb))
-                {
-                    // Six digits carry no alpha and give an opaque color.
-                    return hex.Length == 6 ? FromRgb(argb) : new StyleColor(argb);
-                }
-            }
-            else
-            {
-                int rgb;
-                if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out rgb))
-                    return FromRgb(rgb);
-
-                if (text.IndexOf(';') >= 0)
-                {
-                    var color = ColorHelper.FromRgbString(text);
-                    if (color.A != 0)
-                        return new StyleColor(color.ToArgb());
-                }
-            }
-
-            return new StyleColor(text);
         }
 
         #endregion Methods.

@@ -6,15 +6,13 @@ namespace ELMEVEX.ComponentModel
 {
     /// <summary>
     /// Base for objects that bind to views: property setters go through SetValue, which asks
-    /// OnPropertyChanging first, stores the value, bumps the version and raises PropertyChanged.
+    /// OnPropertyChanging first, stores the value, calls IncreaseVersion and raises PropertyChanged.
     /// The type description is the object's own reflected one, with the property list cached until
     /// ResetCache.
     /// </summary>
     [Serializable]
     public abstract class BindableObject : INotifyPropertyChanged, ICustomTypeDescriptor
     {
-        private int m_version;
-
         [NonSerialized]
         private PropertyDescriptorCollection m_properties;
 
@@ -67,11 +65,10 @@ namespace ELMEVEX.ComponentModel
         }
 
         /// <summary>
-        /// Bumps the version; called once for every change made through SetValue.
+        /// Called once for every change made through SetValue; the base does nothing.
         /// </summary>
         protected virtual void IncreaseVersion()
         {
-            m_version++;
         }
 
         /// <summary>
@@ -84,7 +81,7 @@ namespace ELMEVEX.ComponentModel
         }
 
         /// <summary>
-        /// Runs after the value is stored: bumps the version and raises PropertyChanged.
+        /// Runs after the value is stored: calls IncreaseVersion and raises PropertyChanged.
         /// </summary>
         protected virtual void OnPropertyChanged<T>(string propertyName, T oldValue, T newValue)
         {

@@ -20,12 +20,6 @@ namespace ELMEVEX.Reflection
     {
         #region Constants.
 
-        /// <summary>
-        /// At most this many elements are listed under a "Results View" node, so endless
-        /// sequences can be inspected too.
-        /// </summary>
-        public const int MaxElements = 1000;
-
         private const BindingFlags InstanceMembers = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         private const BindingFlags StaticMembers = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -208,9 +202,6 @@ namespace ELMEVEX.Reflection
             int index = 0;
             foreach (var element in elements)
             {
-                if (index == MaxElements)
-                    break;
-
                 children.Add(new ObjectNode(this, "[" + index + "]", element, typeof(object), ObjectNodeType.Element, ObjectNodeAccessType.None));
                 index++;
             }

@@ -13,11 +13,6 @@ namespace ELMEVEX.UI.Design
     public class UIViewGenerator
     {
         /// <summary>
-        /// Gets the shared generator with the default provider, resolvers and control manager.
-        /// </summary>
-        public static UIViewGenerator Default { get; } = new UIViewGenerator();
-
-        /// <summary>
         /// Domyślny dostawca informacji o modelu.
         /// </summary>
         private IUIModelDescriptorProvider _modelDescriptorProvider = new UIModelDescriptorProvider();

@@ -201,7 +201,7 @@ namespace ELMEVEX.Tests.UI
         {
             var order = new Order();
             var data = new UIViewDataContext(order, new OrderController());
-            data.Initialize(UIModelDescriptorProvider.Default);
+            data.Initialize(new UIModelDescriptorProvider());
             var statuses = data.State.CommandStatusManager;
 
             Assert.True(statuses["Pay"].Available);

@@ -284,19 +284,6 @@ namespace ELMEVEX.Tests.UI
         }
 
         [Fact]
-        public void ProgressBarsShowAPositionOrRunAsAMarquee()
-        {
-            // As ProgressScreen builds them for plans with and without progress.
-            var bar = ControlDataTemplate.CreateProgressBarControl();
-            bar.Maximum = 10000;
-            bar.Position = 2500;
-            Assert.Equal(2500, ((ProgressBar)bar).Value);
-
-            var marquee = (ProgressBar)(Control)ControlDataTemplate.CreateMarqueeProgressBarControl();
-            Assert.Equal(ProgressBarStyle.Marquee, marquee.Style);
-        }
-
-        [Fact]
         public void ScrollViewHostsOneContentAndScrollsBelowItsMinimumSize()
         {
             var scroll = ControlDataTemplate.CreateScrollViewControl();

@@ -78,7 +78,7 @@ namespace ELMEVEX.Tests.UI
             Assert.ThrowsAny<Exception>(() => descriptor.CheckCommand("Delete"));
             Assert.True(descriptor.IsUpToDate());
 
-            var byType = UIModelDescriptorProvider.Default.Create(typeof(Invoice), null);
+            var byType = new UIModelDescriptorProvider().Create(typeof(Invoice), null);
             Assert.Empty(byType.Commands.Commands);
             Assert.True(descriptor.IsCompatibleWith(byType));
         }
@@ -87,22 +87,22 @@ namespace ELMEVEX.Tests.UI
         public void Descriptor_of_a_custom_type_descriptor_notices_when_its_properties_change()
         {
             var bag = new Bag();
-            var descriptor = UIModelDescriptorProvider.Default.Create(bag, null);
+            var descriptor = new UIModelDescriptorProvider().Create(bag, null);
             Assert.Equal(new[] { "Number" }, descriptor.Properties.Select(x => x.Name));
             Assert.True(descriptor.IsUpToDate());
 
             bag.Names = new[] { "Number", "Paid" };
             Assert.False(descriptor.IsUpToDate());
-            Assert.False(descriptor.IsCompatibleWith(UIModelDescriptorProvider.Default.Create(bag, null)));
+            Assert.False(descriptor.IsCompatibleWith(new UIModelDescriptorProvider().Create(bag, null)));
         }
 
         [Fact]
         public void View_binds_an_editor_to_each_property_and_buttons_to_the_navigation_commands()
         {
             var invoice = new Invoice();
-            var descriptor = UIModelDescriptorProvider.Default.Create((object)invoice, UIModelDescriptor.GetDefaultController(invoice));
+            var descriptor = new UIModelDescriptorProvider().Create((object)invoice, UIModelDescriptor.GetDefaultController(invoice));
 
-            var view = UIViewGenerator.Default.CreateView(descriptor, new UIViewBuilderSettings());
+            var view = new UIViewGenerator().CreateView(descriptor, new UIViewBuilderSettings());
 
             var root = Assert.IsAssignableFrom<Control>(view.Content);
             var bindings = view.DataBindings.ToDictionary(x => x.SourceMember.MemberName, x => x.Control.GetType().Name + "." + x.TargetMember.MemberName);
@@ -118,7 +118,7 @@ namespace ELMEVEX.Tests.UI
             Assert.Equal("Printed on the invoice", view.ToolTips.Single(x => x.RelatedProperty == "Number").Text);
             Assert.Contains(Descendants(root), x => x.Text == "Quantity:");
 
-            var bare = UIViewGenerator.Default.CreateView(descriptor, new UIViewBuilderSettings { CreateFooter = false });
+            var bare = new UIViewGenerator().CreateView(descriptor, new UIViewBuilderSettings { CreateFooter = false });
             Assert.DoesNotContain(bare.ActionBindings, x => x.ActionName == "Pay");
             Assert.Equal(5, bare.DataBindings.Count);
         }

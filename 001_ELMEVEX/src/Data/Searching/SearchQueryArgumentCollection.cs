@@ -5,6 +5,8 @@ using System.Linq.Expressions;
 using ELMEVEX.Utils;
 using System.Collections;
 using System.Resources;
+using ELMEVEX.System;
+using ELMEVEX.Diagnostics.Contracts;
 
 namespace ELMEVEX.Data.Searching
 {

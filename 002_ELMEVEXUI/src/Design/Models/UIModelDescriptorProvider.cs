@@ -9,11 +9,6 @@ namespace ELMEVEX.UI.Design.Models
 	/// </summary>
 	public class UIModelDescriptorProvider : IUIModelDescriptorProvider
 	{
-		/// <summary>
-		/// Gets the shared provider instance.
-		/// </summary>
-		public static UIModelDescriptorProvider Default { get; } = new UIModelDescriptorProvider();
-
 		public UIModelDescriptor Create(Type modelType, object controller)
 		{
 			return new UIModelDescriptor(modelType, controller);

@@ -5,6 +5,7 @@ using ELMEVEX.ComponentModel;
 using ELMEVEX.UI.ComponentModel;
 using ELMEVEX.UI.Design.Models;
 using ELMEVEX.UI.Desktop.Controls;
+using ELMEVEX.UI.Inputs;
 using ELMEVEX.Utils;
 
 namespace ELMEVEX.UI.Design.Views
@@ -19,7 +20,7 @@ namespace ELMEVEX.UI.Design.Views
         public IUIViewGenerator Generator { get; }
         public UIModelDescriptor ModelDescriptor => View.ModelDescriptor;
         public UIViewBuilderSettings Settings { get; }
-        public DataBindingMember FocusedMember
+        public IDataMemberDescriptor FocusedMember
         {
             get => View.FocusedMember;
             set => View.FocusedMember = value;
@@ -84,17 +85,17 @@ namespace ELMEVEX.UI.Design.Views
         {
         }
 
-        public void AddControlInstanceBinding(object control, DataBindingMember modelMember)
+        public void AddControlInstanceBinding(object control, IDataMemberDescriptor modelMember)
         {
             View.ControlsInstancesBindings.Add(new UIViewControlInstanceBinding(control, modelMember));
         }
 
-        public void AddDataBinding(object control, DataBindingMember controlMember, DataBindingMember relatedMember, DataBindingMember dataMember, bool hasAffectOnControl, bool oneWayBinding)
+        public void AddDataBinding(object control, IDataMemberDescriptor controlMember, IDataMemberDescriptor relatedMember, IDataMemberDescriptor dataMember, bool hasAffectOnControl, bool oneWayBinding)
         {
             AddDataBinding(control, control, controlMember, relatedMember, dataMember, hasAffectOnControl, oneWayBinding);
         }
 
-        public void AddDataBinding(object control, string controlMember, DataBindingMember relatedMember, DataBindingMember dataMember, bool hasAffectOnControl, bool oneWayBinding)
+        public void AddDataBinding(object control, string controlMember, IDataMemberDescriptor relatedMember, IDataMemberDescriptor dataMember, bool hasAffectOnControl, bool oneWayBinding)
         {
             AddDataBinding(control, control, controlMember, relatedMember, dataMember, hasAffectOnControl, oneWayBinding);
         }
@@ -103,16 +104,16 @@ namespace ELMEVEX.UI.Design.Views
         /// Turns the control member name into a descriptor chain over the runtime type of the
         /// control, so a null control throws here before the data member is checked.
         /// </summary>
-        public void AddDataBinding(object rootControl, object control, string controlMember, DataBindingMember relatedMember, DataBindingMember dataMember, bool hasAffectOnControl, bool oneWayBinding)
+        public void AddDataBinding(object rootControl, object control, string controlMember, IDataMemberDescriptor relatedMember, IDataMemberDescriptor dataMember, bool hasAffectOnControl, bool oneWayBinding)
         {
-            AddDataBinding(rootControl, control, DataBindingMember.Create(control.GetType(), controlMember), relatedMember, dataMember, hasAffectOnControl, oneWayBinding);
+            AddDataBinding(rootControl, control, ReflectionMemberDescriptor.CreateDataChainDescriptor(control.GetType(), controlMember), relatedMember, dataMember, hasAffectOnControl, oneWayBinding);
         }
 
         /// <summary>
         /// Only the data member is required; the root control, control member and related member
         /// are stored as given, even when null.
         /// </summary>
-        public void AddDataBinding(object rootControl, object control, DataBindingMember controlMember, DataBindingMember relatedMember, DataBindingMember dataMember, bool hasAffectOnControl, bool oneWayBinding)
+        public void AddDataBinding(object rootControl, object control, IDataMemberDescriptor controlMember, IDataMemberDescriptor relatedMember, IDataMemberDescriptor dataMember, bool hasAffectOnControl, bool oneWayBinding)
         {
             Guard.ArgumentNotNull(dataMember, nameof(dataMember));
             var dataBinding = new UIViewDataBinding(rootControl, control, dataMember, controlMember, relatedMember, hasAffectOnControl, oneWayBinding);
@@ -123,7 +124,7 @@ namespace ELMEVEX.UI.Design.Views
         /// Each side is added only when its member is non-null, so a control can get read-only,
         /// write-only or both kinds of access.
         /// </summary>
-        public void AddVariantBinding(object control, DataBindingMember readMember, object readValue, DataBindingMember writeMember, object writeValue)
+        public void AddVariantBinding(object control, IDataMemberDescriptor readMember, object readValue, IDataMemberDescriptor writeMember, object writeValue)
         {
             if (readMember != null)
                 AddVariantBinding(control, UIViewDataAccessItemType.Read, readMember, readValue);
@@ -135,7 +136,7 @@ namespace ELMEVEX.UI.Design.Views
         /// Controls that share the same variant member are grouped under one UIViewDataAccess
         /// entry, matched by reference equality on the descriptor.
         /// </summary>
-        private void AddVariantBinding(object control, UIViewDataAccessItemType accessType, DataBindingMember memberName, object memberValue)
+        private void AddVariantBinding(object control, UIViewDataAccessItemType accessType, IDataMemberDescriptor memberName, object memberValue)
         {
             var entry = View.DataAccessBindings.FirstOrDefault(x => x.VariantMember == memberName);
             if (entry == null)
@@ -153,7 +154,7 @@ namespace ELMEVEX.UI.Design.Views
             View.ActionBindings.Add(new UIViewActionBinding(control, controlEventName, actionName, actionStatusToControlStatus));
         }
 
-        public void AddToolTip(object control, DataBindingMember relatedMember, string text, DataBindingMember textMember = null, IDisplayProvider displayProvider = null)
+        public void AddToolTip(object control, IDataMemberDescriptor relatedMember, string text, IDataMemberDescriptor textMember = null, IDisplayProvider displayProvider = null)
         {
             // The related member must be non-null because its name is read; only that name is
             // kept, not the descriptor.

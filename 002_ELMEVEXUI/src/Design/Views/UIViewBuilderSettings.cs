@@ -14,20 +14,5 @@ namespace ELMEVEX.UI.Design.Views
 		public bool? CreateFooter { get; set; }
 
 		public bool PartialView { get; set; } = false;
-
-		/// <summary>
-		/// Gets or sets whether the view only shows values and allows no editing.
-		/// </summary>
-		public bool ReadOnly { get; set; } = false;
-
-		/// <summary>
-		/// Gets or sets whether the view is built without labels beside its values.
-		/// </summary>
-		public bool NoLabels { get; set; } = false;
-
-		/// <summary>
-		/// Gets or sets whether the view is the template of one list item.
-		/// </summary>
-		public bool ListItem { get; set; } = false;
 	} //end of class UIViewBuilderSettings
 }
