@@ -62,7 +62,7 @@ namespace ELMEVEX.Cryptography
             if (this.m_hmacSha1 == null)
                 this.m_hmacSha1 = new HMACSHA1(this.m_secretKey);
 
-            var movingFactor = BitConverter.GetBytes(index);
+            var movingFactor = BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder(index));
             byte[] digest = this.m_hmacSha1.ComputeHash(movingFactor);
 
             int offset = digest[19] & 0x0f;

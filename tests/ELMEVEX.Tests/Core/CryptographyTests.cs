@@ -108,6 +108,9 @@ namespace ELMEVEX.Tests.Core
                 Assert.Matches("^[0-9]{8}$", first);
                 Assert.Equal(first, generator.Generate(1));
                 Assert.NotEqual(first, generator.Generate(2));
+                // RFC 4226 Appendix D: the 6-digit HOTP codes sit after the first digit.
+                Assert.Equal("287082", first.Substring(1, 6));
+                Assert.Equal("520489", generator.Generate(9).Substring(1, 6));
                 // Luhn: doubling every second digit from the right, the digit sum is a multiple of 10.
                 int sum = first.Reverse().Select((c, i) => (c - '0') * (i % 2 + 1)).Sum(d => d > 9 ? d - 9 : d);
                 Assert.Equal(0, sum % 10);
