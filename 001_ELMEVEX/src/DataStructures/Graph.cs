@@ -592,12 +592,13 @@ namespace ELMEVEX.DataStructures
             }
             public Boolean Remove(GraphVertex<T> item)
             {
-                // Incoming edges are found by scanning every edge, so removal is O(E); the
-                // out-edge map is dropped first, so outgoing edges do not take part in that scan.
+                // Outgoing edges are dropped with the out-edge map, after taking them off the count;
+                // incoming edges are found by scanning a copy of every edge, so removal is O(E).
+                this.graph.Edges.RemoveAllVertexsEdges(item);
                 if (!this.graph.Edges.items.Remove(item))
                     return false;
 
-                foreach (var edge in this.graph.Edges)
+                foreach (var edge in this.graph.Edges.ToList())
                     if (edge.From == item || edge.To == item)
                         edge.Remove();
                 item.Graph = null;

@@ -156,5 +156,20 @@ namespace ELMEVEX.Tests.Core
             Assert.Equal(new[] { "b", "c" }, a.Childs.Values);
             Assert.Throws<ArgumentException>(() => tree.Insert(new[] { "x" }));
         }
+
+        [Fact]
+        public void GraphVertexRemovalDropsAllItsEdges()
+        {
+            var graph = new Graph<int>();
+            graph.Edges.Add(1, 2);
+            graph.Edges.Add(1, 3);
+            graph.Edges.Add(2, 3);
+
+            graph[2].Remove();
+            Assert.Equal("1 3 0", graph.Edges.Single().ToString());
+            Assert.Equal(1, graph.Edges.Count);
+            graph[1].Remove();
+            Assert.Equal(0, graph.Edges.Count);
+        }
     }
 }
