@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using ELMEVEX.Collections.ObjectModel;
+using ELMEVEX.Collections.Specialized;
 using ELMEVEX.DataStructures;
 using Xunit;
 
@@ -170,6 +171,17 @@ namespace ELMEVEX.Tests.Core
             Assert.Equal(1, graph.Edges.Count);
             graph[1].Remove();
             Assert.Equal(0, graph.Edges.Count);
+        }
+
+        [Fact]
+        public void DateTimeIntervalSetIntersectsWithAnyStoredInterval()
+        {
+            DateTime day = new DateTime(2020, 1, 1);
+            Func<int, int, DateTimeInterval> days = (from, to) => new DateTimeInterval(day.AddDays(from), day.AddDays(to));
+            var set = new DateTimeIntervalSet(new[] { days(0, 2), days(10, 25), days(30, 40) });
+
+            Assert.True(set.IntersectsWith(days(5, 12)));
+            Assert.False(set.IntersectsWith(days(3, 10)));
         }
     }
 }

@@ -207,7 +207,7 @@ namespace ELMEVEX.Collections.Specialized
 
         public bool IntersectsWith(DateTimeInterval interval)
         {
-            return Count > 0 && m_intervals[FindIndex(interval.Start)].IntersectsWith(interval);
+            return GetIntersectIntervals(interval).Any();
         }
 
         #endregion
