@@ -29,9 +29,8 @@ namespace ELMEVEX.UI
         /// </returns>
         public static IDynamicWindow CreateDynamicWindow()
         {
-            // Both model and controller are null, so the window gets an empty view context that
-            // callers fill later.
-            return CreateDynamicWindow(null, null);
+            // No model yet, so the window gets no view context; callers set one later.
+            return new DynamicFormWindowProxy();
         }
 
         /// <summary>

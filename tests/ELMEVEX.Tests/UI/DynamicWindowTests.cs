@@ -355,6 +355,25 @@ namespace ELMEVEX.Tests.UI
             }
         }
 
+        /// <summary>
+        /// A window made without a model shows the model of the view context its caller sets.
+        /// </summary>
+        [Fact]
+        public void A_window_made_empty_shows_the_model_set_later()
+        {
+            var window = UIManager.CreateDynamicWindow();
+            window.Icon = System.Drawing.SystemIcons.Application;
+            using (var form = (Form)window.Target)
+            {
+                window.Manager.Root.ViewContext = new ELMEVEX.UI.Design.Views.UIViewDataContext(new Customer());
+                form.Show();
+                Pump();
+
+                Assert.Equal("Ann", ((Control)window.Manager.Root.View.DataBindings.Single(x => x.SourceMember.MemberName == "Name").Control).Text);
+                Assert.True(((Control)window.Manager.Root.View.Content).Visible);
+            }
+        }
+
         [Fact]
         public void Esc_closes_a_child_window_and_Ctrl_plus_minus_change_the_font_size()
         {

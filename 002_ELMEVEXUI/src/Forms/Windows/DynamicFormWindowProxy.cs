@@ -133,9 +133,9 @@ namespace ELMEVEX.UI.Forms.Windows
 
 		private void Form_Load(object sender, EventArgs e)
 		{
-			// Applies the context stashed before the handle existed, then clears it so the getter
-			// reads the root.
-			this.Manager.Root.ViewContext = m_viewContext;
+			// Applies the context set on the root or stashed before the handle existed, then clears
+			// the stash so the getter reads the root.
+			this.Manager.Root.ViewContext = this.ViewContext;
 			m_viewContext = null;
 
 			var model = this.Model;
