@@ -361,10 +361,10 @@ namespace ELMEVEX.UI
         private class StringPreviewViewModel
         {
             /// <summary>
-            /// Label hidden and at least 20 lines tall, so the text fills the window as a
-            /// multi-line view.
+            /// Label hidden and the row set to fill, so the text fills the window as a multi-line
+            /// view.
             /// </summary>
-            [UILayout(0, RowSizeMode = SizeMode.AutoSize)]
+            [UILayout(0, RowSizeMode = SizeMode.Fill)]
             [UILabel(Show = false)]
             [UIString(UIStringType.Multiline, MinimumLineCount = 20)]
             public string Text { get; }

@@ -348,6 +348,8 @@ namespace ELMEVEX.Tests.UI
                 Assert.Equal("line one\r\nline two", text.Text);
                 Assert.True(text.ReadOnly);
                 Assert.True(text.Multiline);
+                // The text box fills the window's height rather than showing one line.
+                Assert.InRange(text.Height, s.Form.ClientSize.Height / 2, s.Form.ClientSize.Height);
                 Assert.Equal(new[] { Names.Ok }, s.Form.Controls.Find("BottomMenuPanel", true).Single().Controls.Cast<Control>().Select(x => x.Text));
 
                 s.Click(Names.Ok);
