@@ -748,6 +748,7 @@ namespace ELMEVEX.UI.Design
                 else if (model.Link.Link != null)
                 {
                     labelControl.LinkValue = model.Link.Link;
+                    context.AddActionBinding(labelControl, "LinkClicked", "@Link", false);
                 }
             }
 

@@ -35,6 +35,7 @@ namespace ELMEVEX.Tests.UI
 
             public event PropertyChangedEventHandler PropertyChanged;
 
+            [UILabel(Link = "user://ann")]
             public string Name { get => m_name; set { m_name = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Name))); } }
 
             public int Quantity { get => m_quantity; set { m_quantity = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Quantity))); } }
@@ -48,7 +49,7 @@ namespace ELMEVEX.Tests.UI
         /// context menu and needs a doubled quantity.
         /// </summary>
         [UINavigationMenu("Double", "@Ok", "@Cancel")]
-        public class OrderController : IDynamicController
+        public class OrderController : IDynamicController, ILinkResolver
         {
             public readonly List<string> Log = new List<string>();
             public bool RefuseAccept;
@@ -73,6 +74,8 @@ namespace ELMEVEX.Tests.UI
             }
 
             void IDynamicController.OnClosing(object model) { Log.Add("Closing"); }
+
+            Action ILinkResolver.Resolve(object linkData) => () => Log.Add("Link " + linkData);
         }
 
         /// <summary>
@@ -208,6 +211,23 @@ namespace ELMEVEX.Tests.UI
                 Assert.Equal(4, s.Model.Quantity);
                 Assert.Equal(new[] { "Double", "Double" }, s.Controller.Log);
                 Assert.True(s.MenuItem("Rename").Enabled);
+            }
+        }
+
+        /// <summary>
+        /// A click on a label's link reaches the controller as the window's link resolver.
+        /// </summary>
+        [Fact]
+        public void A_label_link_click_reaches_the_controller()
+        {
+            using (var s = new Session())
+            {
+                var label = Descendants(s.Form).OfType<SimpleLink>().Single(x => Equals(x.LinkValue, "user://ann"));
+                typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(label, new object[] { new LinkLabelLinkClickedEventArgs(label.Links[0], MouseButtons.Left) });
+                Pump();
+
+                Assert.Equal(new[] { "Link user://ann" }, s.Controller.Log);
             }
         }
 
