@@ -501,6 +501,7 @@ namespace ELMEVEX.Forms
                     curr.ForeColor = item.ForeColor;
                     curr.Enabled = item.Enabled;
                     curr.Visible = item.Visible;
+                    curr.ShortcutKeys = item.Shortcut;
                     curr.Click += new EventHandler(MenuItem_Click);
                     item.DataChanged += new EventHandler(MenuItem_DataChanged);
 
@@ -677,6 +678,7 @@ namespace ELMEVEX.Forms
                 prev.ForeColor = menuItem.ForeColor;
                 prev.Enabled = menuItem.Enabled;
                 prev.Visible = menuItem.Visible;
+                ((ToolStripMenuItem)prev).ShortcutKeys = menuItem.Shortcut;
             }
             else if (m_bottomMenuItems.TryGetValue(menuItem, out prevBottom))
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using ELMEVEX.Core.Resources;
@@ -40,7 +41,7 @@ namespace ELMEVEX.Tests.Forms
             public HomePage()
             {
                 Title = "Home";
-                Menu.Items.Add("Open details", (s, e) => Navigator.Navigate<DetailsPage>());
+                Menu.Items.Add("Open details", (s, e) => Navigator.Navigate<DetailsPage>(), null, null, Keys.Control | Keys.I);
             }
         }
 
@@ -137,6 +138,14 @@ namespace ELMEVEX.Tests.Forms
             return Find<Control>(nav, "P_Status").Visible ? Find<Label>(nav, "L_Status").Text : null;
         }
 
+        /// <summary>Presses a key on the window, as its form's command-key handling sees a key-down message.</summary>
+        static bool Press(Navigator nav, Keys keys)
+        {
+            var processCmdKey = typeof(Form).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic);
+            var keyDown = Message.Create(nav.Handle, 0x100, (IntPtr)(keys & Keys.KeyCode), IntPtr.Zero);
+            return (bool)processCmdKey.Invoke(nav, new object[] { keyDown, keys });
+        }
+
         static void PumpUntil(Func<bool> condition)
         {
             var watch = Stopwatch.StartNew();
@@ -175,6 +184,10 @@ namespace ELMEVEX.Tests.Forms
                 Assert.IsType<HomePage>(nav.CurrentPage);
                 Assert.False(nav.CanNavigateBack);
                 Assert.Same(details, nav.Navigate<DetailsPage>());
+
+                Find<Button>(nav, "B_Back").PerformClick();
+                Assert.True(Press(nav, Keys.Control | Keys.I));
+                Assert.IsType<DetailsPage>(nav.CurrentPage);
             }
         }
 
