@@ -1216,8 +1216,9 @@ namespace ELMEVEX.Forms
         {
             foreach (var ctrl in m_dateStateControls)
             {
-                // Clearing with None removes only the TT_None tooltip; error, warning and
-                // information tips stay. The default style is still restored.
+                RemoveToolTip(ctrl, DataStateType.Error);
+                RemoveToolTip(ctrl, DataStateType.Warning);
+                RemoveToolTip(ctrl, DataStateType.Information);
                 RemoveToolTip(ctrl, DataStateType.None);
                 ctrl.SetStyleForDataState(DataStateType.None);
             }

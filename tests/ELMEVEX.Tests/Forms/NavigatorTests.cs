@@ -146,6 +146,13 @@ namespace ELMEVEX.Tests.Forms
             return (bool)processCmdKey.Invoke(nav, new object[] { keyDown, keys });
         }
 
+        /// <summary>The error tooltip the window shows on a control (empty when there is none).</summary>
+        static string ErrorTip(Navigator nav, Control ctrl)
+        {
+            var tip = (ToolTip)typeof(Navigator).GetField("TT_Error", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(nav);
+            return tip.GetToolTip(ctrl);
+        }
+
         static void PumpUntil(Func<bool> condition)
         {
             var watch = Stopwatch.StartNew();
@@ -387,6 +394,7 @@ namespace ELMEVEX.Tests.Forms
                 Assert.Same(page, nav.CurrentPage);
                 Assert.False(page.Applied);
                 Assert.Equal(ModelStateStyles.ErrorFillColor, page.NameBox.BackColor);
+                Assert.Equal("Name is required", ErrorTip(nav, page.NameBox));
                 Assert.NotNull(Status(nav));
 
                 page.NameBox.Text = "Ann";
@@ -394,6 +402,7 @@ namespace ELMEVEX.Tests.Forms
 
                 Assert.True(page.Applied);
                 Assert.NotEqual(ModelStateStyles.ErrorFillColor, page.NameBox.BackColor);
+                Assert.Equal("", ErrorTip(nav, page.NameBox));
                 Assert.IsType<HomePage>(nav.CurrentPage);
             }
         }
