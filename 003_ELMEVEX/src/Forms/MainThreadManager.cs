@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Threading;
@@ -133,9 +134,10 @@ namespace ELMEVEX.Forms
 
             worker.DoWork += (s, bwe) =>
             {
-                // Only UserException entries logged while doWork runs are collected. The finally
-                // block makes sure they are kept even when doWork throws.
-                using (var collector = new Diagnostics.TypedLogListener<User.UserException>())
+                // Only UserException entries logged while doWork runs are collected, unwrapped from
+                // the LogPoint that Logger adds by default. The finally block makes sure they are
+                // kept even when doWork throws.
+                using (var collector = new Diagnostics.TypedLogListener<object>())
                 {
                     try
                     {
@@ -144,7 +146,8 @@ namespace ELMEVEX.Forms
                     }
                     finally
                     {
-                        exceptions = collector.Logs;
+                        exceptions = collector.Logs.Select(l => l is Diagnostics.LogPoint ? ((Diagnostics.LogPoint)l).Log : l)
+                            .OfType<User.UserException>().ToArray();
                     }
                 }
             };

@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using ELMEVEX.Diagnostics;
 using ELMEVEX.Forms;
 using ELMEVEX.IO;
 using ELMEVEX.Tests.Controls;
 using ELMEVEX.Threading;
+using ELMEVEX.User;
 using ELMEVEX.Win32;
 using Microsoft.Win32;
 using Xunit;
@@ -182,13 +184,14 @@ namespace ELMEVEX.Tests.Forms
             SmartRunWorkerCompletedEventArgs<int> done = null;
 
             MainThreadManager.RunAtBackgroundT<string, int>("abc",
-                (s, e) => { workerThread = Thread.CurrentThread.ManagedThreadId; e.Result = e.Argument.Length; },
+                (s, e) => { workerThread = Thread.CurrentThread.ManagedThreadId; e.Result = e.Argument.Length; Logger.Log(new UserException("Row 7 skipped")); },
                 (s, e) => done = e);
 
             Assert.True(UserInput.Pump(() => done != null));
             Assert.Equal(3, done.Result);
             Assert.Null(done.Error);
             Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, workerThread);
+            Assert.Equal("Row 7 skipped", Assert.Single(done.UserExceptions).Message);
         }
 
         [Fact]
