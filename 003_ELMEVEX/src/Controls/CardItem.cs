@@ -368,7 +368,7 @@ namespace ELMEVEX.Controls
         #region Events Handling
         /// <summary>
         /// Only Check and RadioButton cards toggle Selected. In RadioButton mode a second click
-        /// clears it again, and sibling cards' Selected is left unchanged.
+        /// clears it again; sibling cards' Selected was cleared on mouse down.
         /// </summary>
         private void CardItem_Click(object sender, EventArgs e)
         {
@@ -451,7 +451,7 @@ namespace ELMEVEX.Controls
 
         /// <summary>
         /// Walks every CardItem in the same parent, this one included, and needs Parent to be
-        /// non-null. Only the pressed flag is cleared, not Selected.
+        /// non-null. The pressed flag is cleared on all of them, Selected on the others.
         /// </summary>
         public void ProcessRadioButtonClick()
         {
@@ -463,6 +463,8 @@ namespace ELMEVEX.Controls
                     continue;
 
                 card.CardClicked = false;
+                if (card != this)
+                    card.Selected = false;
                 card.Invalidate();
             }
         }

@@ -153,6 +153,23 @@ namespace ELMEVEX.Tests.Controls
         }
 
         [Fact]
+        public void CardItemInRadioButtonModeUnselectsItsSiblings()
+        {
+            var parent = new Panel();
+            var basic = new CardItem("basic", "Basic") { ItemMode = ItemMode.RadioButton };
+            var pro = new CardItem("pro", "Pro") { ItemMode = ItemMode.RadioButton };
+            parent.Controls.AddRange(new Control[] { basic, pro });
+
+            UserInput.MouseClick(basic);
+            UserInput.Click(basic);
+            UserInput.MouseClick(pro);
+            UserInput.Click(pro);
+
+            Assert.False(basic.Selected);
+            Assert.True(pro.Selected);
+        }
+
+        [Fact]
         public void CardItemInClickModeIsNeverSelectedByAClick()
         {
             var card = new CardItem("c1", "Card");
