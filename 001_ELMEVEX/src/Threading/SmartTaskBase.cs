@@ -120,35 +120,43 @@ namespace ELMEVEX.Threading
 
             if (!OnStopping()) return;
 
+            Task task;
             lock (m_locker)
             {
                 if (!m_enabled) return;
 
-                // Task.Wait rethrows a faulted or cancelled body as an exception, which is
-                // swallowed here, so Stop(true) never reports failures from the body.
-                try
+                m_ct.Cancel();
+                task = m_task;
+            }
+
+            // Without WakeUp, a body blocked in Sleep() would not notice the cancellation. WakeUp
+            // and the wait run outside m_locker, which the body takes in IsWaitingToStop and Sleep.
+            WakeUp();
+
+            // Without wait, cleanup and Stopped are left to OnTaskEnded.
+            if (!wait) return;
+
+            // Task.Wait rethrows a faulted or cancelled body as an exception, which is
+            // swallowed here, so Stop(true) never reports failures from the body.
+            try
+            {
+                task.Wait();
+
+                lock (m_locker)
                 {
-                    // Without WakeUp, a body blocked in Sleep() would not notice the cancellation.
-                    m_ct.Cancel();
-                    WakeUp();
+                    // OnTaskEnded may have cleaned up first; only the one that still finds the
+                    // task cleans up, so Stopped is raised only once.
+                    if (m_task != task) return;
 
-                    // Without wait, cleanup and Stopped are left to OnTaskEnded.
-                    if (wait)
-                    {
-                        // OnTaskEnded waits for m_locker and then finds m_enabled false, so
-                        // Stopped is raised only once.
-                        m_task.Wait();
+                    TryDispose(ref m_ct);
+                    TryDispose(ref m_task);
+                    m_enabled = false;
 
-                        TryDispose(ref m_ct);
-                        TryDispose(ref m_task);
-                        m_enabled = false;
-
-                        Stopped?.Invoke(this, EventArgs.Empty);
-                    }
+                    Stopped?.Invoke(this, EventArgs.Empty);
                 }
-                catch (Exception)
-                {
-                }
+            }
+            catch (Exception)
+            {
             }
         }
 
@@ -229,6 +237,10 @@ namespace ELMEVEX.Threading
         /// </summary>
         protected internal virtual void Dispose(bool disposing)
         {
+            // Stops outside m_locker, which a running body needs in order to end.
+            if (disposing && !Disposed)
+                Stop(true, true);
+
             lock (m_locker)
             {
                 if (m_disposed) return;
@@ -237,8 +249,6 @@ namespace ELMEVEX.Threading
                 {
                     // free other managed objects that implement
                     // IDisposable only
-                    Stop(true, true);
-
                     TryDispose(ref m_ct);
                     TryDispose(ref m_task);
                     m_enabled = false;

@@ -81,5 +81,35 @@ namespace ELMEVEX.Tests.Core
             }
             Assert.Equal(ExecutionStatus.Aborted, plan.Status);
         }
+
+        /// <summary>
+        /// Stop(true) and Dispose return once a body that polls IsWaitingToStop has ended.
+        /// </summary>
+        [Fact]
+        public void SmartTaskStopAndDisposeWaitForABodyThatPollsForTheStop()
+        {
+            var running = new ManualResetEventSlim();
+            var task = new SmartTask(t =>
+            {
+                running.Set();
+                while (!t.IsWaitingToStop)
+                    Thread.Sleep(10);
+            });
+            int stopped = 0;
+            task.Stopped += (s, e) => stopped++;
+
+            foreach (Action stop in new Action[] { () => task.Stop(true), task.Dispose })
+            {
+                running.Reset();
+                task.Start();
+                Assert.True(running.Wait(5000));
+                var caller = new Thread(() => stop()) { IsBackground = true };
+                caller.Start();
+                Assert.True(caller.Join(5000), "the stop did not return");
+                Assert.False(task.IsRunning);
+            }
+            Assert.Equal(2, stopped);
+            Assert.True(task.Disposed);
+        }
     }
 }
