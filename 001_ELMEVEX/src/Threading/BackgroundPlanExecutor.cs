@@ -83,7 +83,7 @@ namespace ELMEVEX.Threading
 							m_status = BackgroundPlanExecutorStatus.Completed;
 							m_dispatcher = null;
 
-							dispatcher.BeginInvoke(new Action(() =>
+							dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
 							{
 								Completed?.Invoke(this, EventArgs.Empty);
 							}));
@@ -171,7 +171,7 @@ namespace ELMEVEX.Threading
 				if (handler != null)
 				{
 					var args = new BackgroundPlanExecutorProgressEventArgs(progress, title, stepState);
-					dispatcher.BeginInvoke(new Action(() =>
+					dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
 					{
 						if (m_dispatcher != null)
 							handler(this, args);

@@ -197,7 +197,7 @@ namespace ELMEVEX.Threading
 									waitAction?.Invoke();
 									// Waits for the dispatched call to finish so the task ends
 									// only when the step has run.
-									target.BeginInvoke(new Action(() => internalStep.Execute(token, target))).Wait();
+									target.BeginInvoke(DispatcherPriority.Normal, new Action(() => internalStep.Execute(token, target))).Wait();
 								};
 						}
 						// If the token is already cancelled the task may never start; its step

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Threading;
+using System.Windows.Threading;
 using ELMEVEX.Threading;
 using Xunit;
 
@@ -80,6 +81,48 @@ namespace ELMEVEX.Tests.Core
                 plan.Execute(cancel.Token);
             }
             Assert.Equal(ExecutionStatus.Aborted, plan.Status);
+        }
+
+        /// <summary>
+        /// The executor runs the plan in the background and raises progress and Completed on the
+        /// dispatcher of the thread that called Execute.
+        /// </summary>
+        [Fact]
+        public void BackgroundPlanExecutorReportsStepsAndCompletesOnTheDispatcher()
+        {
+            // Reports still queued when the plan ends are dropped, so each step waits until its
+            // report has reached the test's thread.
+            var reported = new SemaphoreSlim(0);
+            var plan = new ExecutionPlan();
+            plan.Steps.Add("first", () => reported.Wait(5000));
+            plan.Steps.Add("second", () => reported.Wait(5000));
+            var executor = new BackgroundPlanExecutor(plan);
+            var progress = new List<Tuple<double, string>>();
+            var frame = new DispatcherFrame();
+            executor.ProgressChanged += (s, e) =>
+            {
+                progress.Add(Tuple.Create(e.Progress, e.CurrentStepTitle));
+                reported.Release();
+            };
+            int completed = 0;
+            executor.Completed += (s, e) =>
+            {
+                completed++;
+                frame.Continue = false;
+            };
+            var dispatcher = Dispatcher.CurrentDispatcher;
+            // Ends the frame after a few seconds if Completed never comes.
+            using (new Timer(_ => dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => frame.Continue = false)), null, 5000, Timeout.Infinite))
+            {
+                executor.Execute();
+                Dispatcher.PushFrame(frame);
+            }
+
+            Assert.Null(plan.Exception);
+            Assert.Equal(ExecutionStatus.Success, plan.Status);
+            Assert.Equal(BackgroundPlanExecutorStatus.Completed, executor.Status);
+            Assert.Equal(new[] { Tuple.Create(0.0, "first"), Tuple.Create(0.5, "second") }, progress);
+            Assert.Equal(1, completed);
         }
 
         /// <summary>
