@@ -128,13 +128,13 @@ namespace ELMEVEX.IO
 				{
 					using (Stream remote = wc.OpenRead(CorrectAddressForUri(fileSourceLocation)))
 					{
-						long size = 0;
+						long size = -1;
 
 						try
 						{
-							// The size stays 0 when the header is missing or cannot be parsed, and
-							// the transfer status then has no known total.
-							size = Convert.ToInt64(wc.ResponseHeaders["Content-Length"]);
+							// The size stays -1, the transfer status's unknown total, when the header
+							// is missing or cannot be parsed.
+							size = Int64.Parse(wc.ResponseHeaders["Content-Length"]);
 						}
 						catch
 						{ }

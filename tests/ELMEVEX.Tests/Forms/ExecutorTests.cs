@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using ELMEVEX.Diagnostics;
 using ELMEVEX.Forms;
@@ -45,6 +47,26 @@ namespace ELMEVEX.Tests.Forms
         static string NewTempDirectory()
         {
             return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "elmevex-" + Guid.NewGuid())).FullName;
+        }
+
+        /// <summary>Answers one request on a free loopback port with content sent in chunks.</summary>
+        static HttpListener ServeChunked(byte[] content)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var server = new HttpListener();
+            server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            server.Start();
+            server.BeginGetContext(r =>
+            {
+                var response = server.EndGetContext(r).Response;
+                response.SendChunked = true;
+                response.OutputStream.Write(content, 0, content.Length);
+                response.Close();
+            }, null);
+            return server;
         }
 
         [Fact]
@@ -220,6 +242,11 @@ namespace ELMEVEX.Tests.Forms
             try
             {
                 FileManager.DownloadFile(source, destination);
+                Assert.Equal(10000, size);
+
+                // Served in chunks over loopback HTTP, with no Content-Length: the size is unknown.
+                using (var server = ServeChunked(File.ReadAllBytes(source)))
+                    FileManager.DownloadFile(server.Prefixes.Single() + "source.txt", destination);
             }
             finally
             {
@@ -227,7 +254,7 @@ namespace ELMEVEX.Tests.Forms
             }
 
             Assert.Equal(File.ReadAllText(source), File.ReadAllText(destination));
-            Assert.Equal(10000, size);
+            Assert.Equal(-1, size);
             Assert.DoesNotContain(FileTransferStatus.ActiveStatuses, x => x.Destination == destination);
         }
 
