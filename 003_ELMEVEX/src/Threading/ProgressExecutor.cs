@@ -282,14 +282,16 @@ namespace ELMEVEX.Threading
 			if (stepsCount == 0)
 				return;
 
-			// The state is created on the calling thread, so Thread refers to that thread rather
-			// than the worker; KillThreadOnCancel would then abort the caller.
-			m_ps = new ProgressState(stepsCount, m_processName, killThreadOnCancel);
+			// The state is created on the calling thread; the worker takes it over as its Thread
+			// before turning KillThreadOnCancel on, so a cancel aborts the worker, not the caller.
+			m_ps = new ProgressState(stepsCount, m_processName, false);
 			if (logger != null)
 				logger.Log(m_ps);
 
 			MainThreadManager.RunAtBackground(delegate(object s, SmartDoWorkEventArgs<object, object> dwe)
 			{
+				m_ps.Thread = System.Threading.Thread.CurrentThread;
+				m_ps.KillThreadOnCancel = killThreadOnCancel;
 				using (m_ps)
 				{
 					ExecuteInner(m_ps);

@@ -81,7 +81,7 @@ namespace ELMEVEX.Threading
 
 		public ProgressState ChildProgress { get; private set; }
 
-		public Thread Thread { get; }
+		public Thread Thread { get; internal set; }
 
 		public bool KillThreadOnCancel { get; set; }
 
@@ -313,8 +313,8 @@ namespace ELMEVEX.Threading
 
 		public void Cancel()
 		{
-			// This aborts the thread that created the state, which is not necessarily the current
-			// one.
+			// This aborts the state's Thread (the one that created it, or the executor's worker),
+			// which is not necessarily the current one.
 			if (KillThreadOnCancel)
 				Thread.Abort();
 

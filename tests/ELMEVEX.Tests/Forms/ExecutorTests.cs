@@ -132,6 +132,40 @@ namespace ELMEVEX.Tests.Forms
             Assert.False(executor.IsExecuting);
         }
 
+        /// <summary>
+        /// With killThreadOnCancel, a cancel kills the worker in its step; the thread that started
+        /// the run (a window's UI thread, in a program) is left alone.
+        /// </summary>
+        [Fact]
+        public void ExecuteOnBackgroundKillsTheWorkerAndNotTheCallerOnCancel()
+        {
+            var started = new ManualResetEvent(false);
+            bool finished = false, callerAborted = false;
+            var executor = new ProgressExecutor();
+            executor.AddAction("long", () => { started.Set(); Thread.Sleep(1000); finished = true; });
+            var caller = new Thread(() =>
+            {
+                try
+                {
+                    executor.ExecuteOnBackground(null, true);
+                    Thread.Sleep(2000);
+                }
+                catch (ThreadAbortException)
+                {
+                    callerAborted = true;
+                    Thread.ResetAbort();
+                }
+            });
+            caller.Start();
+            Assert.True(started.WaitOne(5000));
+
+            executor.CreateCancelToken().Cancel();
+
+            Assert.True(caller.Join(5000));
+            Assert.False(callerAborted);
+            Assert.False(finished);
+        }
+
         [Fact]
         public void ExecuteOnBackgroundHandsAFailingStepToTheCompletion()
         {
