@@ -279,8 +279,6 @@ namespace ELMEVEX.Threading
 				throw new InvalidOperationException();
 
 			int stepsCount = NotEmptyStepCount;
-			if (stepsCount == 0)
-				return;
 
 			// The state is created on the calling thread; the worker takes it over as its Thread
 			// before turning KillThreadOnCancel on, so a cancel aborts the worker, not the caller.

@@ -287,6 +287,13 @@ namespace ELMEVEX.Tests.UI
             Assert.NotNull(done);
             Assert.Null(done.Error);
             Assert.Null(Open(x => x.Controls.OfType<LoadingControl>().Any()));
+
+            // An executor with no steps completes at once, as a finished run does.
+            done = null;
+            using (Drive(() => { }))
+                UIManager.ShowProgressWindow(new ProgressExecutor("Empty"), (s, e) => done = e);
+            Assert.NotNull(done);
+            Assert.False(done.Cancelled);
         }
 
         [Fact]
