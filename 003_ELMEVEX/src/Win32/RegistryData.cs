@@ -19,31 +19,31 @@ namespace ELMEVEX.Win32
 		}
 
 		/// <summary>
-		/// Matches the path's root hive name and opens the rest as a read-only subkey. It returns
-		/// null when no hive matches, the key is missing, or opening fails.
+		/// Matches the path's root hive name and opens the rest, after its backslash, as a subkey,
+		/// read-only unless writable is set. It returns null when no hive matches, the key is
+		/// missing, or opening fails.
 		/// </summary>
-		public RegistryKey GetKey()
+		public RegistryKey GetKey(bool writable = false)
 		{
 			try
 			{
-				// The remainder keeps its leading backslash after the hive name is removed.
 				if (RegistryKey.StartsWith(Registry.ClassesRoot.Name))
-					return Registry.ClassesRoot.OpenSubKey(RegistryKey.Remove(0, Registry.ClassesRoot.Name.Length));
+					return Registry.ClassesRoot.OpenSubKey(RegistryKey.Remove(0, Registry.ClassesRoot.Name.Length + 1), writable);
 
 				if (RegistryKey.StartsWith(Registry.CurrentConfig.Name))
-					return Registry.CurrentConfig.OpenSubKey(RegistryKey.Remove(0, Registry.CurrentConfig.Name.Length));
+					return Registry.CurrentConfig.OpenSubKey(RegistryKey.Remove(0, Registry.CurrentConfig.Name.Length + 1), writable);
 
 				if (RegistryKey.StartsWith(Registry.CurrentUser.Name))
-					return Registry.CurrentUser.OpenSubKey(RegistryKey.Remove(0, Registry.CurrentUser.Name.Length));
+					return Registry.CurrentUser.OpenSubKey(RegistryKey.Remove(0, Registry.CurrentUser.Name.Length + 1), writable);
 
 				if (RegistryKey.StartsWith(Registry.LocalMachine.Name))
-					return Registry.LocalMachine.OpenSubKey(RegistryKey.Remove(0, Registry.LocalMachine.Name.Length));
+					return Registry.LocalMachine.OpenSubKey(RegistryKey.Remove(0, Registry.LocalMachine.Name.Length + 1), writable);
 
 				if (RegistryKey.StartsWith(Registry.PerformanceData.Name))
-					return Registry.PerformanceData.OpenSubKey(RegistryKey.Remove(0, Registry.PerformanceData.Name.Length));
+					return Registry.PerformanceData.OpenSubKey(RegistryKey.Remove(0, Registry.PerformanceData.Name.Length + 1), writable);
 
 				if (RegistryKey.StartsWith(Registry.Users.Name))
-					return Registry.Users.OpenSubKey(RegistryKey.Remove(0, Registry.Users.Name.Length));
+					return Registry.Users.OpenSubKey(RegistryKey.Remove(0, Registry.Users.Name.Length + 1), writable);
 			}
 			catch (Exception)
 			{
@@ -62,12 +62,12 @@ namespace ELMEVEX.Win32
 		}
 
 		/// <summary>
-		/// The key comes from OpenSubKey without write access, so DeleteValue here depends on how
-		/// the registry handles a read-only handle.
+		/// Deletes every value of the key, which is opened with write access for it. A missing key
+		/// is left alone.
 		/// </summary>
 		public void Clear()
 		{
-			RegistryKey key = GetKey();
+			RegistryKey key = GetKey(true);
 			if (key == null)
 				return;
 

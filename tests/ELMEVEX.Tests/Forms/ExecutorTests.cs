@@ -307,6 +307,10 @@ namespace ELMEVEX.Tests.Forms
                 Assert.Equal(7, loaded.Count);
                 Assert.True(loaded.Enabled);
                 Assert.Equal("1", data.Load("Enabled"));
+                Assert.Equal(new[] { "Count", "Enabled", "Name" }, data.GetValueNames().OrderBy(x => x));
+
+                data.Clear();
+                Assert.Empty(data.GetValueNames());
             }
             finally
             {
