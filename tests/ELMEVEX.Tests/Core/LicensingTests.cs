@@ -22,7 +22,18 @@ namespace ELMEVEX.Tests.Core
             License.RegisterType("test", new TestLicenseType());
         }
 
-        private static readonly Lazy<X509Certificate2> s_certificate = new Lazy<X509Certificate2>(CreateSelfSignedCertificate);
+        /// <summary>
+        /// Mono's PKCS#12 import leaves out the private key of a few fresh keys in a hundred
+        /// (PrivateKey is null); another certificate is made then.
+        /// </summary>
+        private static readonly Lazy<X509Certificate2> s_certificate = new Lazy<X509Certificate2>(() =>
+        {
+            X509Certificate2 certificate;
+            do
+                certificate = CreateSelfSignedCertificate();
+            while (certificate.PrivateKey == null);
+            return certificate;
+        });
 
         /// <summary>
         /// A throw-away self-signed certificate with its private key, made in memory. Uses
