@@ -7,9 +7,7 @@ packages=${NUGET_PACKAGES:-$HOME/.nuget/packages}
 runner=$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 results=$(mktemp -d)/results.xml
 status=0
-# One test thread: Mono's WindowsFormsSynchronizationContext posts to the thread that first made
-# it, so a test on another thread would never get its BackgroundWorker completion.
-xvfb-run -a mono "$runner" tests/ELMEVEX.Tests/bin/Release/net48/ELMEVEX.Tests.dll -noshadow -parallel none -maxthreads 1 -xml "$results" || status=$?
+xvfb-run -a mono "$runner" tests/ELMEVEX.Tests/bin/Release/net48/ELMEVEX.Tests.dll -noshadow -parallel none -xml "$results" || status=$?
 passed=$(grep -o 'passed="[0-9]*"' "$results" | head -1 | tr -dc 0-9)
 failed=$(grep -o 'failed="[0-9]*"' "$results" | head -1 | tr -dc 0-9)
 echo "${passed:-0} passed, ${failed:-0} failed"

@@ -128,6 +128,35 @@ namespace ELMEVEX.Tests.UI
         }
 
         /// <summary>
+        /// Posts to the test thread's own message loop, as WindowsFormsSynchronizationContext does
+        /// on .NET. Mono's posts through one static control of the thread that first made one,
+        /// which need not be the thread that xunit runs this test on; with AutoInstall off, the
+        /// modal loop keeps this context instead of putting Mono's back.
+        /// </summary>
+        sealed class ThreadContext : SynchronizationContext, IDisposable
+        {
+            readonly SynchronizationContext m_old = Current;
+            readonly Control m_control;
+
+            public ThreadContext()
+            {
+                WindowsFormsSynchronizationContext.AutoInstall = false;
+                m_control = new Control();
+                m_control.CreateControl();
+                SetSynchronizationContext(this);
+            }
+
+            public override void Post(SendOrPostCallback d, object state) => m_control.BeginInvoke(d, state);
+
+            public void Dispose()
+            {
+                WindowsFormsSynchronizationContext.AutoInstall = true;
+                SetSynchronizationContext(m_old);
+                m_control.Dispose();
+            }
+        }
+
+        /// <summary>
         /// Runs show, driven by tick, on its own UI thread with a program icon set, so a window
         /// that never returns fails the test instead of holding the run.
         /// </summary>
@@ -273,6 +302,8 @@ namespace ELMEVEX.Tests.UI
             executor.AddAction("load", () => spinning.WaitOne(5000));
             ProgressExecutorCompletedEventArgs done = null;
 
+            // ThreadContext brings the completion back to this thread, as a program's message loop does.
+            using (new ThreadContext())
             using (Drive(() =>
             {
                 var window = Open(x => x.Controls.OfType<LoadingControl>().Any());
@@ -290,6 +321,7 @@ namespace ELMEVEX.Tests.UI
 
             // An executor with no steps completes at once, as a finished run does.
             done = null;
+            using (new ThreadContext())
             using (Drive(() => { }))
                 UIManager.ShowProgressWindow(new ProgressExecutor("Empty"), (s, e) => done = e);
             Assert.NotNull(done);
@@ -304,12 +336,14 @@ namespace ELMEVEX.Tests.UI
             executor.AddAction("fails", () => { throw error; });
             bool completed = false;
 
+            using (new ThreadContext())
             using (Drive(() => { }))
                 Assert.Same(error, Assert.Throws<InvalidOperationException>(() => UIManager.ShowProgressWindow(executor, (s, e) => completed = true)));
             Assert.False(completed);
 
             var context = new Handler();
             ProgressExecutorCompletedEventArgs done = null;
+            using (new ThreadContext())
             using (Drive(() => { }))
                 UIManager.ShowProgressWindow(context, executor, (s, e) => done = e);
             Assert.Same(error, context.Exceptions.Single());
