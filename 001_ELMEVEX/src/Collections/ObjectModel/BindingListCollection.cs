@@ -152,10 +152,23 @@ namespace ELMEVEX.Collections.ObjectModel
 
             m_list[index] = value;
 
+            if (s_supportItemChangeNotification)
+            {
+                if (old != null)
+                {
+                    UnhookPropertyChanged((INotifyPropertyChanged) old);
+                }
+
+                if (value != null)
+                {
+                    HookPropertyChanged((INotifyPropertyChanged) value);
+                }
+            }
+
             OnSetComplete(index, old, value);
 
-            // A replacement is reported as Reset, not ItemChanged, and the old item's handler is
-            // left as is while the new one gets none here.
+            // A replacement is reported as Reset, not ItemChanged; the old item's handler is
+            // moved to the new item here.
             CallListChanged(ListChangedType.Reset);
         }
 
@@ -183,8 +196,8 @@ namespace ELMEVEX.Collections.ObjectModel
         {
             OnClear();
 
-            // Passing false only unhooks when there are no ListChanged subscribers.
-            UnhookAllPropertyChanged(false);
+            // Forced because the items are leaving the list, so their handlers must be detached.
+            UnhookAllPropertyChanged(true);
 
             m_list.Clear();
 
