@@ -530,7 +530,11 @@ namespace ELMEVEX.Collections.ObjectModel
 			: base(new List<T>(enumeration))
 		{
 			// Handlers follow items added after construction; items passed to the constructor are
-			// not subscribed here.
+			// subscribed here.
+			foreach (T item in this)
+			{
+				item.PropertyChanged += Item_PropertyChanged;
+			}
 			ItemInserted += OwnershipWatchList_ItemInserted;
 			ItemRemoved += OwnershipWatchList_ItemRemoved;
 		}
