@@ -20,7 +20,8 @@ namespace ELMEVEX.Collections.ObjectModel
 		/// One comparer per property type, reinitialized with the current property and direction on
 		/// each sort.
 		/// </summary>
-		private readonly System.Collections.Generic.Dictionary<Type, SortableBindingListPropertyComparer<T>> m_comparers;
+		[NonSerialized()]
+		private System.Collections.Generic.Dictionary<Type, SortableBindingListPropertyComparer<T>> m_comparers;
 		[NonSerialized()]
 		private PropertyDescriptor m_propertyDescriptor;
 		private ListSortDirection m_sortDirection;
@@ -135,6 +136,11 @@ namespace ELMEVEX.Collections.ObjectModel
 
 			Type type = property.PropertyType;
 
+
+			if (m_comparers == null)
+			{
+				m_comparers = new Dictionary<Type, SortableBindingListPropertyComparer<T>>();
+			}
 
 			SortableBindingListPropertyComparer<T> comparer;
 			if (!m_comparers.TryGetValue(type, out comparer))
