@@ -37,9 +37,10 @@ namespace ELMEVEX.Collections.ObjectModel
             }
             this.m_comparer = ascComparer;
             this.m_reverse = (direction == ListSortDirection.Ascending ? 1 : -1);
-            // Property types that do not implement IComparable are ordered by the absolute value
+            // Property types that do not implement IComparable (nullable types are judged by their
+            // underlying type) are ordered by the absolute value
             // of their hash codes, which gives a stable but meaningless order.
-            m_comapreHash = !typeof(IComparable).IsAssignableFrom(property.PropertyType);
+            m_comapreHash = !typeof(IComparable).IsAssignableFrom(Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType);
         }
 
         public int Compare(T x, T y)
