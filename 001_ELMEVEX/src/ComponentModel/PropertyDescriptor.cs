@@ -71,7 +71,7 @@ namespace ELMEVEX.ComponentModel
         }
 
         /// <summary>
-        /// A writable property can be reset; resetting assigns null.
+        /// A writable property can be reset; resetting assigns the default value of the property type.
         /// </summary>
         public override bool CanResetValue(object component)
         {
@@ -130,8 +130,8 @@ namespace ELMEVEX.ComponentModel
 
         public override void ResetValue(object component)
         {
-            // For a value-type property, the null cast in SetValue throws NullReferenceException.
-            SetValue(m_getRealComponentMethod(component), null);
+            // The default of the property type is assigned, so value-type properties reset as well.
+            SetValue(m_getRealComponentMethod(component), default(PT));
         }
 
         public override bool Equals(object obj)
