@@ -13,7 +13,8 @@ namespace ELMEVEX.Cryptography
     /// </summary>
     public sealed class AsymmetricCipher : IDisposable
     {
-        private const int DefaultDwKeySize = 1024;        
+        private const int DefaultDwKeySize = 2048;
+        private const int MinDwKeySize = 1024;
         private Encoding _encoding = null;
 
         /// <summary>
@@ -135,7 +136,7 @@ namespace ELMEVEX.Cryptography
         #region 公开静态函数
 
         /// <summary>
-        /// 使用默认密钥长度（1024 位）生成RSA秘钥并导出到文件。
+        /// 使用默认密钥长度（2048 位）生成RSA秘钥并导出到文件。
         /// </summary>
         /// <param name="privateKeyFileName">导出的私钥文件路径。</param>
         /// <param name="publicKeyFileName">导出的公钥文件路径。</param>
@@ -160,7 +161,7 @@ namespace ELMEVEX.Cryptography
         }
 
         /// <summary>
-        /// 使用默认密钥长度（1024 位）创建 <see cref="AsymmetricKeyPair"/>。
+        /// 使用默认密钥长度（2048 位）创建 <see cref="AsymmetricKeyPair"/>。
         /// </summary>
         /// <returns>返回新创建的密钥对。</returns>
         public static AsymmetricKeyPair GenerateKeyPair()
@@ -174,7 +175,7 @@ namespace ELMEVEX.Cryptography
         /// <returns>返回新创建的密钥对。</returns>
         public static AsymmetricKeyPair GenerateKeyPair(int dwKeySize)
         {
-            Guard.ArgumentInRange(dwKeySize, "dwKeySize", DefaultDwKeySize, int.MaxValue);
+            Guard.ArgumentInRange(dwKeySize, "dwKeySize", MinDwKeySize, int.MaxValue);
 
             using (var algorithm = new RSACryptoServiceProvider(dwKeySize))
             {
