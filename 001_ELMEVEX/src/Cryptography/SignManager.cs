@@ -46,7 +46,7 @@ namespace ELMEVEX.Cryptography
             Guard.ArgumentNotNull(algorithm, "algorithm");
 
             this.m_needDispose = false;
-            this.m_algorithm = (DSACryptoServiceProvider)algorithm;
+            this.m_algorithm = algorithm;
         }
         /// <summary>
         /// 实例化 <see cref="SignManager"/> 类的新实例。
