@@ -196,10 +196,10 @@ namespace ELMEVEX.Cryptography
         {
             using (var encryptor = this.CreateEncryptor(password, salt))
             {
-                using (var cryptoStream = new CryptoStream(destination, encryptor, CryptoStreamMode.Write))
-                {
-                    source.CopyTo(cryptoStream);
-                }
+                // The CryptoStream is not disposed, as that would close the caller's stream.
+                var cryptoStream = new CryptoStream(destination, encryptor, CryptoStreamMode.Write);
+                source.CopyTo(cryptoStream);
+                cryptoStream.FlushFinalBlock();
             }
         }
 
@@ -214,10 +214,8 @@ namespace ELMEVEX.Cryptography
         {
             using (var decryptor = this.CreateDecryptor(password, salt))
             {
-                using (var cryptoStream = new CryptoStream(source, decryptor, CryptoStreamMode.Read))
-                {
-                    cryptoStream.CopyTo(destination);
-                }
+                var cryptoStream = new CryptoStream(source, decryptor, CryptoStreamMode.Read);
+                cryptoStream.CopyTo(destination);
             }
         }
         #endregion
