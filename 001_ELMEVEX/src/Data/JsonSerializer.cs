@@ -20,7 +20,7 @@ namespace ELMEVEX.Data
 		/// <returns>Json representing object, or null if obj parameter is null.</returns>
 		public static string ToJson(object obj)
 		{
-			return ToJson(obj, Encoding.Default);
+			return ToJson(obj, Encoding.UTF8);
 		}
 
 		/// <summary>
@@ -34,8 +34,8 @@ namespace ELMEVEX.Data
 			if (obj == null)
 				return null;
 
-			// Encoding.Default is the system ANSI code page, but the serializer writes UTF-8 by
-			// default. Non-ASCII text may therefore be decoded wrongly unless UTF-8 is passed.
+			// The serializer writes UTF-8, so non-ASCII text may be decoded wrongly with another
+			// encoding.
 			return encoding.GetString(ToJsonByteArray(obj));
 		}
 
@@ -77,13 +77,13 @@ namespace ELMEVEX.Data
 		}
 
 		/// <summary>
-		/// Parse given json object to object, serialize json with default encoding.
+		/// Parse given json object to object, serialize json with UTF-8 encoding.
 		/// </summary>
 		/// <param name="json">Json string.</param>
 		/// <returns>Deserialized object or null of json is null.</returns>
 		public static object FromJson(string json, Type targetType)
 		{
-			return FromJson(json, targetType, Encoding.Default);
+			return FromJson(json, targetType, Encoding.UTF8);
 		}
 
 		/// <summary>
