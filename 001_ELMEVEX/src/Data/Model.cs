@@ -211,16 +211,16 @@ namespace ELMEVEX.Data
       var piKey = kvType.GetProperty("Key");
       var piValue = kvType.GetProperty("Value");            
 
-      var result = Activator.CreateInstance(cloneType);      
+      var result = Activator.CreateInstance(cloneType.IsInterface || cloneType.IsAbstract ? valueType : cloneType);      
 
       foreach (var item in (IEnumerable)value)
       {
         var key = piKey.GetValue(item, null);
         var val = piValue.GetValue(item, null);
 
-        if (isValueCloneable)
+        if (isValueCloneable && val != null)
         {
-          // A null value in a cloneable-valued dictionary makes this cast call throw.
+          // Null values are kept as is; other values are cloned.
           val = ((ICloneable)val).Clone();
         }
 
