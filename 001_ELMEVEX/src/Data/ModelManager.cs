@@ -326,7 +326,7 @@ namespace ELMEVEX.Data
 						ClearEmpty(childContainer, nodesToDelete);
 					}
 					else {
-						nodesToDelete.Add(node.Parent);
+						nodesToDelete.Add(node.Parent is JProperty ? node.Parent : node);
 					}
 				}
 			}
