@@ -24,10 +24,10 @@ namespace ELMEVEX.DataStructures
             }
             set
             {
-                // Renaming goes through the vertex collection so the value-to-vertex map stays in
-                // step; it is refused when another vertex of the graph already holds the new
-                // value.
-                if (Graph.Vertexes.TryChangeVertexValue(this, value))
+                // Renaming a vertex of a graph goes through the vertex collection so the
+                // value-to-vertex map stays in step; it is refused when another vertex of the
+                // graph already holds the new value.
+                if (Graph == null || Graph.Vertexes.TryChangeVertexValue(this, value))
                     this._value = value;
                 else
                     throw new Exception();
@@ -788,7 +788,8 @@ namespace ELMEVEX.DataStructures
             }
             public void Clear()
             {
-                items.Clear();
+                foreach (var list in items.Values)
+                    list.Clear();
                 this._count = 0;
             }
 
@@ -802,9 +803,10 @@ namespace ELMEVEX.DataStructures
             public Boolean Contains(T from, T to)
             {
                 Dictionary<GraphVertex<T>, GraphEdge<T>> edges;
-                if (!items.TryGetValue(graph[from], out edges))
+                GraphVertex<T> fromVertex = graph[from], toVertex = graph[to];
+                if (fromVertex == null || toVertex == null || !items.TryGetValue(fromVertex, out edges))
                     return false;
-                return edges.ContainsKey(graph[to]);
+                return edges.ContainsKey(toVertex);
             }
             /// <summary>
             /// Copies edges grouped by source vertex; the array needs room for Count items from
