@@ -139,7 +139,12 @@ namespace ELMEVEX.Diagnostics
 
             foreach (string value in args)
             {
-                splittedResult = splitter.Split(value, 3);
+                // A token without a dash or slash prefix is the value of a pending switch, even
+                // when it contains a colon or equals sign.
+                if (currentName != null && !value.StartsWith("-") && !value.StartsWith("/"))
+                    splittedResult = new[] { value };
+                else
+                    splittedResult = splitter.Split(value, 3);
                 switch (splittedResult.Length)
                 {
                     // Found a value (for the last parameter found (space separator))
