@@ -29,9 +29,9 @@ namespace ELMEVEX.Drawing
 		/// <returns>Image or null if not value is not type of enum.</returns>
 		public Image GetImage(object value)
 		{
-			// Enum.IsDefined throws when value is neither a member of m_enumType nor of its
-			// underlying type. It also returns false for combined flag values.
-			if (value == null || !Enum.IsDefined(m_enumType, value))
+			// Values of another type are refused before Enum.IsDefined, which would throw for
+			// them. It also returns false for combined flag values.
+			if (value == null || value.GetType() != m_enumType || !Enum.IsDefined(m_enumType, value))
 				return null;
 
 			System.Drawing.Image img = null;
