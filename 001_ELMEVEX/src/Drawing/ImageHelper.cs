@@ -203,10 +203,11 @@ namespace ELMEVEX.Drawing
 		private static Image ImageFromByteArray(byte[] byteArrayIn)
 		{
 			using (var ms = new MemoryStream(byteArrayIn))
+			using (var streamImage = System.Drawing.Image.FromStream(ms))
 			{
 				// Image.FromStream needs the stream open for the life of the image. This stream is
-				// closed when the method returns, so later use of the image may fail.
-				return (System.Drawing.Bitmap)System.Drawing.Image.FromStream(ms);
+				// closed when the method returns, so an independent copy is returned.
+				return new System.Drawing.Bitmap(streamImage);
 			}
 		}
 
