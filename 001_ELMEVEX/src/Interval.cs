@@ -191,6 +191,16 @@ namespace ELMEVEX
                 return t1;
             }
 
+            if (t1.Equals(Interval.Empty))
+            {
+                return t2;
+            }
+
+            if (t2.Equals(Interval.Empty))
+            {
+                return t1;
+            }
+
             var start = Math.Min(t1.Start, t2.Start);
             var end = Math.Max(t1.End, t2.End);
 
@@ -333,6 +343,11 @@ namespace ELMEVEX
         /// <returns>Строковое представление данного объекта.</returns>
         public override string ToString()
         {
+            if (this.Equals(Interval.Empty))
+            {
+                return "Empty";
+            }
+
             return string.Format("{0} - {1}", this.StartDate, this.EndDate);
         }
     }
