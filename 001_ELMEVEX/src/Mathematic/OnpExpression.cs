@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 namespace ELMEVEX.Mathematic
 {
@@ -118,7 +119,7 @@ namespace ELMEVEX.Mathematic
                 }
             }
             object last = ParseToArgument(word);
-            if (last == null)
+            if (last == null && !string.IsNullOrEmpty(word))
                 return null;
             exp.AddArgument(last);
             // Folding unary signs must run after the full list is built, because it looks at the
@@ -211,8 +212,8 @@ namespace ELMEVEX.Mathematic
             // Both '.' and ',' are accepted as the decimal mark by trying each under the current
             // culture. Every number is produced as decimal, so only T = decimal matches the "is T"
             // checks elsewhere.
-            if (decimal.TryParse(value.Replace('.', ','), out result) ||
-                decimal.TryParse(value.Replace(',', '.'), out result))
+            if (decimal.TryParse(value.Replace('.', ','), NumberStyles.Number & ~NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out result) ||
+                decimal.TryParse(value.Replace(',', '.'), NumberStyles.Number & ~NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out result))
             {
                 return result;
             }
