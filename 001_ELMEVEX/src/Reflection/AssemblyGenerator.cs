@@ -21,9 +21,8 @@ namespace ELMEVEX.Reflection {
 						ElseOnClosing = true
 					});
 				}
-				// Bytes are decoded with Encoding.Default while StreamWriter writes UTF-8, so
-				// non-ASCII text may decode differently.
-				return Encoding.Default.GetString(ms.ToArray());
+				// Bytes are decoded with UTF-8, matching the encoding StreamWriter writes.
+				return Encoding.UTF8.GetString(ms.ToArray());
 			}
 		}
 		public Assembly GenerateAssembly(CodeCompileUnit compileUnit) {
