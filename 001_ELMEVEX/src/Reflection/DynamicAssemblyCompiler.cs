@@ -170,7 +170,7 @@ namespace ELMEVEX.Reflection {
 			// Only non-dynamic assemblies are used, because dynamic assemblies have no file
 			// location to reference.
 			return AppDomain.CurrentDomain.GetAssemblies()
-				.Where(i => (i.FullName.StartsWith("Zalledor") || i.FullName.StartsWith("ELMEVEX") || i.FullName.StartsWith("System") || i.FullName.StartsWith("Microsoft")) && !i.IsDynamic)
+				.Where(i => (i.FullName.StartsWith("Zalledor") || i.FullName.StartsWith("ELMEVEX") || i.FullName.StartsWith("System") || i.FullName.StartsWith("Microsoft")) && !i.IsDynamic && !string.IsNullOrEmpty(i.Location))
 				.Select(i => i.Location).ToArray();
 		}
 		/// <summary>
