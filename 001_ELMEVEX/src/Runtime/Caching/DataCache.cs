@@ -285,6 +285,16 @@ namespace ELMEVEX.Runtime.Caching
         {
             Guard.ArgumentNotNull(stream, "stream");
 
+            if (!stream.CanSeek)
+            {
+                // A forward-only stream has no Length, so its remaining content is buffered first.
+                using (var buffered = new MemoryStream())
+                {
+                    stream.CopyTo(buffered);
+                    return CreateFromStream(buffered, storeMode);
+                }
+            }
+
             if (stream.Length == 0)
             {
                 return storeMode == DataCacheStoreMode.ForceToStoreInFile ? CreateTemporary() : CreateEmpty();
