@@ -63,7 +63,7 @@ namespace ELMEVEX
 				// different zero padding, like "07" and "7", fall through and count as equal.
 				if (digitValue >= 0 && otherDigitValue >= 0)
 				{
-					comparisonResult = digitValue.CompareTo(otherDigitValue);
+					comparisonResult = CompareDigitRuns(x, stringPosition, digitLength, y, otherStringPosition, otherDigitLength);
 					if (comparisonResult != 0)
 						return comparisonResult;
 				}
@@ -104,7 +104,7 @@ namespace ELMEVEX
 					if (counter == 0)
 						value = str[index] - '0';
 					else
-						value = value * 10 + (str[index] - '0');
+						value = Math.Min(value, (int.MaxValue - 9) / 10) * 10 + (str[index] - '0');
 
 					counter++;
 				}
@@ -117,6 +117,24 @@ namespace ELMEVEX
 				}
 			}
 			return counter >= 0 ? counter : -counter;
+		}
+
+		/// <summary>
+		/// Compares two digit runs by numeric value without converting them, so runs of any length work.
+		/// </summary>
+		private static int CompareDigitRuns(string x, int xIndex, int xLength, string y, int yIndex, int yLength)
+		{
+			while (xLength > 1 && x[xIndex] == '0') { xIndex++; xLength--; }
+			while (yLength > 1 && y[yIndex] == '0') { yIndex++; yLength--; }
+			if (xLength != yLength)
+				return xLength.CompareTo(yLength);
+			for (int i = 0; i < xLength; i++)
+			{
+				int result = (x[xIndex + i] - '0').CompareTo(y[yIndex + i] - '0');
+				if (result != 0)
+					return result;
+			}
+			return 0;
 		}
 	}
 }
