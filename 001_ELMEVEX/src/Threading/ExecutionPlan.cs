@@ -200,9 +200,9 @@ namespace ELMEVEX.Threading
 									target.BeginInvoke(DispatcherPriority.Normal, new Action(() => internalStep.Execute(token, target))).Wait();
 								};
 						}
-						// If the token is already cancelled the task may never start; its step
-						// stays pending until Finish marks it aborted.
-						var task = Task.Factory.StartNew(action, token);
+						// The token is not given to the task, so the task always starts and the
+						// step itself sees the token.
+						var task = Task.Factory.StartNew(action);
 
 						if (backgroundTasks == null)
 							backgroundTasks = new List<Tuple<ExecutionStep, Task>>();
