@@ -48,12 +48,10 @@ namespace ELMEVEX.Threading
         {
             get
             {
-                lock (m_locker)
-                {
-                    // m_ct can be null while the task is not enabled. The && short-circuits before
-                    // it is touched.
-                    return m_enabled && m_ct.IsCancellationRequested;
-                }
+                // Read without m_locker, so a body polling this or sleeping is never blocked by a
+                // Stop that holds the lock. m_ct can be null while the task is not enabled.
+                var ct = Volatile.Read(ref m_ct);
+                return Volatile.Read(ref m_enabled) && ct != null && ct.IsCancellationRequested;
             }
         }
 
