@@ -199,7 +199,7 @@ namespace ELMEVEX.UI
 
             Type type = member.GetType();
             return type.IsEnum
-                ? GetDisplayName(type.GetMember(member.ToString()).First(), defaultDisplayNameResourceType)
+                ? GetDisplayName(type.GetMember(member.ToString()).FirstOrDefault(), defaultDisplayNameResourceType) ?? member.ToString()
                 : GetDisplayName(type, defaultDisplayNameResourceType);
         }
 
