@@ -32,6 +32,7 @@ namespace ELMEVEX.UI
 			Guard.ArgumentNotNull(modelType, nameof(modelType));
 
 			UICommandManager commandManager = new UICommandManager();
+			var registeredNames = new HashSet<string>();
 
 			// Each instance method becomes a command when it returns void, is not a property
 			// accessor or the IDisposable Dispose, is public or marked with UIActionAttribute, and
@@ -50,9 +51,10 @@ namespace ELMEVEX.UI
 				var parameters = method.GetParameters();
 				if (parameters.Length != 0 && (parameters.Length != 1 || parameters[0].ParameterType.GetTypeInfo().IsValueType))
 					continue;
+				// Only the first qualifying method of a given name becomes a command.
+				if (!registeredNames.Add(method.Name))
+					continue;
 				MethodCommand command = new MethodCommand(controller, method, actionAttribute);
-				// Registration throws on duplicate names, so overloads that both qualify make
-				// construction fail.
 				if (command.Shortcut != KeyShortcut.None)
 					commandManager.RegisterCommand(command, new KeyShortcut[] { command.Shortcut } );
 				else

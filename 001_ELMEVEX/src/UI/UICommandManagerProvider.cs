@@ -35,6 +35,7 @@ namespace ELMEVEX.UI {
 			// Non-public instance methods are scanned too, but only those marked with
 			// UIActionAttribute survive the filter below.
 			var methods = controller.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			var registeredNames = new HashSet<string>();
 
 			foreach (var m1 in methods) {
 				// Only void methods can be commands; methods that return a value are treated as
@@ -67,7 +68,8 @@ namespace ELMEVEX.UI {
 				// A method qualifies with no parameters or with one parameter that can accept the
 				// model type; for example, a method taking object qualifies for any model, one
 				// taking a subtype of the model does not.
-				if (parameters.Length == 0 || parameters.Length == 1 && parameters[0].ParameterType.IsAssignableFrom(modelType)) {
+				// Only the first qualifying method of a given name becomes a command.
+				if ((parameters.Length == 0 || parameters.Length == 1 && parameters[0].ParameterType.IsAssignableFrom(modelType)) && registeredNames.Add(m1.Name)) {
 					var info = new MethodCommand(controller, m1, actionAttribute);
 
 					// Commands with a shortcut are registered together with their key so the
