@@ -34,9 +34,9 @@ namespace ELMEVEX.UI.Design.Models
                 // When the model is its own controller, its component is reused so both describe
                 // the same object.
                 var controllerComponent = model == controller ? modelDescriptor.Component : ReflectionMemberDescriptor.Create(controller.GetType().GetTypeInfo());
-                // Note that model.GetType() gives System.Type-derived when a Type was passed, not
-                // the model type.
-                var commandManager = UICommandManagerProvider.GetUICommandManager(controller, model.GetType());
+                // The resolved type is used, since model.GetType() gives System.Type-derived when a
+                // Type was passed, not the model type.
+                var commandManager = UICommandManagerProvider.GetUICommandManager(controller, type);
                 controllerDescriptor = new UIControllerDescriptor(controllerComponent, commandManager.Commands.ToList());
             }
             return new UIModelDescriptor(modelDescriptor, controllerDescriptor);
