@@ -471,7 +471,7 @@ namespace ELMEVEX.UI.Design
             {
                 Control control = (Control)child.Accept(context, this);
                 control.Margin = new Padding(3, 0, 0, 0);
-                control.MaximumSize = new Size(20, 20);
+                control.MaximumSize = Size.Empty;
                 wrapControl.Children.Add(control);
             }
 
@@ -1220,8 +1220,8 @@ namespace ELMEVEX.UI.Design
             }
             else if (!string.IsNullOrEmpty(settings.CustomDisplay?.TextPropertyName))
             {
-                context.AddDataBinding(control, "Value", model.DataMember, settings.CustomDisplay.TextPropertyName,
-                    true, true);
+                context.AddDataBinding(control, "CustomDisplayText", model.DataMember, settings.CustomDisplay.TextPropertyName,
+                    false, true);
             }
             else if (settings.CustomDisplay?.Text.IsEmpty == false)
             {
