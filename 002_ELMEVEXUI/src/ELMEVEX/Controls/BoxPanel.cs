@@ -242,7 +242,7 @@ namespace ELMEVEX.Controls {
       }
     }
 
-    [DefaultValue(true)]
+    [DefaultValue(false)]
     public bool FullHeaderWidth {
       get { return _fullHeaderWidth; }
       set {
