@@ -33,8 +33,8 @@ namespace ELMEVEX.UI.Forms.Controls.Editors
         object IEditControl.Value
         {
             get { return this.Value; }
-            // The value must be a boxed DateTime; unboxing null or another type throws.
-            set { this.Value = (DateTime) value; }
+            // The value must be null or a boxed DateTime; unboxing another type throws.
+            set { this.Value = (DateTime?) value; }
         }
 
         /// <summary>
