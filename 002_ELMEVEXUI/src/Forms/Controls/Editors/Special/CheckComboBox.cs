@@ -96,7 +96,7 @@ namespace ELMEVEX.UI.Forms.Controls.Editors.Special
 					{
 						// Keys are matched with Equals. Keys with no matching item are dropped, so
 						// setting {1, 5} with items 1 and 2 reads back as {1}.
-						bool check = value.Any(x => item.Key.Equals(x));
+						bool check = value.Any(x => object.Equals(item.Key, x));
 						item.Checked = check;
 						if (check)
 						{
@@ -181,6 +181,7 @@ namespace ELMEVEX.UI.Forms.Controls.Editors.Special
 						string text = string.IsNullOrEmpty(DisplayMember) ? item.ToString() : Property.GetValue(item, DisplayMember, true)?.ToString() ?? item.ToString();
 						Items.Add(new CheckComboBoxItem(key, text, null));
 					}
+					SelectedKeys = null;
 				}
 			}
 		}
