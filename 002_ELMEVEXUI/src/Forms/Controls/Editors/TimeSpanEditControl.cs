@@ -48,7 +48,7 @@ namespace ELMEVEX.UI.Forms.Controls.Editors
         object IEditControl.Value
         {
             get { return Value; }
-            set { Value = (TimeSpan)value; }
+            set { Value = (TimeSpan?)value; }
         }
 
         [Category("Appearance")]
@@ -287,11 +287,11 @@ namespace ELMEVEX.UI.Forms.Controls.Editors
             // The boxes hold only digits, so the sign of the current value is applied to every
             // part.
             int sign = ((Value ?? Minimum).Ticks < 0) ? -1 : 1;
-            var timeSpan = new TimeSpan(
-                sign * DataHelper.TryParseDefault(TB_Days.Text, 0),
-                sign * DataHelper.TryParseDefault(TB_Hours.Text, 0),
-                sign * DataHelper.TryParseDefault(TB_Minutes.Text, 0),
-                sign * (ShowSeconds ? DataHelper.TryParseDefault(TB_Seconds.Text, 0) : 0));
+            var timeSpan = new TimeSpan((long)Math.Max(long.MinValue, Math.Min(long.MaxValue,
+                sign * (DataHelper.TryParseDefault(TB_Days.Text, 0) * (decimal)TimeSpan.TicksPerDay +
+                DataHelper.TryParseDefault(TB_Hours.Text, 0) * (decimal)TimeSpan.TicksPerHour +
+                DataHelper.TryParseDefault(TB_Minutes.Text, 0) * (decimal)TimeSpan.TicksPerMinute +
+                (ShowSeconds ? DataHelper.TryParseDefault(TB_Seconds.Text, 0) : 0) * (decimal)TimeSpan.TicksPerSecond))));
 
             // Forced so the boxes are rewritten in normal form even when the value is unchanged.
             // For example, typing 90 into minutes shows 1 h 30 m.
@@ -401,7 +401,8 @@ namespace ELMEVEX.UI.Forms.Controls.Editors
             var total = 21 + h;
             if (total != Height)
             {
-                this.Size = this.MaximumSize = this.MinimumSize = new Size(0, total);
+                this.MaximumSize = this.MinimumSize = new Size(0, total);
+                this.Size = new Size(Width, total);
             }
         }
 
