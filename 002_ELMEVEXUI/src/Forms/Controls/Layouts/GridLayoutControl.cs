@@ -116,6 +116,7 @@ namespace ELMEVEX.UI.Forms.Controls.Layouts
 			// Any visibility change marks hidden rows and columns for recalculation on the next
 			// layout.
 			e.Control.VisibleChanged += Control_VisibleChanged;
+			m_needLayoutHidden = true;
 		}
 
 		protected override void OnControlRemoved(ControlEventArgs e)
@@ -250,7 +251,7 @@ namespace ELMEVEX.UI.Forms.Controls.Layouts
 				{
 					// see if our value has changed
 					var wantedVisibility = Controls.Cast<Control>()
-						.Where(x => GetColumn(x) == column)
+						.Where(x => GetColumn(x) <= column && column < GetColumn(x) + GetColumnSpan(x))
 						.Any(x => ControlManager.Default.GetIsVisible(x));
 
 					// Unlike rows, Auto columns are also collapsed and restored.
