@@ -149,6 +149,7 @@ namespace ELMEVEX.UI.Forms.Controls.Navigation
                     break;
                 }
             }
+            g.Dispose();
             var x = Padding.Left;
             // Reversing the right-to-left measurement list restores the left-to-right order for
             // placement.
