@@ -390,12 +390,22 @@ namespace ELMEVEX.UI.Forms.Controls.TreeDesigner
 			// Layout makes sure something is selected whenever any editable item exists.
 			SelectAnyNode();
 
+			if( Surface == null )
+			{
+				AutoScrollMinSize = Size.Empty;
+				Controls.Clear();
+				if( invalidate )
+					Invalidate();
+				return;
+			}
+
 			var x = Padding.Left;
 			var y = Padding.Top;
 			var maxWidth = 0;
 
 			foreach( var i in Surface.Nodes.GetPreOrder() )
 			{
+				i.Layout.NeedRecalculateSize();
 				var l = i.Level;
 				// Each nesting level indents by 17 pixels, so a level-2 node starts at 2 * 17 + 5
 				// = 39 with the default padding.
@@ -436,6 +446,8 @@ namespace ELMEVEX.UI.Forms.Controls.TreeDesigner
 		protected override void OnPaint( PaintEventArgs e )
 		{
 			base.OnPaint( e );
+			if( Surface == null )
+				return;
 
 			// DisplayRectangle carries the negated scroll offset in X and Y, so taking the
 			// absolute values gives the visible area in content coordinates.
@@ -765,8 +777,8 @@ namespace ELMEVEX.UI.Forms.Controls.TreeDesigner
 			{
 				get
 				{
-					// Width is cached after the first read and never reset here, so later content
-					// changes do not resize the node.
+					// Width is cached after the first read until NeedRecalculateSize clears it,
+					// which each layout pass does.
 					if( m_width == -1 )
 						m_width = Owner.NodeButton.Layout.Width + 4 + Owner.ContentLines.Sum( x => x.Layout.Width );
 					return m_width;
@@ -776,6 +788,13 @@ namespace ELMEVEX.UI.Forms.Controls.TreeDesigner
 			{
 				// Each content line is 21 pixels high; a node with no lines still takes one row.
 				get { return Math.Max( 1, Owner.ContentLines.Count ) * 21; }
+			}
+
+			internal void NeedRecalculateSize()
+			{
+				m_width = -1;
+				foreach( var line in Owner.ContentLines )
+					line.Layout.NeedRecalculateSize();
 			}
 
 			Point m_location;
