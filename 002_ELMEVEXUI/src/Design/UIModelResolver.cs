@@ -729,7 +729,7 @@ namespace ELMEVEX.UI.Design
             switch (modelTypeCode)
             {
                 case TypeCode.SByte:
-                    vd.Minimum = 0;
+                    vd.Minimum = sbyte.MinValue;
                     vd.Maximum = (sbyte)127;
                     break;
                 case TypeCode.Byte:
@@ -737,7 +737,7 @@ namespace ELMEVEX.UI.Design
                     vd.Maximum = (byte)255;
                     break;
                 case TypeCode.Int16:
-                    vd.Minimum = 0;
+                    vd.Minimum = short.MinValue;
                     vd.Maximum = (short)32767;
                     break;
                 case TypeCode.UInt16:
@@ -745,7 +745,7 @@ namespace ELMEVEX.UI.Design
                     vd.Maximum = (ushort)65535;
                     break;
                 case TypeCode.Int32:
-                    vd.Minimum = 0;
+                    vd.Minimum = int.MinValue;
                     vd.Maximum = int.MaxValue;
                     break;
                 case TypeCode.UInt32:
@@ -753,7 +753,7 @@ namespace ELMEVEX.UI.Design
                     vd.Maximum = uint.MaxValue;
                     break;
                 case TypeCode.Int64:
-                    vd.Minimum = 0;
+                    vd.Minimum = long.MinValue;
                     vd.Maximum = long.MaxValue;
                     break;
                 case TypeCode.UInt64:
@@ -761,17 +761,17 @@ namespace ELMEVEX.UI.Design
                     vd.Maximum = ulong.MaxValue;
                     break;
                 case TypeCode.Single:
-                    vd.Minimum = 0;
+                    vd.Minimum = float.MinValue;
                     vd.Maximum = float.MaxValue;
                     vd.DecimalPlaces = 4;
                     break;
                 case TypeCode.Double:
-                    vd.Minimum = 0;
+                    vd.Minimum = double.MinValue;
                     vd.Maximum = double.MaxValue;
                     vd.DecimalPlaces = 4;
                     break;
                 case TypeCode.Decimal:
-                    vd.Minimum = 0;
+                    vd.Minimum = decimal.MinValue;
                     vd.Maximum = decimal.MaxValue;
                     vd.DecimalPlaces = 4;
                     break;

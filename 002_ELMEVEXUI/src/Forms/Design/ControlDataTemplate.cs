@@ -716,24 +716,27 @@ namespace ELMEVEX.UI.Forms.Design
                 // numeric editor with no maximum set.
                 default:
                     INumericEditControl numeric = CreateNumericControl();
-                    // The minimum is 0 for every numeric type, so negative values of signed types
-                    // cannot be entered. For example, sbyte allows 0 to 127.
+                    // The minimum defaults to 0, and signed types set their own lower bound below.
+                    // For example, sbyte allows -128 to 127.
                     numeric.Minimum = decimal.Zero;
                     switch (Type.GetTypeCode(dataType))
                     {
                         case TypeCode.SByte:
+                            numeric.Minimum = sbyte.MinValue;
                             numeric.Maximum = sbyte.MaxValue;
                             break;
                         case TypeCode.Byte:
                             numeric.Maximum = byte.MaxValue;
                             break;
                         case TypeCode.Int16:
+                            numeric.Minimum = short.MinValue;
                             numeric.Maximum = short.MaxValue;
                             break;
                         case TypeCode.UInt16:
                             numeric.Maximum = ushort.MaxValue;
                             break;
                         case TypeCode.Int32:
+                            numeric.Minimum = int.MinValue;
                             numeric.Maximum = int.MaxValue;
                             break;
                         case TypeCode.UInt32:
@@ -743,6 +746,7 @@ namespace ELMEVEX.UI.Forms.Design
                             numeric.Maximum = uint.MaxValue;
                             break;
                         case TypeCode.Int64:
+                            numeric.Minimum = long.MinValue;
                             numeric.Maximum = long.MaxValue;
                             break;
                         case TypeCode.UInt64:
@@ -752,14 +756,17 @@ namespace ELMEVEX.UI.Forms.Design
                         // decimal places. Values beyond the decimal range or with finer precision
                         // cannot be entered exactly.
                         case TypeCode.Decimal:
+                            numeric.Minimum = decimal.MinValue;
                             numeric.Maximum = decimal.MaxValue;
                             numeric.DecimalPlaces = 4;
                             break;
                         case TypeCode.Single:
+                            numeric.Minimum = decimal.MinValue;
                             numeric.Maximum = decimal.MaxValue;
                             numeric.DecimalPlaces = 4;
                             break;
                         case TypeCode.Double:
+                            numeric.Minimum = decimal.MinValue;
                             numeric.Maximum = decimal.MaxValue;
                             numeric.DecimalPlaces = 4;
                             break;
