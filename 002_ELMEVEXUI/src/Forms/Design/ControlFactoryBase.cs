@@ -335,7 +335,7 @@ namespace ELMEVEX.UI.Forms.Design
             }
 
             var n = CreateNumericControl();
-            // Minimum is zero for every numeric type, signed ones included.
+            // Minimum is zero by default; signed types set their own minimum below.
             n.Minimum = Decimal.Zero;
 
             switch (type)
@@ -344,6 +344,7 @@ namespace ELMEVEX.UI.Forms.Design
                     // Maximum is the largest value of the type, e.g. 0x7F = 127 for SByte and
                     // 0xFFFF = 65535 for UInt16.
                     n.Maximum = new Decimal(0x007F);
+                    n.Minimum = SByte.MinValue;
                     break;
 
                 case TypeCode.Byte:
@@ -352,6 +353,7 @@ namespace ELMEVEX.UI.Forms.Design
 
                 case TypeCode.Int16:
                     n.Maximum = new Decimal(0x7FFF);
+                    n.Minimum = Int16.MinValue;
                     break;
 
                 case TypeCode.UInt16:
@@ -360,6 +362,7 @@ namespace ELMEVEX.UI.Forms.Design
 
                 case TypeCode.Int32:
                     n.Maximum = new Decimal(0x7FFFFFFF);
+                    n.Minimum = Int32.MinValue;
                     break;
 
                 case TypeCode.UInt32:
@@ -368,6 +371,7 @@ namespace ELMEVEX.UI.Forms.Design
 
                 case TypeCode.Int64:
                     n.Maximum = new Decimal(0x7FFFFFFFFFFFFFFF);
+                    n.Minimum = Int64.MinValue;
                     break;
 
                 case TypeCode.UInt64:
@@ -377,6 +381,7 @@ namespace ELMEVEX.UI.Forms.Design
                 case TypeCode.Decimal:
                     // All three 32-bit parts set to -1 give the largest decimal, about 7.9228E28.
                     n.Maximum = new Decimal(-1, -1, -1, false, 0);
+                    n.Minimum = Decimal.MinValue;
                     n.DecimalPlaces = 4;
                     break;
 
@@ -384,11 +389,13 @@ namespace ELMEVEX.UI.Forms.Design
                     // Single and Double are capped at the decimal range, about 7.9228E28, since
                     // Maximum is a decimal.
                     n.Maximum = (Decimal) Math.Min(7.9228163E28F, Single.MaxValue);
+                    n.Minimum = -n.Maximum;
                     n.DecimalPlaces = 4;
                     break;
 
                 case TypeCode.Double:
                     n.Maximum = (Decimal) Math.Min(7.9228162514264338E28D, Double.MaxValue);
+                    n.Minimum = -n.Maximum;
                     n.DecimalPlaces = 4;
                     break;
             }
