@@ -90,6 +90,17 @@ namespace ELMEVEX.UI.Forms
             }
         }
 
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+
+            // A recreated handle gets the current context back once lazy creation is off.
+            if (!LazyViewCreation)
+            {
+                Manager.Root.ViewContext = ViewContext;
+            }
+        }
+
         protected override void OnHandleDestroyed(EventArgs e)
         {
             base.OnHandleDestroyed(e);
