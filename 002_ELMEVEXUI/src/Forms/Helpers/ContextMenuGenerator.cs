@@ -36,7 +36,17 @@ namespace ELMEVEX.UI.Forms.Helpers {
       // Walks each level bottom-up so that inserting at i + 1 leaves the indices still to visit
       // unchanged. A separator goes between a command and a group, or between two commands whose
       // sections differ.
+      // Separators from an earlier pass are dropped so that each pass starts from commands and groups only.
+      for (int i = items.Count - 1; i >= 0; i--) {
+        if (items[i] is ToolStripSeparator) {
+          items.RemoveAt(i);
+        }
+      }
       var previousTag = items.Count > 0 ? items[items.Count - 1].Tag as UICommandContext : null;
+      var lastItem = items.Count > 0 ? items[items.Count - 1] as ToolStripMenuItem : null;
+      if (lastItem != null && lastItem.DropDownItems.Count > 0) {
+        CheckSeparators(lastItem.DropDownItems);
+      }
       for (int i = items.Count - 2; i >= 0; i--) {
         var item = (ToolStripMenuItem)items[i];
         var tag = item.Tag as UICommandContext;
