@@ -73,6 +73,8 @@ namespace ELMEVEX.UI.Forms.Screens
 						closeTimer = true;
 					else if(ticks == 2)
 					{
+						// Advanced before showing, as a modal show keeps ticking inside its loop.
+						ticks++;
 						if(this.Target is Control)
 							this.Show((Control)this.Target);
 						else
