@@ -36,7 +36,7 @@ namespace ELMEVEX.UI.WPF.Controls.GridView.CommonSections
 					if (Orientation == Orientation.Horizontal)
 					{
 						rect.X += 5;
-						rect.Width -= 5;
+						rect.Width = System.Math.Max(0, rect.Width - 5);
 						context.DrawText(GetHeaderText(header.Data), context.GridStyle.FontColor, rect,
 							AlignmentX.Left, AlignmentY.Center);
 					}
