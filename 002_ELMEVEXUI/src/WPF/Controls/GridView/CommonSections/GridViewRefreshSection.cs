@@ -257,7 +257,7 @@ namespace ELMEVEX.UI.WPF.Controls.GridView.CommonSections
             }
             else if (e.ChangedButton == MouseButton.Right)
             {
-                if (TimerEnabled && m_timeTicksRectangle.Contains(m_mouseFirstDown))
+                if (TimerEnabled && m_timeTicksRectangle.Contains(e.GetPosition(this)))
                 {
                     TimeToRefreshPartCount = TimeToRefreshPartCount - 1;
                 }
