@@ -101,9 +101,9 @@ namespace ELMEVEX.UI.WPF.Controls.GridView.CommonSections
 
 				// This is the track length between the two end buttons. The bar length is
 				// proportional to viewport/extent but never shorter than Size. For example, with a
-				// 300 viewport, a 900 extent and Size 17, the track is 266 and the bar is max(17,
-				// 88.7) = 88.7.
-				double freeSpace = viewportSize - 2 * Size;
+				// 300 section length, a 300 viewport, a 900 extent and Size 17, the track is 266 and
+				// the bar is max(17, 88.7) = 88.7.
+				double freeSpace = bounds.Height - 2 * Size;
 				double barSize = Math.Max(Size, freeSpace * (viewportSize / extentSize));
 
 				// What remains after the bar is its travel. The 3-pixel inset on each side keeps
