@@ -863,10 +863,10 @@ namespace ELMEVEX.UI.WPF.Controls.ResourceView
                     var spacesForTask = spaceForTasksPan > 0 ? spaceForTasksPan : spacesForTaskCasual;
                     //start with last
                     var location = bucketVertical ? contentBottom - taskMargin : contentLeft;
-                    // Equal sharing is used when asked for, or when neither a capacity nor a
-                    // consumption delegate exists; without this, dividing by a NaN reference would
-                    // give NaN sizes.
-                    var fill = bucketFilled || (Double.IsNaN(capacity) && Double.IsNaN(consumption));
+                    // Equal sharing is used when asked for, when no consumption delegate exists,
+                    // or when neither a capacity nor a consumption is known; without this,
+                    // dividing by a NaN reference would give NaN sizes.
+                    var fill = bucketFilled || taskConsumptionDelegate == null || (Double.IsNaN(capacity) && Double.IsNaN(consumption));
                     // The reference value is the larger of capacity and total consumption, so an
                     // overbooked bucket scales its tasks down to fit instead of overflowing. When
                     // capacity is NaN the comparison is false and consumption is used.
