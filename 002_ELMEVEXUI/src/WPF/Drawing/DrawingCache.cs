@@ -320,7 +320,7 @@ namespace ELMEVEX.UI.WPF.Drawing
                 inCount++;
             }
 
-            if (inCount < 1)
+            if (inCount < 1 || (int)rect.Right - 1 < 0 || (int)rect.Left >= width)
             {
                 return;
             }
