@@ -126,6 +126,7 @@ namespace ELMEVEX.Controls
                     }
                 }
             }
+            base.OnPaint(e);
         }
 
         private bool CanDrawSite(BorderEdgeStyle site)
