@@ -86,7 +86,7 @@ namespace ELMEVEX.Controls
             L_SizeInfo.Text = State.SizeInfo;
             L_TransferInfo.Text = State.TransferInfo;
 
-            if (State.Size != -1)
+            if (State.Size != -1 && State.Size != 0)
                 PB_Progress.Value = (int)(State.Recived * PB_Progress.Maximum / State.Size);
         }
 
