@@ -279,10 +279,9 @@ namespace ELMEVEX.Controls {
         }
 
         private void MenuItem_KeyPress(object sender, KeyPressEventArgs e) {
-            // Enter on a focused item acts like a click; the handler ignores its arguments, so
-            // nulls are fine.
+            // Enter on a focused item acts like a click and raises the Click event.
             if (Focused && e.KeyChar == '\r') {
-                MenuItem_Click(null, null);
+                OnClick(EventArgs.Empty);
             }
         }
 
