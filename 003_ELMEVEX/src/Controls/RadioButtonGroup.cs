@@ -46,9 +46,9 @@ namespace ELMEVEX.Controls
             rb.CheckedChanged += RadioButton_CheckedChanged;
             m_values.Add(rb, valueOnChecked);
             object temp = m_property.GetValue(m_object, null);
-            // Equals is called on the current property value, so a null property value throws
-            // here.
-            rb.Checked = temp.Equals(valueOnChecked);
+            // The static Equals compares the current property value, which may be null, with
+            // the button's value.
+            rb.Checked = Equals(temp, valueOnChecked);
             // Called directly because setting Checked raises CheckedChanged only when the value
             // actually changes; this makes sure a checked button writes its value to the property.
             RadioButton_CheckedChanged(rb, null);
