@@ -221,8 +221,8 @@ namespace ELMEVEX.IO
 
 				var buffor = new byte[1024];
 
-				int position = 0;
-				// The position is an int, so this comparison is against the long file length.
+				long position = 0;
+				// The position is a long, so it matches the long file length.
 				while (position < length)
 				{
 					string outputFile = String.Format("{0}.{1:000}", fileName, fileIndex++);
