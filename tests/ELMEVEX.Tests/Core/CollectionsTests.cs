@@ -42,8 +42,14 @@ namespace ELMEVEX.Tests.Core
             second.Name = "changed";
             list.RemoveAt(0);
             first.Name = "not in the list";
+            // A replaced or cleared item is no longer followed; the new one is.
+            list[0] = first;
+            second.Name = "replaced";
+            first.Name = "in again";
+            list.Clear();
+            first.Name = "cleared";
 
-            Assert.Equal(new[] { "ItemAdded:0", "ItemAdded:1", "ItemChanged:1", "ItemDeleted:0" }, events);
+            Assert.Equal(new[] { "ItemAdded:0", "ItemAdded:1", "ItemChanged:1", "ItemDeleted:0", "Reset:-1", "ItemChanged:0", "Reset:-1" }, events);
         }
 
         [Fact]
@@ -171,6 +177,15 @@ namespace ELMEVEX.Tests.Core
             Assert.Equal(1, graph.Edges.Count);
             graph[1].Remove();
             Assert.Equal(0, graph.Edges.Count);
+
+            // A value that is no vertex, a cleared edge list and a vertex outside any graph.
+            Assert.False(graph.Edges.Contains(1, 9));
+            graph.Edges.Add(3, 4, 2);
+            graph.Edges.Clear();
+            Assert.Equal(double.PositiveInfinity, graph[4][graph[3]]);
+            graph.Edges.Add(3, 4, 2);
+            Assert.Equal(1, graph[3].Neighbors.Count);
+            new GraphVertex<int>(5).Value = 6;
         }
 
         [Fact]

@@ -36,6 +36,16 @@ namespace ELMEVEX.Tests.Core
                 File.Delete(cipher);
                 File.Delete(back);
             }
+
+            // The caller's streams stay open after Encrypt and Decrypt.
+            var source = new MemoryStream(Encoding.UTF8.GetBytes(secret));
+            var encryptedStream = new MemoryStream();
+            var decryptedStream = new MemoryStream();
+            SymmetricCipher.Encrypt(SymmetricAlgorithmType.AES, source, encryptedStream, "pass");
+            encryptedStream.Position = 0;
+            SymmetricCipher.Decrypt(SymmetricAlgorithmType.AES, encryptedStream, decryptedStream, "pass");
+            decryptedStream.Position = 0;
+            Assert.Equal(secret, new StreamReader(decryptedStream).ReadToEnd());
         }
 
         [Fact]

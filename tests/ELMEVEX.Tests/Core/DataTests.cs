@@ -65,6 +65,7 @@ namespace ELMEVEX.Tests.Core
             string json = ModelManager.ToString(new Order { Name = "A" });
 
             Assert.Equal("{\"Name\":\"A\"}", json);
+            Assert.Equal("{\"Tags\":[1]}", ModelManager.RemoveEmptyKeys("{\"Tags\":[1,{}],\"Empty\":{}}"));
             Assert.Equal("B", ModelManager<Order>.FromCompressedString(ModelManager<Order>.ToCompressedString(new Order { Name = "B" })).Name);
         }
 

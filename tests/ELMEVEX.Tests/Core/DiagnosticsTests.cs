@@ -41,6 +41,8 @@ namespace ELMEVEX.Tests.Core
             Assert.Equal("say \"hi\"", args.GetFirstOrDefault("flag"));
             Assert.Null(args.GetFirstOrDefault("missing"));
             Assert.Equal("/out:\"C:\\my dir\" /verbose /level:\"3\" /name:\"value\" /flag:\"say \"hi\"\"", args.GetAsCommandLine());
+            // A separate value keeps its colons.
+            Assert.Equal("http://host", new CommandLineArgumentCollection("-url http://host").GetFirstOrDefault("url"));
         }
 
         [Fact]

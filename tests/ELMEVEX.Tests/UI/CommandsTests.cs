@@ -35,6 +35,8 @@ namespace ELMEVEX.Tests.UI
 
             [UIAction(Shortcut = "F5", Behavior = UIActionBehavior.Apply)]
             public void Reload() { Log.Add("Reload"); }
+            // A second qualifying overload; only the first of a name becomes a command.
+            public void Reload(Order order) { Log.Add("Reload " + order.Number); }
 
             public void Delete() { Log.Add("Delete"); }
             public IUICommandStatus CanDelete() { return UICommandStatus.CreatePromptStatus("Delete the order?"); }

@@ -136,6 +136,8 @@ namespace ELMEVEX.Tests.UI
 
                 box.Value = 42;
                 Assert.Equal(42, model.Count);
+                box.Value = -42;
+                Assert.Equal(-42, model.Count);
             }
         }
 

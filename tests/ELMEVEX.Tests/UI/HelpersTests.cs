@@ -54,6 +54,8 @@ namespace ELMEVEX.Tests.UI
             generator.Fill(UICommandManagerProvider.GetUICommandManager(controller, typeof(object)), model, null);
             generator.Fill(new IUICommand[] { new SectionCommand("Zoom", "View"), new SectionCommand("Replace", "Edit"), new SectionCommand("Find", "Edit") }, model, null);
             ContextMenuStrip menu = generator.Generate();
+            // Generating again keeps one separator between sections.
+            Assert.Same(menu, generator.Generate());
 
             // Each section is set apart; within one, items follow their names; groups become submenus.
             Assert.Equal(new[] { "Copy", "Paste", "-", "File", "-", "Find", "Replace", "-", "Zoom" },

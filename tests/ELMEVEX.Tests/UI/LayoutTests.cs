@@ -103,6 +103,7 @@ namespace ELMEVEX.Tests.UI
                 Control left = Find<BoxPanel>(wrap, "L"), right = Find<BoxPanel>(wrap, "R");
                 Assert.Equal(left.Top, right.Top);
                 Assert.True(right.Left >= left.Right);
+                Assert.True(left.Width > 20 && left.Height > 20);
                 Assert.True(flags.Top >= contact.Bottom);
             }
         }

@@ -69,6 +69,9 @@ namespace ELMEVEX.Tests.UI
                 Assert.Equal("5", count.Text);
                 Assert.Equal(5, model.Count);
                 Assert.Null(model.Limit);
+
+                view.Edit(() => count.Value = -3);
+                Assert.Equal(-3, model.Count);
             }
         }
     }
