@@ -121,9 +121,9 @@ namespace ELMEVEX.IO
             // Splits at whichever of '\\' or '/' comes last. -1 means there is no separator and
             // the whole string is the file name. Example: "a/b\\c.txt" gives directory "a/b" and
             // name "c.txt".
-            int lastSeperatorIndex = Math.Max(fullFileName.LastIndexOf('\\'), fullFileName.LastIndexOf('/'));
-            string directoryPath = lastSeperatorIndex == -1 ? null : fullFileName.Substring(0, lastSeperatorIndex);
-            string fileName = lastSeperatorIndex == -1 ? fullFileName : fullFileName.Substring(lastSeperatorIndex + 1, fullFileName.Length - lastSeperatorIndex - 1);
+            int lastSeparatorIndex = Math.Max(fullFileName.LastIndexOf('\\'), fullFileName.LastIndexOf('/'));
+            string directoryPath = lastSeparatorIndex == -1 ? null : fullFileName.Substring(0, lastSeparatorIndex);
+            string fileName = lastSeparatorIndex == -1 ? fullFileName : fullFileName.Substring(lastSeparatorIndex + 1, fullFileName.Length - lastSeparatorIndex - 1);
 
             // A missing or blank directory part is accepted. A trailing separator fails because
             // the file name part is then empty.

@@ -100,7 +100,7 @@ namespace ELMEVEX.Threading
                     throw;
                 }
 
-                OnTaskStated(m_task);
+                OnTaskStarted(m_task);
             }
         }
 
@@ -158,7 +158,7 @@ namespace ELMEVEX.Threading
             }
         }
 
-        private void OnTaskStated(Task task)
+        private void OnTaskStarted(Task task)
         {
             Started?.Invoke(this, EventArgs.Empty);
         }

@@ -482,7 +482,7 @@ namespace ELMEVEX.Collections.ObjectModel
 
             var comparer = new SortableBindingListPropertyComparer<T>(property, direction);
             // The comparer is built and then initialised with the same property and direction.
-            comparer.Initalize(property, direction); // with default comparer
+            comparer.Initialize(property, direction); // with default comparer
 
             ((List<T>)m_list).Sort(comparer);
 

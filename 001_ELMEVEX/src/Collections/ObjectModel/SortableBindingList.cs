@@ -148,7 +148,7 @@ namespace ELMEVEX.Collections.ObjectModel
 				comparer = new SortableBindingListPropertyComparer<T>(property, direction);
 				m_comparers.Add(type, comparer);
 			}
-			comparer.Initalize(property, direction);
+			comparer.Initialize(property, direction);
 
 
 			// Sorts the inner list in place; the old order is not kept, so RemoveSortCore only

@@ -15,7 +15,7 @@ namespace ELMEVEX.Collections.ObjectModel
         private readonly System.Collections.IComparer m_comparer;
         private PropertyDescriptor m_propertyDescriptor;
         private int m_reverse;
-        private readonly bool m_comapreHash;
+        private readonly bool m_compareHash;
 
         public SortableBindingListPropertyComparer(PropertyDescriptor property, ListSortDirection direction)
         {
@@ -40,12 +40,12 @@ namespace ELMEVEX.Collections.ObjectModel
             // Property types that do not implement IComparable (nullable types are judged by their
             // underlying type) are ordered by the absolute value
             // of their hash codes, which gives a stable but meaningless order.
-            m_comapreHash = !typeof(IComparable).IsAssignableFrom(Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType);
+            m_compareHash = !typeof(IComparable).IsAssignableFrom(Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType);
         }
 
         public int Compare(T x, T y)
         {
-            if (m_comapreHash)
+            if (m_compareHash)
             {
                 object xv = m_propertyDescriptor.GetValue(x);
                 object yv = m_propertyDescriptor.GetValue(y);
@@ -65,7 +65,7 @@ namespace ELMEVEX.Collections.ObjectModel
         /// Swaps the property and direction but keeps the comparer built for the first property, so
         /// the new property should have the same type.
         /// </summary>
-        public void Initalize(PropertyDescriptor descriptor, ListSortDirection direction)
+        public void Initialize(PropertyDescriptor descriptor, ListSortDirection direction)
         {
             this.m_propertyDescriptor = descriptor;
             this.m_reverse = (direction == ListSortDirection.Ascending ? 1 : -1);

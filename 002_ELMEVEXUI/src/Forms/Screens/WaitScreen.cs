@@ -121,7 +121,7 @@ namespace ELMEVEX.UI.Forms.Screens
 			// Target must be set before the handle is created; the chain and position are taken
 			// from it here.
 			this.BuildChain();
-			this.UpdateSizeAndPossition();
+			this.UpdateSizeAndPosition();
 
 			var ctrl = this.Target as Control;
 			if(ctrl != null)
@@ -179,7 +179,7 @@ namespace ELMEVEX.UI.Forms.Screens
 				base.WndProc(ref m);
 		}
 
-        private void UpdateSizeAndPossition()
+        private void UpdateSizeAndPosition()
         {
 			var ctrl = this.Target as Control;
 			if(ctrl != null)
@@ -224,12 +224,12 @@ namespace ELMEVEX.UI.Forms.Screens
 		{
 			// The ancestor list has changed, so it is rebuilt and the overlay moved.
 			this.BuildChain();
-			UpdateSizeAndPossition();
+			UpdateSizeAndPosition();
 		}
 
 		private void Parent_SizeOrLocationChanged(object sender, EventArgs e)
 		{
-			this.UpdateSizeAndPossition();
+			this.UpdateSizeAndPosition();
 		}
 
 		private void Target_Disposed(object sender, EventArgs e)

@@ -22,7 +22,7 @@ namespace ELMEVEX.UI.Forms.Controls.Media
 
 		private StringFormat nameStringFormat = new StringFormat();
 		private bool m_backUp;
-		private long m_backUpCurrentPossition;
+		private long m_backUpCurrentPosition;
 		private bool backUpPlaying;
 		private AudioFile backUpAudioFile;
 
@@ -266,7 +266,7 @@ namespace ELMEVEX.UI.Forms.Controls.Media
 				backUpPlaying = Playing;
 				// The position must be read before Close, since CurrentPosition returns 0 once the
 				// device is closed.
-				m_backUpCurrentPossition = CurrentPosition;
+				m_backUpCurrentPosition = CurrentPosition;
 				m_backUp = true;
 				Close();
 			}
@@ -280,7 +280,7 @@ namespace ELMEVEX.UI.Forms.Controls.Media
 				// taken.
 				AudioFile = backUpAudioFile;
 				Open();
-				Seek(m_backUpCurrentPossition);
+				Seek(m_backUpCurrentPosition);
 				if (backUpPlaying)
 					PlayPause();
 				m_backUp = false;
