@@ -341,46 +341,44 @@ namespace ELMEVEX.UI.Forms.Design
             switch (type)
             {
                 case TypeCode.SByte:
-                    // Maximum is the largest value of the type, e.g. 0x7F = 127 for SByte and
-                    // 0xFFFF = 65535 for UInt16.
-                    n.Maximum = new Decimal(0x007F);
+                    // Maximum is the largest value of the type.
+                    n.Maximum = SByte.MaxValue;
                     n.Minimum = SByte.MinValue;
                     break;
 
                 case TypeCode.Byte:
-                    n.Maximum = new Decimal(0x00FF);
+                    n.Maximum = Byte.MaxValue;
                     break;
 
                 case TypeCode.Int16:
-                    n.Maximum = new Decimal(0x7FFF);
+                    n.Maximum = Int16.MaxValue;
                     n.Minimum = Int16.MinValue;
                     break;
 
                 case TypeCode.UInt16:
-                    n.Maximum = new Decimal(0xFFFF);
+                    n.Maximum = UInt16.MaxValue;
                     break;
 
                 case TypeCode.Int32:
-                    n.Maximum = new Decimal(0x7FFFFFFF);
+                    n.Maximum = Int32.MaxValue;
                     n.Minimum = Int32.MinValue;
                     break;
 
                 case TypeCode.UInt32:
-                    n.Maximum = new Decimal(0xFFFFFFFF);
+                    n.Maximum = UInt32.MaxValue;
                     break;
 
                 case TypeCode.Int64:
-                    n.Maximum = new Decimal(0x7FFFFFFFFFFFFFFF);
+                    n.Maximum = Int64.MaxValue;
                     n.Minimum = Int64.MinValue;
                     break;
 
                 case TypeCode.UInt64:
-                    n.Maximum = new Decimal(0xFFFFFFFFFFFFFFFF);
+                    n.Maximum = UInt64.MaxValue;
                     break;
 
                 case TypeCode.Decimal:
-                    // All three 32-bit parts set to -1 give the largest decimal, about 7.9228E28.
-                    n.Maximum = new Decimal(-1, -1, -1, false, 0);
+                    n.Maximum = Decimal.MaxValue;
                     n.Minimum = Decimal.MinValue;
                     n.DecimalPlaces = 4;
                     break;
