@@ -730,19 +730,19 @@ namespace ELMEVEX.UI.Design
             {
                 case TypeCode.SByte:
                     vd.Minimum = sbyte.MinValue;
-                    vd.Maximum = (sbyte)127;
+                    vd.Maximum = sbyte.MaxValue;
                     break;
                 case TypeCode.Byte:
                     vd.Minimum = 0;
-                    vd.Maximum = (byte)255;
+                    vd.Maximum = byte.MaxValue;
                     break;
                 case TypeCode.Int16:
                     vd.Minimum = short.MinValue;
-                    vd.Maximum = (short)32767;
+                    vd.Maximum = short.MaxValue;
                     break;
                 case TypeCode.UInt16:
                     vd.Minimum = 0;
-                    vd.Maximum = (ushort)65535;
+                    vd.Maximum = ushort.MaxValue;
                     break;
                 case TypeCode.Int32:
                     vd.Minimum = int.MinValue;
