@@ -26,12 +26,12 @@ namespace ELMEVEX
 
 			// An identifier starts with a letter or underscore, and later characters may also be
 			// digits. Letters here include non-English Unicode letters.
-			if (!char.IsLetter(value[0]) && value[0] != (int)'_')
+			if (!char.IsLetter(value[0]) && value[0] != '_')
 				return false;
 
 			for (int i = 1; i < value.Length; i++)
 			{
-				if (!char.IsLetterOrDigit(value[i]) && value[i] != (int)'_')
+				if (!char.IsLetterOrDigit(value[i]) && value[i] != '_')
 					return false;
 			}
 			return true;
@@ -73,7 +73,7 @@ namespace ELMEVEX
 			if (str.Length == 0)
 				return null;
 			// A leading digit gets an underscore in front, so "1st" gives "_1st".
-			if (!char.IsLetter(str[0]) && str[0] != (int)'_')
+			if (!char.IsLetter(str[0]) && str[0] != '_')
 				str.Insert(0, '_');
 
 			return str.ToString();

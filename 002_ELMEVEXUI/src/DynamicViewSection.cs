@@ -190,7 +190,7 @@ namespace ELMEVEX.UI
         {
             // The model's own default controller is preferred; otherwise the parent section's
             // controller is inherited. A null model clears the context and, through it, the view.
-            var ctx = newContextData == null ? default(UIViewDataContext) : new UIViewDataContext((object)newContextData, UIModelDescriptor.GetDefaultController(newContextData) ?? Parent?.ViewContext?.Controller);
+            var ctx = newContextData == null ? default(UIViewDataContext) : new UIViewDataContext(newContextData, UIModelDescriptor.GetDefaultController(newContextData) ?? Parent?.ViewContext?.Controller);
 
             if (ctx != null)
                 ctx.Initialize(Manager.Generator.ModelDescriptorProvider);

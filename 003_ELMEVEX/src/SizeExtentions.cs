@@ -16,13 +16,13 @@ namespace ELMEVEX
 			{
 				scale = (float)max / size.Width;
 				if (scale < 1) return size;
-				return new Size(max, (int)((float)size.Height * scale));
+				return new Size(max, (int)(size.Height * scale));
 			}
 			else
 			{
 				scale = (float)max / size.Height;
 				if (scale < 1) return size;
-				return new Size((int)((float)size.Width * scale), max);
+				return new Size((int)(size.Width * scale), max);
 			}
 		}
 	}

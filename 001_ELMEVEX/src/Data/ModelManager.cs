@@ -307,7 +307,7 @@ namespace ELMEVEX.Data
 					node.Remove();
 				}
 			} while (nodesToDelete.Count > 0);
-			return ((JToken)doc).ToString(indentedFormat ? Formatting.Indented : Formatting.None);
+			return doc.ToString(indentedFormat ? Formatting.Indented : Formatting.None);
 		}
 		
 		#endregion // Public Methods

@@ -172,7 +172,7 @@ namespace ELMEVEX.DataStructures
 
             public virtual IEnumerator<GraphVertex<T>> GetEnumerator()
             {
-                return (IEnumerator<GraphVertex<T>>)this.items.Keys.GetEnumerator();
+                return this.items.Keys.GetEnumerator();
             }
 
             IEnumerator<KeyValuePair<GraphVertex<T>, Double>> IEnumerable<KeyValuePair<GraphVertex<T>, Double>>.GetEnumerator()
@@ -190,7 +190,7 @@ namespace ELMEVEX.DataStructures
                 private readonly IEnumerator<GraphEdge<T>> itemsEnumerator;
                 public EdgeEnumerator(VertexNeighborsCollection vertexNeighborsCollection)
                 {
-                    this.itemsEnumerator = (IEnumerator<GraphEdge<T>>)vertexNeighborsCollection.items.Values.GetEnumerator();
+                    this.itemsEnumerator = vertexNeighborsCollection.items.Values.GetEnumerator();
                 }
 
 
@@ -636,7 +636,7 @@ namespace ELMEVEX.DataStructures
                 private readonly IEnumerator<GraphVertex<T>> itemsEnumerator;
                 public Enumerator(VertexCollection vertexCollection)
                 {
-                    this.itemsEnumerator = (IEnumerator<GraphVertex<T>>)vertexCollection.items.Values.GetEnumerator();
+                    this.itemsEnumerator = vertexCollection.items.Values.GetEnumerator();
                 }
 
 
@@ -881,7 +881,7 @@ namespace ELMEVEX.DataStructures
                 private IEnumerator<GraphEdge<T>> currentListEnumerator;
                 public Enumerator(EdgeCollection edgeCollection)
                 {
-                    this.itemsEnumerator = (IEnumerator<Dictionary<GraphVertex<T>, GraphEdge<T>>>)edgeCollection.items.Values.GetEnumerator();
+                    this.itemsEnumerator = edgeCollection.items.Values.GetEnumerator();
                 }
 
 
@@ -906,7 +906,7 @@ namespace ELMEVEX.DataStructures
                         {
                             if (!this.itemsEnumerator.MoveNext())
                                 return false;
-                            currentListEnumerator = (IEnumerator<GraphEdge<T>>)this.itemsEnumerator.Current.Values.GetEnumerator();
+                            currentListEnumerator = this.itemsEnumerator.Current.Values.GetEnumerator();
                         }
                         while (!currentListEnumerator.MoveNext());
                     else if (!currentListEnumerator.MoveNext())
@@ -914,7 +914,7 @@ namespace ELMEVEX.DataStructures
                             {
                                 if (!this.itemsEnumerator.MoveNext())
                                     return false;
-                                currentListEnumerator = (IEnumerator<GraphEdge<T>>)this.itemsEnumerator.Current.Values.GetEnumerator();
+                                currentListEnumerator = this.itemsEnumerator.Current.Values.GetEnumerator();
                             } 
                             while (!currentListEnumerator.MoveNext());
                     return true; 

@@ -194,7 +194,7 @@ namespace ELMEVEX.DataStructures
             {
                 var newTree = new Tree<T>(tree.Root.Value);
                 var stack = new Stack<Tuple<ITreeNode<T>, TreeNode<T>>>();
-                stack.Push(Tuple.Create((ITreeNode<T>)tree.Root, newTree.Root));
+                stack.Push(Tuple.Create(tree.Root, newTree.Root));
                 while (stack.Count > 0)
                 {
                     var temp = stack.Pop();
@@ -203,7 +203,7 @@ namespace ELMEVEX.DataStructures
                         if (conditional(item))
                         {
                             var node = temp.Item2.Childs.Add(item.Value);
-                            stack.Push(Tuple.Create((ITreeNode<T>)item, node));
+                            stack.Push(Tuple.Create(item, node));
                         }
                     }
                 }
@@ -268,7 +268,7 @@ namespace ELMEVEX.DataStructures
                 foreach (var item in temp.Item1.Childs)
                 {
                     var node = temp.Item2.Childs.Add(item.Value);
-                    stack.Push(Tuple.Create((ITreeNode<T>)item, node));
+                    stack.Push(Tuple.Create(item, node));
                 }
             }
 
@@ -292,7 +292,7 @@ namespace ELMEVEX.DataStructures
                 foreach (var item in temp.Item1.Childs)
                 {
                     var node = temp.Item2.Childs.Add(item.Value);
-                    stack.Push(Tuple.Create((ITreeNode<T>)item, node));
+                    stack.Push(Tuple.Create(item, node));
                 }
             }
 
@@ -402,7 +402,7 @@ namespace ELMEVEX.DataStructures
                 foreach (var item in temp.Item1.Childs)
                 {
                     var node = temp.Item2.Childs.Add(transformMethod(item, temp.Item2));
-                    stack.Push(Tuple.Create((ITreeNode<T>)item, node));
+                    stack.Push(Tuple.Create(item, node));
                 }
             }
             return newRootNode;

@@ -106,13 +106,13 @@ namespace ELMEVEX.Utils {
                     sb.AppendLine();
                     // Percentage is relative to the slower time, T1 here. For T1 = 10 ms and T2 =
                     // 8 ms this gives 20%.
-                    sb.AppendFormat("\t{0} is FASTER by {1:0.000000}%", t2Name, (Double)(T1 - T2).Ticks / (Double)T1.Ticks * 100.0d);
+                    sb.AppendFormat("\t{0} is FASTER by {1:0.000000}%", t2Name, (T1 - T2).Ticks / (Double)T1.Ticks * 100.0d);
                 } else if (T1 < T2) {
                     sb.AppendFormat("\tDifference: {0} ms", (T2 - T1).TotalMilliseconds);
                     sb.AppendLine();
                     // Relative to T2, the slower time here. For T1 = 8 ms and T2 = 10 ms this
                     // gives 20%.
-                    sb.AppendFormat("\t{0} is SLOWER by {1:0.000000}%", t2Name, (Double)(T2 - T1).Ticks / (Double)T2.Ticks * 100.0d);
+                    sb.AppendFormat("\t{0} is SLOWER by {1:0.000000}%", t2Name, (T2 - T1).Ticks / (Double)T2.Ticks * 100.0d);
                 }
 
                 return sb.ToString();

@@ -972,7 +972,7 @@ namespace ELMEVEX.UI.Design
             UINumericControlSettings settings)
         {
             var control = (settings.ViewType == UINumericViewType.TrackBar)
-                ? (INumericEditControl)ControlDataTemplate.CreateTrackBarControl()
+                ? ControlDataTemplate.CreateTrackBarControl()
                 : ControlDataTemplate.CreateNumericControl();
 
             context.RegisterControl(control);
@@ -1153,7 +1153,7 @@ namespace ELMEVEX.UI.Design
                 {
                     ITextAreaEditControl textAreaEditControl = settings.StringType == UIStringType.Multiline
                         ? ControlDataTemplate.CreateTextAreaEditControl()
-                        : (ITextAreaEditControl)ControlDataTemplate.CreateCodeAreaEditControl();
+                        : ControlDataTemplate.CreateCodeAreaEditControl();
                     context.RegisterControl(textAreaEditControl);
 
                     control = textAreaEditControl;
@@ -1279,7 +1279,7 @@ namespace ELMEVEX.UI.Design
                 ? ControlDataTemplate.CreateTreeListControl()
                 : null;
 
-            IListBaseControl list = (IListBaseControl)gridControl ?? (IListBaseControl)treeControl;
+            IListBaseControl list = (IListBaseControl)gridControl ?? treeControl;
 
             // realControl is always the bare grid or tree, even when the returned control is a
             // wrapping panel or frame, so custom settings, bindings and the name are applied to

@@ -323,8 +323,8 @@ namespace ELMEVEX.Controls
             float nPercentW = 0;
             float nPercentH = 0;
 
-            nPercentW = ((float)size.Width / (float)sourceWidth);
-            nPercentH = ((float)size.Height / (float)sourceHeight);
+            nPercentW = (size.Width / (float)sourceWidth);
+            nPercentH = (size.Height / (float)sourceHeight);
 
             if (nPercentH < nPercentW)
                 nPercent = nPercentH;
@@ -335,13 +335,13 @@ namespace ELMEVEX.Controls
             int destHeight = (int)(sourceHeight * nPercent);
 
             Bitmap b = new Bitmap(destWidth, destHeight);
-            Graphics g = Graphics.FromImage((Image)b);
+            Graphics g = Graphics.FromImage(b);
             g.InterpolationMode = InterpolationMode.HighQualityBicubic;
 
             g.DrawImage(imgToResize, 0, 0, destWidth, destHeight);
             g.Dispose();
 
-            return (Image)b;
+            return b;
         }
 
         /// <summary>

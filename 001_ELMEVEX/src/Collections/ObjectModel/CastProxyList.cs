@@ -9,7 +9,7 @@ namespace ELMEVEX.Collections.ObjectModel
     /// </summary>
     public class CastProxyList<TSource, TProxy> : TransformProxyList<TSource, TProxy> where TSource : class, TProxy where TProxy : class
     {
-        public CastProxyList(IList sourceCollection) : base(sourceCollection, x => (TProxy)x, x => { throw new InvalidCastException(); }, x => (TSource)x)
+        public CastProxyList(IList sourceCollection) : base(sourceCollection, x => x, x => { throw new InvalidCastException(); }, x => (TSource)x)
         { }
     }
 }

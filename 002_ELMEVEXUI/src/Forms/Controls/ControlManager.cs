@@ -93,7 +93,7 @@ namespace ELMEVEX.UI.Forms.Controls
 
             if (componentFocusControl.Parent is IFramedContentControl)
             {
-                return (Control)componentFocusControl.Parent;
+                return componentFocusControl.Parent;
             }
 
             return componentFocusControl;

@@ -771,9 +771,7 @@ namespace ELMEVEX.UI.Forms.Design
                             numeric.DecimalPlaces = 4;
                             break;
                     }
-                    // The numeric control is cast to IEditControl, so the registered numeric type
-                    // must also implement that interface.
-                    return (IEditControl)numeric;
+                    return numeric;
             }
         }
         #endregion

@@ -343,7 +343,7 @@ namespace ELMEVEX.UI.Forms.Controls.Media
 			{
 				// Fill width is proportional to position; a zero Length is replaced by 1 to avoid
 				// division by zero. Example: width 230, position 30000 of 60000 gives 115.
-				var rect = new RectangleF(0, 0, (int) L_Time.Width * CurrentPosition / (Length == 0 ? 1 : Length), L_Time.Height);
+				var rect = new RectangleF(0, 0, L_Time.Width * CurrentPosition / (Length == 0 ? 1 : Length), L_Time.Height);
 				if (rect.Width != 0)
 				{
 					var brush = new LinearGradientBrush(rect, Color.SkyBlue, Color.DeepSkyBlue, LinearGradientMode.Horizontal);

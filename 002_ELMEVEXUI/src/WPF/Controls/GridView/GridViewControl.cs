@@ -365,7 +365,7 @@ namespace ELMEVEX.UI.WPF.Controls.GridView
             if (Keyboard.Modifiers == ModifierKeys.None)
             {
                 // Scrolling down gives a negative Delta; one notch of 120 moves the view 72 px.
-                VerticalScroller.Scroll((double)(-e.Delta) * 0.6);
+                VerticalScroller.Scroll(-e.Delta * 0.6);
                 e.Handled = true;
             }
         }

@@ -686,10 +686,10 @@ namespace ELMEVEX.UI.WPF.Controls.Scheduler
                     // Lines inside a band stop one step before the next band boundary, or two
                     // steps if the last one would fall within 20 (vertical) or 40 (horizontal)
                     // pixels of it. The band edge then serves as that line.
-                    DateTime rDateTime2 = rDateTime1.Add(showType, -(int)c);
+                    DateTime rDateTime2 = rDateTime1.Add(showType, -c);
                     if (pos2 - timeScroller.DateTimeToPossitionOnScreen(rDateTime2) < (vertical ? 20 : 40))
                     {// если шкалы слишком близко, то добавл€м еще
-                        rDateTime2 = rDateTime2.Add(showType, -(int)c);
+                        rDateTime2 = rDateTime2.Add(showType, -c);
                     }
 
                     DateTime dd = dateTime1;
@@ -712,7 +712,7 @@ namespace ELMEVEX.UI.WPF.Controls.Scheduler
                             };
                             dataSourceView.TimeScaleLines.Add(line);
                         }
-                        dd = dd.SafeAdd(showType, (int)c);
+                        dd = dd.SafeAdd(showType, c);
                     }
 
                     dateTime1 = rDateTime1;

@@ -50,7 +50,7 @@ public sealed class SchedulerElementScroller : GridViewConstSizeOffsetScroller
         {
             // Clamped to 24..700, and the long conversion drops the fraction, so 30.9 becomes 30
             // and 900 becomes 700.
-            value = DataHelper.ValueToRange((long) value, (long) 24, (long) 700);
+            value = DataHelper.ValueToRange((long) value, 24, 700);
             if (_headerSize != value)
             {
                 _headerSize = value;

@@ -323,7 +323,7 @@ namespace ELMEVEX.UI.WPF.Controls.GridView.CommonSections
 
         protected override void OnRender(DrawingContext drawingContext)
         {
-            var view = (GridViewControl)(IGridViewAutoRefresh)m_autoRefreshGridView;
+            var view = (GridViewControl)m_autoRefreshGridView;
             var timerEnabled = TimerEnabled;
 
             var cache = view.DrawingCache;
