@@ -370,7 +370,7 @@ namespace ELMEVEX.DataStructures
                 if (!node.Visited)
                     node.Low = node.Distance = time++;
 
-                Boolean flag = true;
+                Boolean allNeighborsVisited = true;
                 foreach (var item in node.Neighbors)
                 {
                     // The edge back to the DFS parent is skipped, so the parent's discovery time
@@ -382,13 +382,13 @@ namespace ELMEVEX.DataStructures
                     {
                         item.Previous = node;
                         stack.Push(item);
-                        flag = false;
+                        allNeighborsVisited = false;
                         break;
                     }
                     else if (node.Low > item.Distance)
                         node.Low = item.Distance;
                 }
-                if (flag == false)
+                if (allNeighborsVisited == false)
                     continue;
 
                 stack.Pop();

@@ -49,15 +49,15 @@ namespace ELMEVEX.UI.Design
 
             // A page whose content is a nested view still gets an absolute layout even when
             // partial.
-            bool flag = (((model as UIContentPageModel)?.Content as UIDataControlModel)?.ControlSettings.Kind ==
+            bool hasNestedView = (((model as UIContentPageModel)?.Content as UIDataControlModel)?.ControlSettings.Kind ==
                          UIControlKind.View);
-            bool flag2 = model.AutoSize;
+            bool autoSize = model.AutoSize;
 
             IAbsoluteLayoutControl absoluteLayout = null;
 
             // Partial views without a nested view return the bare content control and get no
             // header, footer or status bar.
-            if (!partialView || flag)
+            if (!partialView || hasNestedView)
             {
                 absoluteLayout = ControlDataTemplate.CreateAbsoluteLayoutControl();
                 context.RegisterControl(absoluteLayout);
@@ -69,7 +69,7 @@ namespace ELMEVEX.UI.Design
             IControlLayout controlLayout = GetControlLayout(control);
             if (controlLayout != null)
             {
-                if (flag2)
+                if (autoSize)
                 {
                     controlLayout.Alignment = ControlLayoutAlignment.DockTop;
                     controlLayout.Height = double.NaN;
@@ -97,10 +97,11 @@ namespace ELMEVEX.UI.Design
                 return control;
             }
 
-            bool flag3 = settings.CreateHeader == true;
-            // flag4 and createFunctionButton are always equal: only the top level view (level 0)
-            // gets a footer and a status bar, and a missing CreateFooter setting counts as yes.
-            bool flag4 = (settings.ViewLevel == 0 && settings.CreateFooter != false);
+            bool createHeader = settings.CreateHeader == true;
+            // createFooter and createFunctionButton are always equal: only the top level view
+            // (level 0) gets a footer and a status bar, and a missing CreateFooter setting counts
+            // as yes.
+            bool createFooter = (settings.ViewLevel == 0 && settings.CreateFooter != false);
             bool createFunctionButton = (settings.ViewLevel == 0 && settings.CreateFooter != false);
 
             IControlLayout containerLayout = absoluteLayout.Layout;
@@ -121,7 +122,7 @@ namespace ELMEVEX.UI.Design
                 absoluteLayout.Children.Add(statusControl);
             }
 
-            if (flag2)
+            if (autoSize)
             {
                 containerLayout.Alignment = ControlLayoutAlignment.DockTop;
                 containerLayout.Height = double.NaN;
@@ -136,15 +137,15 @@ namespace ELMEVEX.UI.Design
             absoluteLayout.Children.Add(control);
 
 
-            if (flag3)
+            if (createHeader)
             {
                 // The header shows its own functions button only when no footer is created,
                 // because the footer already has one.
-                object headerControl = CreateViewHeader(context, !flag4);
+                object headerControl = CreateViewHeader(context, !createFooter);
                 absoluteLayout.Children.Add(headerControl);
             }
 
-            if (flag4)
+            if (createFooter)
             {
                 object footerControl = CreateViewFooter(context);
                 absoluteLayout.Children.Add(footerControl);
