@@ -129,8 +129,11 @@ namespace ELMEVEX.Utils
                     return content;
                 }
 
-                // The getter runs once per occurrence; a null result is written as empty text.
-                content = content.Substring(0, index) + (DataHelper.TryChangeTypeDefault<string>(value(), null) ?? string.Empty) + content.Substring(index + valueToReplace.Length);
+                // The getter runs once per occurrence; a null result is written as empty text. The
+                // search goes on after the written text, so a value holding the token stays as is.
+                string text = DataHelper.TryChangeTypeDefault<string>(value(), null) ?? string.Empty;
+                content = content.Substring(0, index) + text + content.Substring(index + valueToReplace.Length);
+                index += text.Length;
             }
 
             return content;

@@ -36,6 +36,8 @@ namespace ELMEVEX.Tests.Core
             string text = new TemplateParser().Parse(template, invoice, x => x is Invoice ? ((Invoice)x).Customer : null);
 
             Assert.Equal("F/7 (3) for ACME paid visible", text);
+            // A value holding its own placeholder is written once, not replaced again.
+            Assert.Equal("see @Number!", new TemplateParser().Parse("@Number!", new Invoice { Number = "see @Number" }));
         }
 
         [Fact]
