@@ -84,6 +84,8 @@ namespace ELMEVEX.Controls
                 owner.TB_Value.Text = "";
                 items.Clear();
                 owner.TB_Value.TextChanged += owner.TB_Value_TextChanged;
+                owner.L_SelectedItem.Text = string.Format("{0}/{1}", owner.SelectedIndex + 1, Count);
+                owner.B_Remove.Enabled = owner.B_Back.Enabled = owner.B_Next.Enabled = false;
             }
             public void Fill(string[] array)
             {
@@ -282,6 +284,9 @@ namespace ELMEVEX.Controls
                 TB_Value.TextChanged += TB_Value_TextChanged;
                 B_Add.Enabled = AllowEmptyValues || !string.IsNullOrEmpty(TB_Value.Text);
             }
+            // An item inserted at or before the selection moves the selection along with its item.
+            else if (index <= _selectedIndex)
+                _selectedIndex++;
 
             L_SelectedItem.Text = string.Format("{0}/{1}", SelectedIndex + 1, Items.Count);
             B_Next.Enabled = SelectedIndex + 1 < Items.Count;
@@ -291,8 +296,10 @@ namespace ELMEVEX.Controls
         {
             // When the selected item is removed, the selection moves to the item before it. At
             // index 0 the same index is kept and shows the item that moved up. Removing the only
-            // item makes Select throw.
-            if (index == SelectedIndex)
+            // item clears the box; removing one before the selection keeps the selected item.
+            if (Items.Count == 0)
+                Items.Clear();
+            else if (index == SelectedIndex)
             {
                 if (SelectedIndex == 0)
                 {
@@ -302,6 +309,8 @@ namespace ELMEVEX.Controls
                 }
                 else SelectedIndex = SelectedIndex - 1;
             }
+            else if (index < SelectedIndex)
+                this.Select(SelectedIndex - 1);
             L_SelectedItem.Text = string.Format("{0}/{1}", SelectedIndex + 1, Items.Count);
         }
         private void EditedValue(int index)

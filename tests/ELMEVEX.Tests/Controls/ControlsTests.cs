@@ -101,6 +101,33 @@ namespace ELMEVEX.Tests.Controls
         }
 
         [Fact]
+        public void MultiTextBoxStaysOnItsItemWhenOthersAreInsertedRemovedOrCleared()
+        {
+            var box = new MultiTextBox();
+            var text = UserInput.Find<TextBox>(box, "TB_Value");
+            var counter = UserInput.Find<Label>(box, "L_SelectedItem");
+            box.Items.Fill(new[] { "a", "b", "c" });
+            box.Select(2);
+
+            box.Items.Insert(0, "new");
+            text.Text = "C";
+            Assert.Equal(new[] { "new", "a", "b", "C" }, box.Items);
+            box.Items.RemoveAt(0);
+            Assert.Equal("C", box.SelectedItem);
+            Assert.Equal("3/3", counter.Text);
+
+            // The last item can be removed, and a cleared box has nothing left to remove.
+            box.Items.Fill(new[] { "x" });
+            box.Items.RemoveAt(0);
+            Assert.Empty(box.Items);
+            Assert.Equal("", text.Text);
+            box.Items.Fill(new[] { "x", "y" });
+            box.Items.Clear();
+            Assert.False(UserInput.Find<ImageButton>(box, "B_Remove").Enabled);
+            Assert.Equal("0/0", counter.Text);
+        }
+
+        [Fact]
         public void MultiTextBoxWithComboKeepsOneValuePerKey()
         {
             var box = new MultiTextBoxWithCombo();
