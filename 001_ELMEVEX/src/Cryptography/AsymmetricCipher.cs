@@ -41,7 +41,7 @@ namespace ELMEVEX.Cryptography
             Guard.ArgumentNotNull(algorithm, "algorithm");
 
             this.m_needDispose = false;
-            this.m_algorithm = (RSACryptoServiceProvider)algorithm;
+            this.m_algorithm = algorithm;
         }
         /// <summary>
         /// 实例化加密机。
@@ -53,7 +53,7 @@ namespace ELMEVEX.Cryptography
 
             this.m_needDispose = true;
             this.m_algorithm = new RSACryptoServiceProvider();
-            this.m_algorithm.ImportCspBlob(keyBlob);
+            ((ICspAsymmetricAlgorithm)this.m_algorithm).ImportCspBlob(keyBlob);
         }
         #endregion
 
@@ -89,7 +89,7 @@ namespace ELMEVEX.Cryptography
         /// <param name="value">要加密的值。</param>
         public byte[] Encrypt(byte[] value)
         {
-            return this.m_algorithm.Encrypt(value, false);
+            return this.m_algorithm.Encrypt(value, RSAEncryptionPadding.Pkcs1);
         }
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace ELMEVEX.Cryptography
         /// <param name="value">经过 RSA 加密后的原始字节数组。</param>
         public byte[] Decrypt(byte[] value)
         {
-            return this.m_algorithm.Decrypt(value, false);
+            return this.m_algorithm.Decrypt(value, RSAEncryptionPadding.Pkcs1);
         }
         #endregion
 
@@ -118,8 +118,8 @@ namespace ELMEVEX.Cryptography
             {
                 try
                 {
-                    if (this.m_algorithm != null)
-                        this.m_algorithm.PersistKeyInCsp = false;
+                    if (this.m_algorithm is RSACryptoServiceProvider)
+                        ((RSACryptoServiceProvider)this.m_algorithm).PersistKeyInCsp = false;
                     this.m_algorithm.Dispose();
                 }
                 finally
@@ -131,7 +131,7 @@ namespace ELMEVEX.Cryptography
         #endregion
 
         private readonly bool m_needDispose;
-        private RSACryptoServiceProvider m_algorithm;
+        private RSA m_algorithm;
 
         #region 公开静态函数
 

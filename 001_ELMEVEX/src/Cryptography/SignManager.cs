@@ -70,7 +70,8 @@ namespace ELMEVEX.Cryptography
         /// <param name="hash">要计算签名的基础块。</param>
         public string CreateSignatureUsingBase64(string hash)
         {
-            var buffer = this.Encoding.GetBytes(hash);
+            // DSA signs a 20-byte SHA1 digest, so the text is digested first.
+            var buffer = HashManager.HashBytes(HashAlgorithmType.SHA1, this.Encoding.GetBytes(hash));
             buffer = this.CreateSignature(buffer);
             return Base64Encoder.Encode(buffer, Base64CharacterSet.Default);
         }
@@ -82,7 +83,7 @@ namespace ELMEVEX.Cryptography
         /// <param name="signature">要验证的数字签名。</param>
         public bool VerifySignatureUsingBase64(string hash, string signature)
         {
-            var buffer = this.Encoding.GetBytes(hash);
+            var buffer = HashManager.HashBytes(HashAlgorithmType.SHA1, this.Encoding.GetBytes(hash));
             var sign = Base64Encoder.Decode(signature, Base64CharacterSet.Default);
             return this.VerifySignature(buffer, sign);
         }

@@ -59,6 +59,15 @@ namespace ELMEVEX.Tests.Core
             Assert.Throws<ArgumentOutOfRangeException>(() => new SymmetricCipher(SymmetricAlgorithmType.Unknown));
         }
 
+        class OwnRsa : RSA
+        {
+            readonly RSACryptoServiceProvider inner = new RSACryptoServiceProvider();
+            public OwnRsa(byte[] keyBlob) { inner.ImportCspBlob(keyBlob); }
+            public override RSAParameters ExportParameters(bool includePrivateParameters) => inner.ExportParameters(includePrivateParameters);
+            public override void ImportParameters(RSAParameters parameters) => inner.ImportParameters(parameters);
+            public override byte[] Encrypt(byte[] data, RSAEncryptionPadding padding) => inner.Encrypt(data, padding);
+        }
+
         [Fact]
         public void AsymmetricCipherRoundTripsWithKeyPair()
         {
@@ -69,8 +78,11 @@ namespace ELMEVEX.Tests.Core
                 encrypted = publicCipher.EncryptUsingBase64("message");
             }
             using (var privateCipher = new AsymmetricCipher(Convert.FromBase64String(keys.GetPrivateKeyAsBase64String())))
+            using (var ownRsaCipher = new AsymmetricCipher(new OwnRsa(keys.PublicKey)))
             {
                 Assert.Equal("message", privateCipher.DecryptUsingBase64(encrypted));
+                // An RSA that is not the CSP one encrypts the same way.
+                Assert.Equal("other", privateCipher.DecryptUsingBase64(ownRsaCipher.EncryptUsingBase64("other")));
             }
 
             Assert.Throws<ArgumentOutOfRangeException>(() => AsymmetricCipher.GenerateKeyPair(512));
@@ -96,15 +108,21 @@ namespace ELMEVEX.Tests.Core
             // DSA signs a SHA-1 hash, so the caller passes the 20-byte hash of the data.
             AsymmetricKeyPair keys = SignManager.GenerateKeyPair();
             byte[] hash = HashManager.HashBytes(HashAlgorithmType.SHA1, "document");
+            // A text hash, such as HashManager's hex one, is signed as text.
+            string textHash = HashManager.Hash(HashAlgorithmType.SHA1, "document");
             byte[] signature;
+            string textSignature;
             using (var signer = new SignManager(keys.PrivateKey))
             {
                 signature = signer.CreateSignature(hash);
+                textSignature = signer.CreateSignatureUsingBase64(textHash);
             }
             using (var verifier = new SignManager(keys.PublicKey))
             {
                 Assert.True(verifier.VerifySignature(hash, signature));
                 Assert.False(verifier.VerifySignature(HashManager.HashBytes(HashAlgorithmType.SHA1, "documenT"), signature));
+                Assert.True(verifier.VerifySignatureUsingBase64(textHash, textSignature));
+                Assert.False(verifier.VerifySignatureUsingBase64(HashManager.Hash(HashAlgorithmType.SHA1, "documenT"), textSignature));
             }
         }
 
