@@ -20,9 +20,8 @@ namespace ELMEVEX.Data
     public ModelState Validate()
     {
       var mb = new ModelStateBuilder();
-      // The static helper runs over this model's annotated properties, but nothing it yields is
-      // passed to mb; only CheckData results reach the returned state.
-      ValidationHelper.ValidateModelProperties(this);
+      // The annotated properties are checked into mb, then CheckData adds its own results.
+      ValidationHelper.ValidateModelProperties(mb, this);
       CheckData(mb);
       return mb.CreateModelState();
     }
@@ -175,10 +174,16 @@ namespace ELMEVEX.Data
                     }
                     else
                     {
-                      // With differing types and allowMutate set, a new target-typed instance is
-                      // filled recursively; without it, the source value is assigned as is, and
-                      // SetValue throws if the types do not fit.
-                      if (allowMutate)
+                      // With differing types and allowMutate set, a simple value (a number, text,
+                      // date or enum) is converted to the target type, and any other value fills a
+                      // new target-typed instance recursively; without it, the source value is
+                      // assigned as is, and SetValue throws if the types do not fit.
+                      object converted;
+                      if (allowMutate && val is IConvertible && DataHelper.TryChangeType(val, tpi.PropertyType, out converted))
+                      {
+                        val = converted;
+                      }
+                      else if (allowMutate)
                       {
                         var mbVal = Activator.CreateInstance(tpi.PropertyType);
                         CopyProperties(val, mbVal, allowMutate, propertyDelegate);                
