@@ -575,11 +575,13 @@ namespace ELMEVEX.DataStructures
             }
 
             /// <summary>
-            /// Only the value map is cleared, while the edge collection keeps its entries.
+            /// Clears the value map and, with it, every edge and out-edge map of the edge collection.
             /// </summary>
             public void Clear()
             {
                 this.items.Clear();
+                this.graph.Edges.Clear();
+                this.graph.Edges.items.Clear();
             }
 
             public Boolean Contains(GraphVertex<T> item)

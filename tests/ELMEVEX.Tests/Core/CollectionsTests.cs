@@ -186,6 +186,12 @@ namespace ELMEVEX.Tests.Core
             graph.Edges.Add(3, 4, 2);
             Assert.Equal(1, graph[3].Neighbors.Count);
             new GraphVertex<int>(5).Value = 6;
+
+            // Clearing the vertices drops their edges, and a cleared vertex can be added again.
+            var three = graph[3];
+            graph.Vertexes.Clear();
+            Assert.Empty(graph.Edges);
+            graph.Vertexes.Add(three);
         }
 
         [Fact]
