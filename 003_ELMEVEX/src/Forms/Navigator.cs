@@ -1309,7 +1309,7 @@ namespace ELMEVEX.Forms
             // The step title is preferred, and the process name is used before the first step has
             // a title.
             string text = String.IsNullOrEmpty(CurrentProcess.CurrentStepTitle) ? CurrentProcess.ProcessName : CurrentProcess.CurrentStepTitle;
-            L_Status.Text = CurrentProcess.CancellationPending ? "Oczekiwanie na przerwanie operacji" : text;
+            L_Status.Text = text = CurrentProcess.CancellationPending ? "Oczekiwanie na przerwanie operacji" : text;
 
             // A marquee is used when the total is unknown, when the step count exceeds the maximum
             // (which would make ProgressBar.Value throw), or while cancellation is pending.
@@ -1325,13 +1325,13 @@ namespace ELMEVEX.Forms
             }
 
             // Because a progress state is set, SetPage keeps it across navigation while
-            // CurrentProcess is non-null.
+            // CurrentProcess is non-null. A ProgressMax of -1 keeps the marquee chosen above.
             State = new NavigatorState()
             {
                 Text = text,
                 IsProgress = true,
                 Progress = CurrentProcess.CurrentStep,
-                ProgressMax = CurrentProcess.MaxSteps
+                ProgressMax = PB_Progress.Style == ProgressBarStyle.Marquee ? -1 : CurrentProcess.MaxSteps
             };
             ResumeLayout();
         }

@@ -268,14 +268,19 @@ namespace ELMEVEX.Tests.Forms
             {
                 ProgressState progress = null;
                 var done = new ManualResetEvent(false);
+                var rolledBack = new ManualResetEvent(false);
                 var page = nav.Navigate(new WorkPage
                 {
                     Work = () => new Thread(() =>
                     {
                         using (var ps = progress = new ProgressState(10, "Import"))
-                        using (ps.Step("Reading rows"))
-                            while (!ps.CancellationPending)
-                                Thread.Sleep(10);
+                        {
+                            using (ps.Step("Reading rows"))
+                                while (!ps.CancellationPending)
+                                    Thread.Sleep(10);
+                            using (ps.Step("Rolling back"))
+                                rolledBack.WaitOne();
+                        }
                         done.Set();
                     }).Start()
                 });
@@ -286,6 +291,11 @@ namespace ELMEVEX.Tests.Forms
                 Assert.False(Find<Control>(nav, "CP_PageContainer").Enabled);
 
                 Find<Button>(nav, "B_ProcessAbort").PerformClick();
+                // A step begun while the cancel is pending shows the waiting text over a marquee.
+                PumpUntil(() => progress.CurrentStep == 1 && Status(nav) != "Reading rows");
+                Assert.Equal("Oczekiwanie na przerwanie operacji", Status(nav));
+                Assert.Equal(ProgressBarStyle.Marquee, Find<ProgressBar>(nav, "PB_Progress").Style);
+                rolledBack.Set();
                 PumpUntil(() => done.WaitOne(0) && Status(nav) == null);
 
                 Assert.True(progress.CancellationPending);
