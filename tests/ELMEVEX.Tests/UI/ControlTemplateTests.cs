@@ -221,6 +221,12 @@ namespace ELMEVEX.Tests.UI
 
                 model.Current = rows[0];
                 Assert.Equal(0, grid.DGV.CurrentCell.RowIndex);
+
+                // Selected cells of two rows count as two selected rows.
+                grid.MainView.SelectMode = ELMEVEX.UI.Desktop.Controls.Grids.GridControlSelectMode.ManyCells;
+                grid.DGV.Rows[0].Cells[0].Selected = true;
+                grid.DGV.Rows[1].Cells[1].Selected = true;
+                Assert.Equal(2, grid.MainView.SelectedRowsCount);
             }
         }
 

@@ -357,9 +357,7 @@ namespace ELMEVEX.UI.Forms.Controls.Grids
 		{
 			get
 			{
-				return View.SelectedRows != null
-					? View.SelectedRows.Count
-					: 0;
+				return GetSelectedRowsHandles().Length;
 			}
 		}
 
