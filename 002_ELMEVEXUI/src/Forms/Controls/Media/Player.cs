@@ -206,7 +206,7 @@ namespace ELMEVEX.UI.Forms.Controls.Media
 			{
 				// fixes a known bug in MCI: a playback of an mp3 with unset position starts from the end
 				Seek(CurrentPosition);
-				// Volume is reapplied on every play because the value may have been set while no
+				// Volume and mute are reapplied on every play because they may have been set while no
 				// device was open.
 				SetAllSettings();
 				SendMessageToWimm("play MediaFile");
@@ -298,6 +298,7 @@ namespace ELMEVEX.UI.Forms.Controls.Media
 		private void SetAllSettings()
 		{
 			SendMessageToWimm(string.Format("setaudio MediaFile volume to {0}", _volumeAll));
+			MuteAll = _muteAll;
 		}
 		private void ActualizeTime(object sender, EventArgs e)
 		{
